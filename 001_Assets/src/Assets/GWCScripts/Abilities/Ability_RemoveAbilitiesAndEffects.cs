@@ -1,0 +1,54 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace GarbeRio.GameEngine
+{
+	public class Ability_RemoveAbilitiesAndEffects : Ability
+	{
+		public Ability_RemoveAbilitiesAndEffects (Card owner) : base(owner)
+		{
+			cEffect = new CreatureEffect();
+			cEffect.okIfInStronghold = true;
+			cEffect.effect = new CreatureStats();
+		}
+		
+		public Ability_RemoveAbilitiesAndEffects (Ability_RemoveAbilitiesAndEffects c) : base(c) {		
+		}
+		
+		//**********************************************
+		//  Removes all abilities and effects from the target creature
+		//  ABILITIES AND EFFECTS ARE NOT STORED
+		//**********************************************
+		
+		public override bool ActivateCreatureAbility(List<Creature> targetObjects)
+		{
+			Creature targetCreature;
+			if(targetObjects.Count != 1)
+			{
+				throw new System.Exception("Ability given too many targets.");
+			}
+			targetCreature = targetObjects[0];
+			
+			if(targetCreature == null || !(targetCreature is Creature)) 
+			{
+				throw new System.Exception("Ability target is of a wrong type.");
+			}
+			
+			Node hostNode = targetCreature.HostNode;
+			targetCreature.HostNode = null;
+			targetCreature.ClearAllAbilitiesAndEffects();
+			targetCreature.HostNode = hostNode;
+			
+			base.ActivateCreatureAbility(targetObjects);
+			
+			Creature c = (targetCreature as Creature);
+			Customization.ConquerNode(c.HostNode, c);
+			
+			return true;
+		}
+		
+		public override System.Object Clone() {
+			return new Ability_RemoveAbilitiesAndEffects(this);
+		}
+	}
+}

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+
+namespace GarbeRio.GameEngine
+{
+    public class Ability_AvatarOfOsiris : Ability
+    {
+        public Ability_AvatarOfOsiris(Card owner) : base(owner)
+        {
+            cEffect = new CreatureEffect();
+            cEffect.okIfInStronghold = true;
+            cEffect.effect = new CreatureStats();
+        }
+
+        public Ability_AvatarOfOsiris(Ability_AvatarOfOsiris c) : base(c)
+        {
+        }
+
+        public override bool ActivateCreatureAbility(List<Creature> targetObjects)
+        {
+            // If it's a spell, we need to move it off the hand and continue 
+            if (card is Spell)
+            {
+                // The spell is also alone in a node so this is a bit excessive, but it should work for now.
+                card.Game.PlayerWithID(card.Owner).RemoveCardFromHand(card);
+            }
+
+            Creature targetCreature = targetObjects[0];
+            Player player = card.Game.PlayerWithID(targetCreature.Owner);
+
+            int graveyardCount = player.Graveyard.CountUnits();
+
+            // Strength bonus equals the number of units in the graveyard.
+            (cEffect.effect as CreatureStats).strength = graveyardCount;
+            targetCreature.ApplyAbilityEffectAdditive(cEffect.effect);
+
+			// Fire any events that should be fired after an ability activation.
+			AfterAbilityActivation();
+
+            return (true);
+        }
+
+        public override object Clone()
+        {
+            return (new Ability_AvatarOfOsiris(this));
+        }
+    }
+}

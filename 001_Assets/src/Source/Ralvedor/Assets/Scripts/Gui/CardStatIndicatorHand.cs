@@ -1,0 +1,6 @@
+using UnityEngine;
+using GarbeRio.GameEngine;
+
+public class CardStatIndicatorHand : CardStatIndicatorCommon
+{
+}
