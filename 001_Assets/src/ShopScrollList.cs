@@ -25,7 +25,7 @@ public class ShopScrollList : MonoBehaviour
 	}
 	
 	public void AddItem(string title, string subtitle, string rightSide,
-		SpriteRoot image, int diamondCount, int goldCount, ShopClickCallback callback, object data, GarbeRio.GameEngine.Card card, bool prefabLight, int itemType)
+		SpriteRoot image, int diamondCount, int goldCount, ShopClickCallback callback, object data, GarbeRio.GameEngine.Card card, bool prefabLight = false, int itemType = 0)
 	{
 		ShopListItem item = CreateShopListItem(title, subtitle, rightSide, callback, data, prefabLight, itemType);
 		item.SetInfo(title, subtitle, rightSide, image, diamondCount, goldCount, callback, data, card);
@@ -34,7 +34,7 @@ public class ShopScrollList : MonoBehaviour
 	}
 
 	public void AddItem(string title, string subtitle, string rightSide,
-		GameObject image, int diamondCount, int goldCount, ShopClickCallback callback, object data, GarbeRio.GameEngine.Card card, bool prefabLight, int itemType)
+		GameObject image, int diamondCount, int goldCount, ShopClickCallback callback, object data, GarbeRio.GameEngine.Card card, bool prefabLight = false, int itemType = 0)
 	{
 		ShopListItem item = CreateShopListItem(title, subtitle, rightSide, callback, data, prefabLight, itemType);
 		item.SetInfo(title, subtitle, rightSide, image, diamondCount, goldCount, callback, data, card);
@@ -51,7 +51,7 @@ public class ShopScrollList : MonoBehaviour
 		scrollList.AddItem(item.gameObject);
 	}
 	
-	public void RemoveItem(ShopListItem item, bool destroy)
+	public void RemoveItem(ShopListItem item, bool destroy = true)
 	{
 		itemsInUse.Remove(item);
 		scrollList.RemoveItem(

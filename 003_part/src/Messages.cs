@@ -12,15 +12,16 @@ namespace GarbeRio.Extraordinaries.Server
 	  WEB,
 	  ANDROID,
 	  IOS,
-	  IOS_CN,
+	  IOS_ALT,
 	  WP7,
     ANDROID_SAMSUNG,
-    MAC,
-    WP8,
+    STEAM,
+    WPHONE,
     MUNERIS_AMAZON,
     MUNERIS_GOOGLE,
     MUNERIS_SAMSUNG,
-    MUNERIS_IOS
+    MUNERIS_IOS,
+    SLAVE
   }
   
   public enum SOCIAL_PLATFORM
@@ -180,11 +181,13 @@ namespace GarbeRio.Extraordinaries.Server
   
   public enum StoreError
   {
-    OK = 0,
+    SUCCESS = 0,
     COULD_NOT_REACH_APPSTORE,
     PURCHASE_EXISTS,
     RECEIPT_INVALID,
-    TRANSACTION_FAILED
+    TRANSACTION_FAILED,
+    STORE_ERROR,
+    CONNECTION_ERROR
   }
   
   [Serializable]
@@ -253,8 +256,8 @@ namespace GarbeRio.Extraordinaries.Server
   public enum WinnerInfo
   {
     Unknown,
-    Self,
-    Opponent
+    _LOCAL,
+    _OPPONENT
   }
   
   public class VendorPrices

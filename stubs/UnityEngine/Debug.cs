@@ -5,7 +5,9 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static void Log(object message) { Console.WriteLine(message); }
+		public static bool isDebugBuild = false;	// a release player; settable
+		public static void Break() { Console.WriteLine("Debug.Break"); }
+		public static void Log(object message) { Console.WriteLine(message ?? "Null"); }
 		public static void Log(object message, Object context) { Console.WriteLine(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { Console.WriteLine("Warning: " + message); }

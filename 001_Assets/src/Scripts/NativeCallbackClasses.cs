@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using GarbeRio.Extraordinaries.Server;
-using GarbeRio.GameEngine.Player;
+using static GarbeRio.GameEngine.Player;
 using GarbeRio.GameEngine;
 
 public delegate void DelegatePopup (bool response);

@@ -12,5 +12,6 @@ public enum Languages
 	de_DE,
 	fr_FR,
 	sv_SE,
-	it_IT
+	it_IT,
+	ko_KR
 }

@@ -52,7 +52,7 @@ public class MainGameUIController : MonoBehaviour {
 		FRIENDLY_CREATURE_SELECTION, ANY_CREATURE_SELECTION, ADJACENT_ENEMY_SELECTION, ADJACENT_FRIENDLY_SELECTION, ANY_ADJACENT_SELECTION, 
 		SACRIFICE_SELECTION, SACRIFICE_ADJ_EMPTY_NODE_SELECTION,
 		NEUTRAL_NODE_SELECTION, FRIENDLY_NODE_SELECTION, ALL_FRIENDLY_NODES_SELECTION, ANY_NODE_SELECTION,
-		LOCAL_TURN, OPPONENTS_TURN, GAME_OVER, ADJACENT_EMPTY_NODE};
+		LOCAL_TURN, OPPONENTS_TURN, GAME_OVER, ADJACENT_EMPTY_NODE, AWAITING_INPUT};
 
 	public delegate void UIModeChangedHandler(UI_MODE newMode, UI_MODE oldMode);
 	public static event UIModeChangedHandler UIModeChanged;
@@ -911,6 +911,12 @@ public class MainGameUIController : MonoBehaviour {
 			if(SelectedIfCard is IfMainGameCard && (SelectedIfCard as IfMainGameCard).IsDiscarded) {
 				return false;
 			}
+			// the tutorial allows only the move that its step asks for
+			if (TutorialManager.GameStarted && !((SelectedCard() as Creature).HostNode == null
+				? TutorialUIController.Instance.CanDeployToNode(Game.Instance.LocalPlayerID, SelectedCard(), node)
+				: TutorialUIController.Instance.IsValidMovementTargetForCreature(node))) {
+				return false;
+			}
 
 			bool triggersFight;
 			played = PlayController.Instance.PlayCard(Game.Instance.LocalPlayerID, SelectedIfCard.Card, 
@@ -933,6 +939,10 @@ public class MainGameUIController : MonoBehaviour {
 	public void EndTurn()
 	{
 		ResetIdleTimer();
+
+		if (TutorialManager.GameStarted && !TutorialUIController.Instance.CanEndTurn()) {
+			return;
+		}
 
 		PlayController.Instance.EndTurn(Game.Instance.LocalPlayerID);
 

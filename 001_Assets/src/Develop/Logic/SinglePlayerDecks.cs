@@ -1,6 +1,6 @@
  using UnityEngine;
 using System.Collections.Generic;
-using GarbeRio.GameEngine.Deck;
+using static GarbeRio.GameEngine.Deck;
 
 /// <summary>
 /// Eri punkkien voiton mukaan pelikortit

@@ -572,8 +572,8 @@ public class AIOpponent : Player
                 if (node.Card != null && node.Card.Owner == game.LocalPlayerID)
                 {
                     Creature enemyCard = node.Card;
-                    Customization.FightEventHelper helper = null;
-                    Customization.FightEventHelper AIfightHelper = null;
+                    Customization.FightEventHelper helper = default;
+                    Customization.FightEventHelper AIfightHelper = default;
                     Customization.FIGHT_RESULT res = Customization.CheckFightResult(card, enemyCard,
                         out helper, out AIfightHelper, true);
                     AIMove move = AddMove(AIMove.MoveType.Move, card, null, node, game.Grid);

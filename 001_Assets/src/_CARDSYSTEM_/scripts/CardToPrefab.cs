@@ -205,7 +205,7 @@ public class CardToPrefab {
 		return cardGO;
 	}
 	
-	public static GameObject GetMiniCardInstanceForMenus (Card card, bool asButton, bool withStats) {
+	public static GameObject GetMiniCardInstanceForMenus (Card card, bool asButton, bool withStats = false) {
 		GameObject cardGO = GetMiniCardInstance(card, true, withStats, false, true);
 		IfMiniCard ifmc = cardGO.GetComponent<IfMiniCard>();
 		

@@ -114,7 +114,7 @@ public class EventReporter
 	
 	// Reports event to Muneris, or to Flurry when timed is set to true. Data added to playerData that you set with "SetPlayerData" will be
 	// added automatically including this event if includePlayerData is set to true
-	public  static void ReportEvent (string id, bool includePlayerData, bool timed, params string[] parameters)
+	public  static void ReportEvent (string id, bool includePlayerData = true, bool timed = false, params string[] parameters)
 	{
 		
 		Dictionary <string, string> dParams = new Dictionary <string, string> ();

@@ -28,7 +28,7 @@ namespace GarbeRio.GameEngine
 
             if (activated)
             {
-                GameConstants.PlayerResourceWorldMask effect = Customization.CreateResourceChange(target.ResourceCost, 0);
+                PlayerEffect effect = Customization.CreateResourceChange(target.ResourceCost, 0);
                 pEffect = effect;
 
                 card.Game.PlayerWithID(target.Owner).ApplyPlayerEffect(effect, card);

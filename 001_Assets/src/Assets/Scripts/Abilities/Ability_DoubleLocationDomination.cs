@@ -23,7 +23,7 @@ namespace GarbeRio.GameEngine
             //*
             //* build an effect that gives players all this domination in resources and do some magic to apply it.
             //*
-            GameConstants.PlayerResourceWorldMask effect = Customization.CreateResourceChange(0, playerDomForHost);
+            PlayerEffect effect = Customization.CreateResourceChange(0, playerDomForHost);
             pEffect = effect;
             return (base.ActivatePlayerAbility());
         }

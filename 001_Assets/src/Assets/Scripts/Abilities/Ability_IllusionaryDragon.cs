@@ -33,7 +33,7 @@ namespace GarbeRio.GameEngine
             Creature creature = targetObjects[0];            
             Player player = card.Game.PlayerWithID(creature.OriginalOwner);
 			
-            GameConstants.PlayerResourceWorldMask effect = Customization.CreateResourceChange(3, 0);
+            PlayerEffect effect = Customization.CreateResourceChange(3, 0);
             pEffect = effect;
 			
             card.Game.PlayerWithID(card.Owner).ApplyPlayerEffect(effect, card);

@@ -34,7 +34,17 @@ namespace GarbeRio.GameEngine {
 			REMOTE,
 			SERVER,
             FRIEND_MATCH,
-            TUTORIAL
+            TUTORIAL,
+			ONLY_HOTSEAT = LOCAL_HOTSEAT,	// the UI's names for the same games
+			LOCAL = LOCAL_HOTSEAT,
+			LOCAL_VS_AI = LOCAL_AI,
+			REMOTE_FRIEND = FRIEND_MATCH
+		}
+
+		// The old name of the game types (an AI tutorial is a tutorial game)
+		public static class GAME_TYPE
+		{
+			public const GameType AI_TUTORIAL = GameType.TUTORIAL;
 		}
 
 		protected NodeGrid grid; // e.g. the grid on which the match is played

@@ -511,7 +511,7 @@ namespace GarbeRio.GameEngine
 						for (int y=0; y<d2; y++) {
 							n=nodes[x,y];
 							if (n is Stronghold && (Stronghold)n!=null) {
-								if (Customization.NodeOwner(n)==playerID) {
+								if ((int)Customization.NodeOwner(n)==(int)playerID) {
 									stronghold=n as Stronghold;
 								}
 							}
@@ -619,8 +619,9 @@ namespace GarbeRio.GameEngine
 			return creatures;
 		}
 
-		public bool ApplyPlayerEffect(PlayerEffect pe, object causedBy, bool test)
+		public bool ApplyPlayerEffect(PlayerEffect pe, object causedBy, bool debugMode = false)
 		{
+            bool test = debugMode; // only check whether the effect can be applied
             var returnVal = true;
 
             if (pe.type == PlayerEffect.TYPE.ADDITIVE)

@@ -12,6 +12,7 @@ namespace GarbeRio.GameEngine {
         public enum ClassChangeReason
         {
 			UNKNOWN,
+			NONE = UNKNOWN,
             CLONE,
             MIMIC
         }

@@ -363,6 +363,11 @@ public class AccountMenu : MonoBehaviour
 			fbId = _fbId;
 			SendSetFacebookIdMessage(email);
 		}
+		else
+		{
+			loader.SetFeedbackText(Translations.GetString(FLOW_TXT.FAILURE), false);
+			Destroy(loader.gameObject, 3f);
+		}
 	}
 
 	void SendSetFacebookIdMessage(string email)

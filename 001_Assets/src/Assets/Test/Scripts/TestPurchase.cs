@@ -5,7 +5,7 @@ using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
 using UnityEngine;
 
-using Console = GarbeRio.GameEngine.Console;
+using Console = System.Console; // the game's GarbeRio.GameEngine.Console is not in the tree; the alias is unused
 using Debug = UnityEngine.Debug;
 using Random = System.Random;
 

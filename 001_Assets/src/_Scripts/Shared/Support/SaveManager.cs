@@ -517,7 +517,7 @@ public static class SaveManager
 		{
 			text += card.cardClass + "," + card.count + ","; 
 		}
-		text = text.Remove((text.Length-1));
+		text = text.TrimEnd(','); // an empty list gives an empty string
 			
 		return text;
 	}
@@ -539,6 +539,7 @@ public static class SaveManager
 		int len = text.Length;
 		for (int i = startIndex; i < len; i++)
 		{
+			if (text[i].Length == 0) continue; // an empty list
 			if (writeClass)
 			{
 				card = new CardCountData();
@@ -624,4 +625,10 @@ public static class SaveManager
     {
         PlayerPrefs.SetInt(ppa, 1);
     }
+
+    // The tutorials played to their end: bit n is TutorialManager.TutorialProgress n.
+    public static int GetTutorialsDone() { return PlayerPrefs.GetInt("TutorialsDone", 0); }
+    public static void SetTutorialsDone(int done) { PlayerPrefs.SetInt("TutorialsDone", done); PlayerPrefs.Save(); }
+    public static bool GetTutorialSkipped() { return PlayerPrefs.GetInt("TutorialSkipped", 0) == 1; }
+    public static void SetTutorialSkipped(bool skipped) { PlayerPrefs.SetInt("TutorialSkipped", skipped ? 1 : 0); PlayerPrefs.Save(); }
 }

@@ -124,7 +124,7 @@ public class ShopListItem : MonoBehaviour
         }
 
         // Check Korean
-        if( card is Hero && goldCount > 0 && Translations.CurrentLanguage == LanguageID.Korean )
+        if( card is Hero && goldCount > 0 && Translations.CurrentLanguage == Languages.ko_KR )
         {
             txtSubtitle.Text = Translations.GetString( 1118, string.Empty );
         }

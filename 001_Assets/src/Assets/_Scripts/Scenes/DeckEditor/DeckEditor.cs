@@ -7,7 +7,7 @@ using GarbeRio.Extraordinaries;
 using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
 using GarbeRio.GameEngine.Server;
-using GarbeRio.GameEngine.GameConstants;
+using static GarbeRio.GameEngine.GameConstants; // Faction is nested in the GameConstants class
 using GarbeRio.Platform;
 using Messages;
 using UnityEngine;

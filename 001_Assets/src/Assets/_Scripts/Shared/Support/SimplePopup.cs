@@ -41,7 +41,7 @@ public class SimplePopup : MonoBehaviour
 		sPopup.Message.transform.localPosition = new Vector3(messagePos.x, 4.3f, messagePos.z);
 	}
 	
-	public void Initialize(string title, string message, bool centerMessage, float zPosition)
+	public void Initialize(string title, string message, bool centerMessage, float zPosition = -49f)
 	{
 		Initialize(null, title, message, centerMessage, zPosition, false, false, true, true);
 	}
@@ -53,7 +53,7 @@ public class SimplePopup : MonoBehaviour
 		Initialize(del, title, message, centerMessage, position, yesButton, noButton, bgButton, destroySelf);
 	}
 	
-	public void Initialize(DelegatePopup del, string title, string message, bool centerMessage, Vector3 position, bool yesButton, bool noButton, bool bgButton, bool destroySelf)
+	public void Initialize(DelegatePopup del, string title, string message, bool centerMessage, Vector3 position, bool yesButton = false, bool noButton = false, bool bgButton = true, bool destroySelf = true)
 	{
 		Initialize(del, title, message, centerMessage, position, yesButton, "Yes", noButton, "No", bgButton, destroySelf);
 	}

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GarbeRio.GameEngine.GameConstants;
+using static GarbeRio.GameEngine.GameConstants;
 
 
 public static class TranslationHelper

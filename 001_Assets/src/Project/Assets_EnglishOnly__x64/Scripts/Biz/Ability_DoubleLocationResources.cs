@@ -23,7 +23,7 @@ namespace GarbeRio.GameEngine
             //*
             //* build an effect that gives players all these resources and do some magic to apply it.
             //*
-            GameConstants.PlayerResourceWorldMask effect = Customization.CreateResourceChange(playerResourcesForHost, 0);
+            PlayerEffect effect = Customization.CreateResourceChange(playerResourcesForHost, 0);
             pEffect = effect;
             return (base.ActivatePlayerAbility());
         }

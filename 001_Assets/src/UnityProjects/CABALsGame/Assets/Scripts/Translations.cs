@@ -225,5 +225,64 @@ public static class Translations
         return text;
     }
 
+    public static string GetString(string key)
+    {
+        TranslationKey namedKey;
+        if (Enum.TryParse(key, out namedKey))
+        {
+            return GetString((int)namedKey);
+        }
+        Debug.LogError("Translations - no key named " + key);
+        return null;
+    }
+
+    public static string GetString(FLOW_TXT key)
+    {
+        return GetString((int)key);
+    }
+
+    public static string GetString(TranslationKey key)
+    {
+        return GetString((int)key);
+    }
+
+    public static string GetString(TranslationKey key, params object[] parameters)
+    {
+        return GetString((int)key, parameters);
+    }
+
+    // Keys named in the code; their values are the keys of the translation files.
+    public enum TranslationKey
+    {
+        OK = 2000, YES, NO, WARNING, ERROR_STRING, PROCESSING_INFO, UNKNOWN_ERROR_NOTIFICATION,
+        ALERT_INFLUENCE_NOT_ENOUGH_QUESTION, GAMESLOAD_REDEEM_MESSAGE, LEVEL_UP_ALREADY_ACCEPTED_REWARDS_ERROR,
+        LEVEL_UP_SCREEN_ACCEPT_QUESTION, LEVEL_UP_SCREEN_STATUS_LOCKED, LEVEL_UP_SCREEN_STATUS_UNLOCKED,
+        LEVEL_UP_SCREEN_STATUS_UNLOCKED_AT_LEVEL, LEVEL_UP_SCREEN_SUBTITLE, LEVEL_UP_SCREEN_TITLE, LEVEL_UP_SCREEN_TRY_AGAIN,
+        MODE_SELECT_SCREEN_CHOOSE_HEADER, OVERWORLD_NETWORKING_UNABLE_TO_CONNECT_SERVER, REWARD_APPROVE, REWARD_RETURN,
+        SET_REFERRER_TITLE, SAME_REF_AND_REFERRER, INVALID_REFERRER_CODE, SET_REFERRER_SUCCESS, VOUCHER_REWARD_QUEUE,
+        CODE_FIELD_EMPTY, UI_CANCELLING_MATCH, UI_CONNECTING_GAME_CODE, UI_ERROR_CONNECT_SERVER, UI_FINDING_GAME,
+        UI_INVALID_GAME_CODE, UI_MATCH_IN_PROGRESS, UI_WAIT_FOR_GAME_CODE, AI_NAME0, QUIT_QUESTION, WRONG_PASSWORD
+    }
+
+    public const TranslationKey OK = TranslationKey.OK, WARNING = TranslationKey.WARNING,
+        ERROR_STRING = TranslationKey.ERROR_STRING, PROCESSING_INFO = TranslationKey.PROCESSING_INFO,
+        SET_REFERRER_TITLE = TranslationKey.SET_REFERRER_TITLE, SAME_REF_AND_REFERRER = TranslationKey.SAME_REF_AND_REFERRER,
+        INVALID_REFERRER_CODE = TranslationKey.INVALID_REFERRER_CODE, SET_REFERRER_SUCCESS = TranslationKey.SET_REFERRER_SUCCESS,
+        VOUCHER_REWARD_QUEUE = TranslationKey.VOUCHER_REWARD_QUEUE;
+    public const int LEVEL_TEXT = 1381; // "LEVEL {0}"
+
     public delegate void AddStringDelegate(int key, string text);
+}
+
+// The account menu's keys.
+public enum FLOW_TXT
+{
+    FAILURE = 2100, MPStatus_Connecting, AccountMenu_UsernameOffline, AccountMenu_ErrorInvalidEmail, AccountMenu_ErrorEmailInUse,
+    UBER_ERROR_4, DECK_NAME_SHORT, ErrorReason_16, ErrorReason_26, Facebook_LoggingIn, Facebook_LoginSuccess,
+    Facebook_NameChange, Facebook_NameChangeActionOptions, ZOOM, TIPS, USE_ONLINE_AI, MUSIC, SOUND
+}
+
+public static class TranslationID
+{
+    public const int AI_NAME0 = (int)Translations.TranslationKey.AI_NAME0;
 }

@@ -23,7 +23,7 @@ public class GamesloadCodeDialog : MonoBehaviour {
 			return;
 		}
 		
-		MessageCreator._RedeemVoucher(new GarbeRio.Extraordinaries.Server.DelegateRedeemVoucher(RedeemVoucherReply), true, Code);
+		MessageCreator._RedeemVoucher(new DelegateRedeemVoucher(RedeemVoucherReply), true, Code);
 	}
 
 	public void StopAsking() {

@@ -37,7 +37,7 @@ public class LogInGUI : MonoBehaviour {
 		loaderScript = loaderGameObject.GetComponent<LoaderIcon>();
 		loaderScript.SetFeedbackText("Contacting server...", false);
 		GlobalUIController.playSoundEffect();
-		MessageCreator._LogIn(new GarbeRio.Extraordinaries.Server.DelegateResult(LogInReply), email, password);
+		MessageCreator._LogIn(new DelegateResult(LogInReply), email, password);
 		status = "Send log in message";
 		Debug.Log("Send log in message");
 	}
@@ -50,7 +50,7 @@ public class LogInGUI : MonoBehaviour {
 		}
 		else {
 			Debug.Log("Log in failed: " + error);
-			MessageCreator._Register(new GarbeRio.Extraordinaries.Server.DelegateRegisterResult(RegisterReply), email, password);
+			MessageCreator._Register(new DelegateRegisterResult(RegisterReply), email, password);
 		}
 	}
 	
@@ -58,7 +58,7 @@ public class LogInGUI : MonoBehaviour {
 		if(error == null) {
 			loaderScript.SetFeedbackText("New account created: " + account, false);
 			Debug.Log("New account created");
-			MessageCreator._LogIn(new GarbeRio.Extraordinaries.Server.DelegateResult(LogInReply), email, password);
+			MessageCreator._LogIn(new DelegateResult(LogInReply), email, password);
 			
 		}
 		else {

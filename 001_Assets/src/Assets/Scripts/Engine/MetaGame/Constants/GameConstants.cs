@@ -126,6 +126,17 @@ public class GameConstants
         throw new NotSupportedException("Unknown faction");
     }
 
+    // Card classes that the UI treats apart (the names are the UI's)
+    public static class CARD_CLASS
+    {
+        public const int HERO = 4;              // bogs adjacent enemies
+        public const int FIREBALL = 91;         // clones a creature
+        public const int ROCK_OGRE = 24;        // mimics a creature
+        public const int WIND_SPIRIT = 138;     // Rakshasa illusionist
+        public const int DEMON_HUNTER = 41;     // cannot conquer, +2 strength of its own
+        public const int ASSASSIN_BUG = 44;     // cannot conquer, +2 strength of its own
+    }
+
     #region Game Constants
 
     public const int MIN_NUMBER_OF_CARDS_IN_DECK = 30;

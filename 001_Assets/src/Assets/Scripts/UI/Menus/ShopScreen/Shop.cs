@@ -924,6 +924,7 @@ public class Shop : MonoBehaviour {
         bool alt = false;
 
         foreach (CardProduct product in products) {
+            cardProducts[product.cardClass] = product.price; // the price the buy button checks
             foreach (Hero hero in heroes) {
                 if (hero.CardClass == product.cardClass) {
                     //Default values for subTitle and SubValue(string)

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GarbeRio.GameEngine;
-using GarbeRio.GameEngine.Player;
+using static GarbeRio.GameEngine.Player;
 using GarbeRio.Extraordinaries.Server;
 using GarbeRio.Extraordinaries;
 using UnityEngine;

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using GarbeRio;
 using GarbeRio.Extraordinaries.Server;
+using GarbeRio.GameEngine;
 
 public abstract class DeckSelectHandler
 {

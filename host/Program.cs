@@ -1,0 +1,75 @@
+// The start: plays the part of the Unity player. It loads scene 0, runs frames and reads the user's taps on standard input.
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Extraordinaries.Host
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			int i = Array.IndexOf(args, "--data");
+			if (i >= 0 && i + 1 < args.Length)
+				Application.persistentDataPath = Path.GetFullPath(args[i + 1]);
+			Scenes.Start();
+			Console.WriteLine("ready");
+			string line;
+			while ((line = Console.ReadLine()) != null && Run(line.Trim()))
+				Console.WriteLine("ok");
+			UnityEngine.Host.Quit();
+			return 0;
+		}
+
+		// One user command; false on quit.
+		public static bool Run(string line)
+		{
+			string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				return true;
+			string arg = line.Substring(words[0].Length).Trim();
+			switch (words[0])
+			{
+			case "quit":
+				return false;
+			case "wait":
+				UnityEngine.Host.RunFor(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+				return true;
+			case "trigger":
+				StateMachine.Trigger((SM_EVENTS)Enum.Parse(typeof(SM_EVENTS), arg));
+				break;
+			case "tap":
+				AutoSpriteControlBase control = Control<AutoSpriteControlBase>(arg);
+				if (control != null && !control.Press())
+					Console.WriteLine("takes no input now: " + arg);
+				break;
+			case "type":
+				int space = arg.IndexOf(' ');
+				UITextField field = Control<UITextField>(space < 0 ? arg : arg.Substring(0, space));
+				if (field != null)
+					field.Type(space < 0 ? "" : arg.Substring(space + 1));
+				break;
+			case "texts":
+				foreach (SpriteText text in UnityEngine.Object.FindObjectsOfType(typeof(SpriteText)))
+					Console.WriteLine(Scenes.PathOf(text.transform) + ": " + text.Text);
+				foreach (UITextField text in UnityEngine.Object.FindObjectsOfType(typeof(UITextField)))
+					Console.WriteLine(Scenes.PathOf(text.transform) + ": " + text.Text);
+				return true;
+			default:
+				Console.WriteLine("commands: trigger <SM_EVENTS value>, tap <object path>, type <object path> <text>, wait <seconds>, texts, quit");
+				return true;
+			}
+			UnityEngine.Host.RunFor(0.1f);
+			return true;
+		}
+
+		static T Control<T>(string path) where T : Component
+		{
+			Transform t = Scenes.Find(path);
+			T control = t == null ? null : t.GetComponent<T>();
+			if (control == null)
+				Console.WriteLine("no " + typeof(T).Name + " at " + path);
+			return control;
+		}
+	}
+}

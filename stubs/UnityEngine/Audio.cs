@@ -1,0 +1,29 @@
+// Stand-in for Unity's audio (AudioSource, AudioClip, AudioListener): playing state only, no sound.
+namespace UnityEngine
+{
+	public sealed class AudioClip : Object
+	{
+		public float length { get; internal set; } = 1f;
+	}
+
+	public sealed class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public bool loop, mute, playOnAwake = true;
+		public float volume = 1f, pitch = 1f;
+		public bool isPlaying { get; private set; }
+		public float time { get; set; }
+		public void Play() { isPlaying = clip != null; }
+		public void Play(ulong delay) { Play(); }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+	}
+
+	public sealed class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+}

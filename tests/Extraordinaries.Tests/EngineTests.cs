@@ -1,0 +1,302 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using GarbeRio.GameEngine;
+using P = GarbeRio.GameEngine.Player.PLAYER_ID;
+
+// The engine keeps one Game at a time (Game.Instance): these tests do not run in parallel with other game tests.
+[Collection("Game")]
+public class EngineTests
+{
+	static EngineTests()
+	{
+		CardManager.Initialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "cards.xml")));
+		// MainGameUIController listens to these in the game; a targeting ability fires them.
+		Ability.TargetingRequiredEvent += c => targetingRequested = c;
+		Ability.SacrificeRequiredEvent += c => { };
+	}
+
+	static Card targetingRequested;
+
+	// As GridTest.StartOfflineGame, GridTest.Awake and GridTest.InitLocalGame join the engine.
+	static Game StartOfflineGame(int heroClass, List<Deck.CardInfo> deck, int enemyHero, int stars, out Player player, out AIOpponent opponent)
+	{
+		Game.Release();
+		Game game = new Game(null, null, Game.GameType.LOCAL_AI);
+		PlayController playController = new PlayController(game);
+		player = new Player(P.P1, game, playController);
+		opponent = new AIOpponent(P.P2, game, playController);
+		opponent.SetLevel(1);
+		player.SetHeroCardWithClass(heroClass);
+		player.InitDeck(deck);
+		opponent.SetHeroCardWithClass(enemyHero);
+		opponent.InitDeck(CardManager.GetSingleplayerAIDeck(enemyHero, stars));
+		game.SetPlayerForID(player, P.P1);
+		game.SetPlayerForID(opponent, P.P2);
+		game.LocalPlayerID = P.P1;
+		game.PlayController = playController;
+		game.InitGrid(NodeGrid.GetLayout(1));
+		game.InitGame();
+		return game;
+	}
+
+	// A hotseat game (GridTest.Awake without a game) on map 1; P1 has the turn.
+	static Game StartHotseatGame()
+	{
+		Game.Release();
+		Game game = new Game(null, null, Game.GameType.LOCAL_HOTSEAT);
+		PlayController playController = new PlayController(game);
+		Player p2 = new Player(P.P2, game, playController);
+		game.PlayController = playController;
+		Player p1 = new Player(P.P1, game, playController);
+		game.SetPlayerForID(p1, P.P1);
+		game.SetPlayerForID(p2, P.P2);
+		game.LocalPlayerID = P.P1;
+		game.InitGrid(NodeGrid.GetLayout(1));
+		game.InitGame();
+		return game;
+	}
+
+	static int nextId = 50000;
+
+	static Creature Put(Game game, int cardClass, P owner, int x, int y)
+	{
+		Creature c = CardManager.GetCopyOfCard(game, cardClass, nextId++, owner) as Creature;
+		game.PlayController.DeployCreature(c, game.Grid.GetNode(x, y), owner, Customization.DEPLOYABLE_REASON.DEPLOYMENT_POINT);
+		return c;
+	}
+
+	static Card GiveCard(Game game, int cardClass, P owner)
+	{
+		Card c = CardManager.GetCopyOfCard(game, cardClass, nextId++, owner);
+		game.PlayerWithID(owner).HandCards.Add(c);
+		return c;
+	}
+
+	static CreatureStats Stats(Creature c)
+	{
+		return c.GetActiveStats() as CreatureStats;
+	}
+
+	// The human side as the UI drives it: deploy what it can, then march on the enemy stronghold.
+	static void PlayHumanTurn(Game game, Player player)
+	{
+		PlayController pc = PlayController.Instance;
+		Node target = game.OpposingPlayer.Stronghold;
+		foreach (Card card in new List<Card>(player.HandCards.cards))
+		{
+			if (!(card is Creature) || !Customization.CanHandCardBePlayed(game, card, P.P1))
+				continue;
+			foreach (Node n in game.Grid.GetAllNodes())
+			{
+				bool deployed;
+				if (Customization.CanDeployToNode(P.P1, card as Creature, n) && pc.PlayCard(P.P1, card, n, out deployed))
+					break;
+			}
+		}
+		foreach (Creature c in game.Grid.GetCreaturesForPlayer(P.P1))
+		{
+			for (int step = 0; step < 2 && !game.IsGameOver() && c.HostNode != null; step++)
+			{
+				Node best = null;
+				foreach (Node n in game.Grid.AdjacentNodesTo(c.HostNode))
+				{
+					if (Customization.CanEnterNode(c, n) && (best == null || game.Grid.GetDistanceBetweenNodes(n, target) < game.Grid.GetDistanceBetweenNodes(best, target)))
+						best = n;
+				}
+				if (best == null || !pc.MoveCreature(P.P1, c, best))
+					break;
+			}
+		}
+		if (!game.IsGameOver())
+			pc.EndTurn(P.P1);
+	}
+
+	// As MainGameUIController.TurnChangedHandler and AImovePoller drive the AI.
+	static int PlayAITurn(Game game)
+	{
+		int moves = 0;
+		AIOpponent.Instance.BeginTurn();
+		bool done = false;
+		while (!done)
+		{
+			while (!AIOpponent.Instance.IsAIMoveReady())
+				Thread.Sleep(20);
+			done = AIOpponent.Instance.MakeMove();
+			moves++;
+			if (game.IsGameOver())
+				break;
+		}
+		PlayController.Instance.EndTurn(game.OpposingPlayer.PlayerID);
+		return moves;
+	}
+
+	[Fact]
+	public void LocalMatchAgainstAIPlaysToGameOver()
+	{
+		Player player;
+		AIOpponent ai;
+		List<Deck.CardInfo> deck = new List<Deck.CardInfo>();
+		foreach (int c in new[] { 15, 27, 33, 36, 34, 46, 51, 55, 58, 59 })
+		{
+			deck.Add(new Deck.CardInfo(c));
+			deck.Add(new Deck.CardInfo(c));
+			deck.Add(new Deck.CardInfo(c));
+		}
+		Game game = StartOfflineGame(62, deck, 13, 1, out player, out ai);
+		P? winner = null;
+		game.GameOverEvent += (w, vt) => winner = w;
+		int aiDeployed = 0;
+		game.PlayController.CreatureDeployed += (pid, c) => { if (pid == P.P2) aiDeployed++; };
+
+		Assert.Equal(P.P1, game.PlayerIDWithTurn);
+		Assert.Equal(7, player.HandSize);
+		for (int turn = 0; turn < 80 && !game.IsGameOver(); turn++)
+		{
+			if (game.PlayerIDWithTurn == P.P1)
+				PlayHumanTurn(game, player);
+			else
+				PlayAITurn(game);
+		}
+
+		Assert.True(game.IsGameOver());
+		Assert.NotNull(winner);
+		Assert.True(aiDeployed > 0);
+	}
+
+	[Fact]
+	public void StrongerAttackerDestroysDefenderAndTakesItsNode()
+	{
+		Game game = StartHotseatGame();
+		Creature attacker = Put(game, 36, P.P1, 1, 3);	// Berserker: strength 2
+		Creature defender = Put(game, 11, P.P2, 1, 2);	// Scout: strength 1
+		Node defenderNode = defender.HostNode;
+		int graveyard = game.PlayerWithID(P.P2).GraveyardSize;
+
+		Assert.True(game.PlayController.MoveCreature(P.P1, attacker, defenderNode));
+
+		Assert.True(defender.IsDestroyed);
+		Assert.Null(defender.HostNode);
+		Assert.Equal(graveyard + 1, game.PlayerWithID(P.P2).GraveyardSize);
+		Assert.Same(attacker, defenderNode.Card);
+		Assert.Equal(Node.NodeOwner.P1, Customization.NodeOwner(defenderNode));
+		Assert.Equal(1, attacker.DamageTaken);
+		Assert.True(Stats(attacker).exhausted);
+	}
+
+	[Fact]
+	public void FirstStrikeKillsBeforeTheDefenderStrikesBack()
+	{
+		Game game = StartHotseatGame();
+		Creature attacker = Put(game, 15, P.P1, 1, 3);	// Duelist: strength 2, strikes first
+		Creature defender = Put(game, 44, P.P2, 3, 3);	// Encantado: strength 1 (+2 from its own location)
+		Creature weak = Put(game, 11, P.P2, 2, 3);	// Scout: strength 1
+		Assert.Equal(3, Stats(defender).strength);
+
+		Assert.True(game.PlayController.MoveCreature(P.P1, attacker, weak.HostNode));
+		Assert.True(weak.IsDestroyed);
+		Assert.Equal(0, attacker.DamageTaken);
+
+		// Its aura left with it: Encantado loses the +2 when it leaves its node.
+		Node old = defender.HostNode;
+		defender.HostNode = game.Grid.GetNode(3, 2);
+		Assert.Equal(3, Stats(defender).strength);
+		Assert.Null(old.Card);
+		defender.Removed();
+		Assert.Equal(1, Stats(defender).strength);
+	}
+
+	[Fact]
+	public void EnteringTheEnemyStrongholdWinsByConquest()
+	{
+		Game game = StartHotseatGame();
+		P? winner = null;
+		Game.VictoryType? how = null;
+		game.GameOverEvent += (w, vt) => { winner = w; how = vt; };
+		Creature c = Put(game, 27, P.P1, 2, 1);
+
+		Assert.True(game.PlayController.MoveCreature(P.P1, c, game.PlayerWithID(P.P2).Stronghold));
+
+		Assert.True(game.IsGameOver());
+		Assert.Equal(P.P1, winner);
+		Assert.Equal(Game.VictoryType.Conquer, how);
+	}
+
+	[Fact]
+	public void DominationFromLocationsWinsAtSixty()
+	{
+		Game game = StartHotseatGame();
+		Game.VictoryType? how = null;
+		game.GameOverEvent += (w, vt) => how = vt;
+		Player p1 = game.PlayerWithID(P.P1);
+		p1.ApplyPlayerEffect(Customization.CreateResourceChange(0, 58), null, false);
+		Assert.False(game.IsGameOver());
+
+		game.PlayController.EndTurn(P.P1);
+		game.PlayController.EndTurn(P.P2);	// P1's stronghold gives it its 60th domination point
+
+		Assert.Equal(60, (p1.GetPlayerStats() as PlayerStats).domination);
+		Assert.Equal(Game.VictoryType.Domination, how);
+	}
+
+	[Fact]
+	public void TimeLimitedEffectAndAuraExpire()
+	{
+		Game game = StartHotseatGame();
+		game.PlayerWithID(P.P1).ApplyPlayerEffect(Customization.CreateResourceChange(10, 0), null, false);
+		Creature enemy = Put(game, 34, P.P2, 1, 1);
+		Card stroke = GiveCard(game, 74, P.P1);	// Underworld Stroke: no move, no ability in its next turn
+
+		Assert.True(game.PlayController.ActivateAbilityWithTargetCreature(P.P1, stroke, enemy));
+		game.PlayController.EndTurn(P.P1);
+		Assert.Equal(0, Stats(enemy).movementPoints);
+		Assert.False(game.PlayController.MoveCreature(P.P2, enemy, game.Grid.GetNode(1, 2)));
+		game.PlayController.EndTurn(P.P2);
+		Assert.Equal(1, Stats(enemy).movementPoints);
+
+		// Pushling's aura: adjacent enemies cannot move, until Pushling leaves the board.
+		Creature pushling = Put(game, 4, P.P1, 1, 2);
+		Assert.Equal(0, Stats(enemy).movementPoints);
+		pushling.Destroyed();
+		Assert.Equal(1, Stats(enemy).movementPoints);
+	}
+
+	[Fact]
+	public void TargetedSpellNeedsAValidTarget()
+	{
+		Game game = StartHotseatGame();
+		Player p1 = game.PlayerWithID(P.P1);
+		p1.ApplyPlayerEffect(Customization.CreateResourceChange(5, 0), null, false);
+		Creature own = Put(game, 46, P.P1, 1, 3);
+		Creature enemy = Put(game, 46, P.P2, 1, 1);
+		Card firebolt = GiveCard(game, 49, P.P1);	// 2 damage to an enemy unit
+		int resources = (p1.GetPlayerStats() as PlayerStats).resources.Value;
+
+		targetingRequested = null;
+		Assert.False(game.PlayController.ActivateAbility(P.P1, firebolt));
+		Assert.Same(firebolt, targetingRequested);
+		Assert.False(game.PlayController.ActivateAbilityWithTargetCreature(P.P1, firebolt, own));
+
+		Assert.True(game.PlayController.ActivateAbilityWithTargetCreature(P.P1, firebolt, enemy));
+		Assert.Equal(2, enemy.DamageTaken);
+		Assert.DoesNotContain(firebolt, p1.HandCards.cards);
+		Assert.Equal(resources - firebolt.ResourceCost, (p1.GetPlayerStats() as PlayerStats).resources);
+	}
+
+	[Fact]
+	public void EveryBuiltInDeckCardIsInTheCardsFile()
+	{
+		int hero;
+		foreach (int id in new[] { 1, 2, 3, 4, 99996, 99997, 99998, 99999 })
+		{
+			List<Deck.CardInfo> cards = CardManager.GetDeck(id, out hero);
+			Assert.IsType<Hero>(CardManager.GetReferenceCard(hero));
+			cards.ForEach(ci => Assert.True(CardManager.IsElite(CardManager.EliteVersionOf(ci.CardClass))));
+		}
+		foreach (int h in new[] { 13, 47, 62, 65, 141, 151 })
+			for (int stars = 1; stars <= 5; stars++)
+				SinglePlayerDecks.GetSingleplayerAIDeck(h, stars).ForEach(ci => Assert.NotNull(CardManager.GetReferenceCard(ci.CardClass)));
+		Assert.Equal(25 * 2, NodeGrid.GetLayout(1).Length);
+	}
+}

@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using GarbeRio.GameEngine;
+using UnityEngine;
+using P = GarbeRio.GameEngine.Player.PLAYER_ID;
+using Progress = GarbeRio.GameEngine.TutorialManager.TutorialProgress;
+
+// The tutorial (issue 11): the first tutorial played through GridTest.StartTutorialGame to its end, and its checks.
+[Collection("Game")]
+public class TutorialTests
+{
+	static TutorialTests()
+	{
+		// the boot loads the cards (StaticInitializer)
+		CardManager.Initialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "cards.xml")));
+	}
+
+	public TutorialTests()
+	{
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ExtraordinariesTutorialTests");
+		PlayerPrefs.DeleteKey("TutorialsDone");
+		PlayerPrefs.DeleteKey("TutorialSkipped");
+		Game.Release();
+		PlayController.Release();
+		TutorialManager.Release();
+		TutorialUIController.Release();
+	}
+
+	// The tutorial screen's tap starts RULES_1 (GridTest.StartTutorialGame); then what the match scene does with it:
+	// GridTest.Awake and InitTutorialGame deal the board, GridTest.DelayedTutorialUI shows the first step.
+	static TutorialUIController StartFirstTutorial()
+	{
+		TutorialManager.Instance.CurrentTutorial = Progress.RULES_1;
+		TutorialUIController screen = TutorialUIController.Instance;
+		screen.SetTutorialUI();
+		Tap(screen);
+		Assert.True(TutorialManager.GameStarted);
+		Assert.IsType<TutorialOpponent>(Game.Instance.OpposingPlayer);
+
+		TutorialUIController.Release();		// the tutorial screen is gone with its scene
+		Game game = Game.Instance;
+		game.PlayController = PlayController.Instance;
+		game.InitGrid(TutorialScenario.GetLayout(TutorialManager.Instance.chosenEnemy.scenarioType));
+		game.InitGame();
+		TutorialUIController tutorial = TutorialUIController.Instance;
+		tutorial.SetTutorialUI();
+		return tutorial;
+	}
+
+	// The bird's "continue", once the text has been up for a moment (DelayedAllowInput).
+	static void Tap(TutorialUIController tutorial)
+	{
+		Assert.True(TutorialUIController.WaitForUserInput);
+		tutorial.DelayedAllowInput();
+		tutorial.UserTapped();
+	}
+
+	static string Step(TutorialUIController tutorial)
+	{
+		return string.Join(" ", tutorial.CurrentStep);
+	}
+
+	static Card InHand(int cardClass)
+	{
+		return Game.Instance.LocalPlayer.HandCards.cards.Find(c => c.CardClass == cardClass);
+	}
+
+	// What MainGameUIController.PlayCreatureTo does with a creature of the hand or of the board.
+	static bool Play(TutorialUIController tutorial, Creature critter, Node node)
+	{
+		bool asked = critter.HostNode == null ? tutorial.CanDeployToNode(P.P1, critter, node) : tutorial.IsValidMovementTargetForCreature(node);
+		bool deployed;
+		bool played = asked && PlayController.Instance.PlayCard(P.P1, critter, node, out deployed);
+		tutorial.SetTutorialUI();
+		return played;
+	}
+
+	[Fact]
+	public void TheFirstTutorialIsPlayedToItsEnd()
+	{
+		TutorialUIController tutorial = StartFirstTutorial();
+		Game game = Game.Instance;
+		Assert.Equal(2, game.LocalPlayer.HandCards.cards.Count);
+		Tap(tutorial);
+		Tap(tutorial);
+		Assert.Equal("deploy 35 17", Step(tutorial));
+
+		Creature guard = InHand(35) as Creature;
+		Assert.True(Play(tutorial, guard, tutorial.NodeAt(17)));
+		Tap(tutorial);
+		Assert.True(Play(tutorial, guard, tutorial.NodeAt(12)));
+		Tap(tutorial);
+		Assert.True(tutorial.CanEndTurn());
+		PlayController.Instance.EndTurn(P.P1);
+		tutorial.SetTutorialUI();
+
+		// the opponent's turn, as MainGameUIController.TutorialPoller makes it: the tutorial holds turn 2, so the
+		// opponent ends it itself
+		TutorialOpponent.Instance.BeginTurn();
+		while (!TutorialOpponent.Instance.MakeMove()) { }
+		Assert.Equal(3, game.TurnNumber);
+		tutorial.SetTutorialUI();
+		Tap(tutorial);
+		Assert.True(Play(tutorial, guard, tutorial.NodeAt(7)));
+		Assert.True(game.IsGameOver());
+
+		// IfGameOverScreen hands the end to the tutorial; the tap on the victory text goes on to the next tutorial
+		tutorial.SetTutorialUI();
+		Assert.True(TutorialManager.playerWon);
+		Tap(tutorial);
+		Assert.True(TutorialManager.Instance.IsTutorialDone(Progress.RULES_1));
+		Assert.Equal(Progress.RULES_2, TutorialManager.Instance.CurrentTutorial);
+		Assert.False(TutorialManager.GameStarted);
+	}
+
+	[Fact]
+	public void AMoveThatTheStepDoesNotAskForIsRefused()
+	{
+		TutorialUIController tutorial = StartFirstTutorial();
+		Tap(tutorial);
+		Tap(tutorial);
+		// the step asks for the Stone Guard on the stronghold: the rules would take the Iron Beast there, the tutorial not
+		Creature beast = InHand(76) as Creature;
+		Node stronghold = tutorial.NodeAt(17);
+		Assert.True(Customization.CanDeployToNode(P.P1, beast, stronghold));
+		Assert.False(Play(tutorial, beast, stronghold));
+		Assert.Null(stronghold.Card);
+		Assert.False(tutorial.CanEndTurn());
+		Assert.Equal("deploy 35 17", Step(tutorial));
+	}
+}
