@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Extraordinaries.Host
 {
-	public static class Scenes
+	public static partial class Scenes
 	{
 		// Every scene holds a StateMachineUnityHook first (its Awake hands the scene to the state machine) and the menu buttons' controller.
 		static readonly string[] common = { "StateMachineUnityHook: StateMachineUnityHook", "GlobalUIController#GlobalUIController: GlobalUIController" };
@@ -19,7 +19,7 @@ namespace Extraordinaries.Host
 			{ STATES.LoginScreen, new[] {
 				"LoginMenu: LoginMenu, LoginHandler", "LoginMenu/TextFieldAccountName: UITextField", "LoginMenu/TextFieldPassword: UITextField",
 				"LoginMenu/ToggleRememberMe: UIStateToggleBtn", "LoginMenu/LoginRegisterButton: UIButton > LoginMenu.LoginPressed",
-				"LoginMenu/FacebookLoginButton: UIButton > LoginMenu.FacebookLoginPressed", "LoginMenu/PlayOfflineGameButton: UIButton > LoginMenu.OfflinePressed" } },
+				"LoginMenu/FacebookLoginButton: UIButton", "LoginMenu/PlayOfflineGameButton: UIButton" } },
 			{ STATES.MainMenu, new[] {
 				"MainMenuMenu: MainMenuManager, UIPanelManager", "MainMenuMenu/Main: UIPanel", "MainMenuMenu/Main/ExitGameButton: UIButton",
 				"MainMenuMenu/Main/RegisterButton: UIButton", "MainMenuMenu/Play: UIPanel, PlayMenu", "NewsManager: NewsManager", "NewsManager/News: NewsView" } },
@@ -40,11 +40,7 @@ namespace Extraordinaries.Host
 				"Menu Header/LabelSubTitle#LabelSubtitle: SpriteText", "MenuBackground#MenuBackground", "MenuBackgroundAnimation#MenuBackgroundAnimation", "IpadBorders#IpadBorders" } },
 			{ STATES.DeckSelection, new[] {
 				"DeckScrollList#DeckScrollList: DeckScrollList, UIScrollList", "Menu Header: MenuHeader", "Menu Header/LabelTitle: SpriteText", "Menu Header/LabelSubTitle: SpriteText" } },
-			{ STATES.MainGame, new[] {
-				"MainGameUIController#MainGameUIController: MainGameUIController", "GridTest: GridTest", "HandTouchManager: HandTouchManager",
-				"DiscardTouchManager: DiscardTouchManager", "MessageBar#MainGameNotifier: MessageBar", "BarMessage#MainGameBarNotifier: MessageBar",
-				"ZoomedCardView: ZoomedCardView", "GameOverScreen: IfGameOverScreen", "MenuHandler: MenuHandler", "MenuHandler/MatchIntroView: MatchIntroView",
-				"MenuHandler/TimeOutView: TimeOutView", "TutorialDelayHelper: TutorialDelayHelper" } },
+			{ STATES.MainGame, mainGame },
 			{ STATES.LoadingScreen, new string[0] },
 			{ STATES.FriendMatch, new[] { "FriendMatchMenu: FriendMatchMenu" } },
 			{ STATES.LinksMenu, new[] {
@@ -81,8 +77,10 @@ namespace Extraordinaries.Host
 				int dot = wire.Value.LastIndexOf('.');
 				Transform target = Find(wire.Value.Substring(0, dot));
 				AutoSpriteControlBase control = (AutoSpriteControlBase)wire.Key;
-				control.scriptWithMethodToInvoke = target.GetComponent<MonoBehaviour>();
 				control.methodToInvoke = wire.Value.Substring(dot + 1);
+				foreach (MonoBehaviour script in target.GetComponents<MonoBehaviour>())
+					if (script.GetType().GetMethod(control.methodToInvoke, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+						control.scriptWithMethodToInvoke = script;
 			}
 		}
 
