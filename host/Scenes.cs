@@ -10,8 +10,9 @@ namespace Extraordinaries.Host
 {
 	public static partial class Scenes
 	{
-		// Every scene holds a StateMachineUnityHook first (its Awake hands the scene to the state machine) and the menu buttons' controller.
-		static readonly string[] common = { "StateMachineUnityHook: StateMachineUnityHook", "GlobalUIController#GlobalUIController: GlobalUIController" };
+		// Every scene holds a StateMachineUnityHook first (its Awake hands the scene to the state machine), a camera and the menu buttons' controller.
+		static readonly string[] common = { "StateMachineUnityHook: StateMachineUnityHook", "Main Camera#MainCamera: Camera, iPadCameraAdjust",
+			"GlobalUIController#GlobalUIController: GlobalUIController" };
 
 		static readonly Dictionary<STATES, string[]> scenes = new Dictionary<STATES, string[]>
 		{
@@ -26,7 +27,10 @@ namespace Extraordinaries.Host
 			{ STATES.PlayMenu, new[] { "PlayMenu: PlayMenu" } },
 			{ STATES.OptionsScreen, new[] { "Options: LanguageButton_Options" } },
 			{ STATES.HelpMenu, new[] { "HelpMenu: HelpScrollList", "HelpMenu/LabelTitle: SpriteText", "TutorialCombatPage: TutorialCombatPage" } },
-			{ STATES.SinglePlayerLobby, new[] { "SinglePlayerManager: SinglePlayerManager", "Heroes" } },
+			{ STATES.SinglePlayerLobby, new[] { "SinglePlayerManager: SinglePlayerManager", "SinglePlayerManager/Heroes/SP-Hero-Card-2", "SinglePlayerManager/Heroes/SP-Hero-Card-13",
+				"SinglePlayerManager/Heroes/SP-Hero-Card-47", "SinglePlayerManager/Heroes/SP-Hero-Card-50", "SinglePlayerManager/Heroes/SP-Hero-Card-62", "SinglePlayerManager/Heroes/SP-Hero-Card-65",
+				"SinglePlayerManager/Heroes/SP-Hero-Card-79", "SinglePlayerManager/Heroes/SP-Hero-Card-141", "SinglePlayerManager/Heroes/SP-Hero-Card-142",
+				"SinglePlayerManager/Heroes/SP-Hero-Card-151", "SinglePlayerManager/Heroes/SP-Hero-Card-152" } },
 			{ STATES.Leaderboard, new[] { "Leaderboard: LeaderboardScrollList", "LabelSubTitle: SpriteText" } },
 			{ STATES.AccountManagement, new[] {
 				"AccountMenu: AccountMenu", "TextFieldEmail: UITextField", "TextFieldUserName: UITextField", "ButtonSaveUserName: UIButton > AccountMenu.SaveUserName",
@@ -82,6 +86,7 @@ namespace Extraordinaries.Host
 					if (script.GetType().GetMethod(control.methodToInvoke, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
 						control.scriptWithMethodToInvoke = script;
 			}
+			AfterBuild((STATES)index);
 		}
 
 		static void Add(string line, List<KeyValuePair<Component, string>> wires)
@@ -95,7 +100,7 @@ namespace Extraordinaries.Host
 			foreach (string script in wire[0].Split(','))
 				if (script.Trim().Length > 0)
 				{
-					Component c = t.gameObject.AddComponent(Type.GetType(script.Trim() + ", Extraordinaries", true));
+					Component c = t.gameObject.AddComponent(Type.GetType(script.Trim() + ", Extraordinaries") ?? Type.GetType("UnityEngine." + script.Trim() + ", UnityEngine", true));
 					if (c is AutoSpriteControlBase && wire.Length > 1)
 						wires.Add(new KeyValuePair<Component, string>(c, wire[1].Trim()));
 				}

@@ -394,9 +394,27 @@ namespace UnityEngine
 						else if (t == typeof(string)) f.SetValue(c, "");
 						else if (!typeof(Object).IsAssignableFrom(t)) { if (!t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(t)); }
 						else if (!t.IsAbstract && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && !f.IsDefined(typeof(HideInInspector), false))
-							f.SetValue(c, Placeholder(t, f.Name, g.asset));
+							f.SetValue(c, Named(g, t, f.Name) ?? Placeholder(t, f.Name, g.asset));
 					}
 			}
+		}
+
+		// The Inspector's reference: an object of the same prefab, or of the scene being built, named like the field.
+		static Object Named(GameObject g, Type t, string name)
+		{
+			Transform root = g.transform;
+			while (root.parent != null) root = root.parent;
+			List<GameObject> candidates = new List<GameObject>();
+			Subtree(root, candidates);
+			if (!g.asset && built != null) candidates.AddRange(built);
+			foreach (GameObject o in candidates)
+			{
+				if (o.placeholder || !string.Equals(o.name, name, StringComparison.OrdinalIgnoreCase)) continue;
+				if (t == typeof(GameObject)) return o;
+				Component found = t == typeof(Transform) ? o.transform : o.GetComponent(t);
+				if (found != null) return found;
+			}
+			return null;
 		}
 
 		internal static Object Placeholder(Type t, string name, bool asset)

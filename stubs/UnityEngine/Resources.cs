@@ -54,12 +54,25 @@ namespace UnityEngine
 				foreach (string ext in textExtensions)
 					if (Exists(ref file, ext))
 						return new TextAsset { name = name, data = File.ReadAllBytes(file + ext) };
+			if ((type == typeof(Object) || typeof(ScriptableObject).IsAssignableFrom(type)) && Exists(ref file, ".asset"))
+				return LoadAsset(file + ".asset", name);
 			if (type == typeof(TextAsset) || type.IsAbstract || typeof(ScriptableObject).IsAssignableFrom(type)) return null;
 			// Missing art: a blank object of the kind asked for (a game object where no kind is named).
 			return Host.Placeholder(type == typeof(Object) ? typeof(GameObject) : type, name, true);
 		}
 
 		// Unity's asset paths ignore case: where the exact file is missing, look for one whose path differs in case only.
+		// A ScriptableObject asset in its plainest form: a file that names its type; its lists start empty, as Unity loads them.
+		static ScriptableObject LoadAsset(string file, string name)
+		{
+			ScriptableObject asset = ScriptableObject.CreateInstance(Host.FindType(File.ReadAllText(file).Trim()));
+			asset.name = name;
+			foreach (System.Reflection.FieldInfo f in asset.GetType().GetFields())
+				if (f.GetValue(asset) == null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+					f.SetValue(asset, Activator.CreateInstance(f.FieldType));
+			return asset;
+		}
+
 		static bool Exists(ref string file, string ext)
 		{
 			if (File.Exists(file + ext)) return true;
