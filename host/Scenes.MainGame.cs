@@ -10,7 +10,7 @@ namespace Extraordinaries.Host
 	{
 		// A property, so that it is there whatever the order in which the partial class's fields start.
 		static string[] mainGame { get { return new[] {
-				"Prefab Main Camera#MainCamera: Camera, iPadCameraAdjust", "IpadBorders",
+				"Prefab Main Camera#MainCamera: Camera, iPadCameraAdjust", "Prefab Main Camera", "IpadBorders",
 				"MainGameUIController#MainGameUIController: MainGameUIController", "GridTest: GridTest", "Board", "TutorialDelayHelper: TutorialDelayHelper",
 				"HandTouchManager: BoxCollider, HandTouchManager", "OpponentsCards: BoxCollider, OpponentsCards",
 				"DiscardTouchManager: BoxCollider, DiscardTouchManager", "DiscardTouchManager/Discard Background: PackedSprite", "DiscardTouchManager/labelDiscard: SpriteText",

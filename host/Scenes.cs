@@ -1,6 +1,7 @@
 // The scenes of the game as the player builds them: no scene files exist, so each scene is a list of the objects that
-// its scripts look up by name, tag or type, one line each: "<path>[#<tag>]: <Script>, <Script>[ > <object path>.<method>]".
-// The part after ">" wires an EZ GUI control as the Inspector did: its methodToInvoke on a script of that object.
+// its scripts look up by name, tag or type, one line each: "<path>[#<tag>]: <Script>, <Script>(<field>=<object path>)[ > <object path>.<method>]".
+// As the Inspector did: "(field=path)" sets a script's reference (one named like the field is found by the stand-in itself),
+// and the part after ">" wires an EZ GUI control's methodToInvoke to the script of that object that has the method.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -21,47 +22,15 @@ namespace Extraordinaries.Host
 				"LoginMenu: LoginMenu, LoginHandler", "LoginMenu/TextFieldAccountName: UITextField", "LoginMenu/TextFieldPassword: UITextField",
 				"LoginMenu/ToggleRememberMe: UIStateToggleBtn", "LoginMenu/LoginRegisterButton: UIButton > LoginMenu.LoginPressed",
 				"LoginMenu/FacebookLoginButton: UIButton", "LoginMenu/PlayOfflineGameButton: UIButton" } },
-			{ STATES.MainMenu, new[] {
-				"MainMenuMenu: MainMenuManager, UIPanelManager", "MainMenuMenu/Main: UIPanel", "MainMenuMenu/Main/ExitGameButton: UIButton",
-				"MainMenuMenu/Main/RegisterButton: UIButton", "MainMenuMenu/Play: UIPanel, PlayMenu", "NewsManager: NewsManager", "NewsManager/News: NewsView" } },
-			{ STATES.PlayMenu, new[] { "PlayMenu: PlayMenu" } },
-			{ STATES.OptionsScreen, new[] { "Options: LanguageButton_Options" } },
-			{ STATES.HelpMenu, new[] { "HelpMenu: HelpScrollList", "HelpMenu/LabelTitle: SpriteText", "TutorialCombatPage: TutorialCombatPage" } },
-			{ STATES.SinglePlayerLobby, new[] { "SinglePlayerManager: SinglePlayerManager", "SinglePlayerManager/Heroes/SP-Hero-Card-2", "SinglePlayerManager/Heroes/SP-Hero-Card-13",
-				"SinglePlayerManager/Heroes/SP-Hero-Card-47", "SinglePlayerManager/Heroes/SP-Hero-Card-50", "SinglePlayerManager/Heroes/SP-Hero-Card-62", "SinglePlayerManager/Heroes/SP-Hero-Card-65",
-				"SinglePlayerManager/Heroes/SP-Hero-Card-79", "SinglePlayerManager/Heroes/SP-Hero-Card-141", "SinglePlayerManager/Heroes/SP-Hero-Card-142",
-				"SinglePlayerManager/Heroes/SP-Hero-Card-151", "SinglePlayerManager/Heroes/SP-Hero-Card-152" } },
-			{ STATES.Leaderboard, new[] { "Leaderboard: LeaderboardScrollList", "LabelSubTitle: SpriteText" } },
-			{ STATES.AccountManagement, new[] {
-				"AccountMenu: AccountMenu", "TextFieldEmail: UITextField", "TextFieldUserName: UITextField", "ButtonSaveUserName: UIButton > AccountMenu.SaveUserName",
-				"OptionsFacebookButton: UIButton" } },
-			{ STATES.ShopScreen, new[] { "Shop: Shop", "ShopScrollList: ShopScrollList", "ShopBackButton: UIButton" } },
-			{ STATES.DeckManagement, new[] {
-				"DeckEditor: DeckEditor", "DeckEditor/MenuExit", "DeckEditor/MenuTrash", "DeckEditor/DarkBackgroundButton: UIButton", "DeckEditor/PopupBg",
-				"DeckEditor/DeckEditorBackButton: UIButton", "DeckEditor/DeckEditorTrashButton: UIButton", "DeckEdit: EditorDeckEdit", "CardPoolEdit: EditorCardPoolEdit",
-				"ZoomedCardView: ZoomedCardView", "NewDeckCreator#NewDeckCreator: NewDeckCreator", "PositionHelper1", "PositionHelper2", "PositionHelper3",
-				"DeckScrollList#DeckScrollList: DeckScrollList, UIScrollList", "Menu Header#MenuHeader: MenuHeader", "Menu Header/LabelTitle#LabelTitle: SpriteText",
-				"Menu Header/LabelSubTitle#LabelSubtitle: SpriteText", "MenuBackground#MenuBackground", "MenuBackgroundAnimation#MenuBackgroundAnimation", "IpadBorders#IpadBorders" } },
-			{ STATES.DeckSelection, new[] {
-				"DeckScrollList#DeckScrollList: DeckScrollList, UIScrollList", "Menu Header: MenuHeader", "Menu Header/LabelTitle: SpriteText", "Menu Header/LabelSubTitle: SpriteText" } },
 			{ STATES.MainGame, mainGame },
 			{ STATES.LoadingScreen, new string[0] },
-			{ STATES.FriendMatch, new[] { "FriendMatchMenu: FriendMatchMenu" } },
-			{ STATES.LinksMenu, new[] {
-				"LinksMenu: LinksMenuManager", "LinksMenu/Main/WebsiteButton: UIButton", "LinksMenu/Main/ForumButton: UIButton", "LinksMenu/Main/FacebookButton: UIButton",
-				"LinksMenu/Main/GooglePlusButton: UIButton", "LinksMenu/Main/TwitterButton: UIButton", "LinksMenu/Main/GameCircleButton: UIButton" } },
-			{ STATES.LanguageMenu, new[] { "LanguageMenu: LanguageMenuHandler" } },
-			{ STATES.Tutorial, new[] { "TutorialUIController: TutorialUIController" } },
-			{ STATES.RegisterScreen, new[] {
-				"RegisterMenu: RegisterMenu", "RegisterMenu/TextFieldAccountName: UITextField", "RegisterMenu/TextFieldEmail: UITextField",
-				"RegisterMenu/TextFieldPassword: UITextField", "RegisterMenu/TextFieldPasswordVerify: UITextField", "RegisterMenu/RegisterButton: UIButton",
-				"RegisterMenu/FacebookLoginButton: UIButton", "RegisterMenu/CancelButton: UIButton", "RegisterMenu/LabelPassword: SpriteText",
-				"RegisterMenu/LabelPasswordVerify: SpriteText" } },
 		};
 
 		// Registers the scenes in STATES order and loads scene 0, as the player does at launch.
 		public static void Start()
 		{
+			foreach (KeyValuePair<STATES, string[]> menu in menus)
+				scenes[menu.Key] = menu.Value;
 			string[] names = new string[scenes.Count];
 			foreach (STATES s in scenes.Keys)
 				names[(int)s] = s.ToString();
@@ -71,11 +40,19 @@ namespace Extraordinaries.Host
 
 		static void Build(int index)
 		{
-			List<KeyValuePair<Component, string>> wires = new List<KeyValuePair<Component, string>>();
+			wires.Clear();
+			fields.Clear();
 			foreach (string line in common)
-				Add(line, wires);
+				Add(line);
 			foreach (string line in scenes[(STATES)index])
-				Add(line, wires);
+				Add(line);
+			foreach (KeyValuePair<Component, string> field in fields)
+			{
+				string[] set = field.Value.Split('=');
+				FieldInfo f = field.Key.GetType().GetField(set[0].Trim(), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				Transform target = Find(set[1].Trim());
+				f.SetValue(field.Key, f.FieldType == typeof(GameObject) ? (object)target.gameObject : target.GetComponent(f.FieldType));
+			}
 			foreach (KeyValuePair<Component, string> wire in wires)
 			{
 				int dot = wire.Value.LastIndexOf('.');
@@ -89,7 +66,10 @@ namespace Extraordinaries.Host
 			AfterBuild((STATES)index);
 		}
 
-		static void Add(string line, List<KeyValuePair<Component, string>> wires)
+		static readonly List<KeyValuePair<Component, string>> wires = new List<KeyValuePair<Component, string>>();
+		static readonly List<KeyValuePair<Component, string>> fields = new List<KeyValuePair<Component, string>>();
+
+		static void Add(string line)
 		{
 			string[] parts = line.Split(':');
 			string[] wire = (parts.Length > 1 ? parts[1] : "").Split('>');
@@ -97,12 +77,17 @@ namespace Extraordinaries.Host
 			Transform t = Make(name[0]);
 			if (name.Length > 1)
 				t.gameObject.tag = name[1];
-			foreach (string script in wire[0].Split(','))
-				if (script.Trim().Length > 0)
+			foreach (string entry in wire[0].Split(','))
+				if (entry.Trim().Length > 0)
 				{
-					Component c = t.gameObject.AddComponent(Type.GetType(script.Trim() + ", Extraordinaries") ?? Type.GetType("UnityEngine." + script.Trim() + ", UnityEngine", true));
+					string[] script = entry.Split('(', ')');
+					string type = script[0].Trim();
+					Component c = t.gameObject.AddComponent(Type.GetType(type + ", Extraordinaries") ?? Type.GetType("UnityEngine." + type + ", UnityEngine", true));
 					if (c is AutoSpriteControlBase && wire.Length > 1)
 						wires.Add(new KeyValuePair<Component, string>(c, wire[1].Trim()));
+					if (script.Length > 1)
+						foreach (string field in script[1].Split(';'))
+							fields.Add(new KeyValuePair<Component, string>(c, field));
 				}
 		}
 
