@@ -10,52 +10,47 @@ namespace Extraordinaries.Host
 	{
 		// A property, so that it is there whatever the order in which the partial class's fields start.
 		static string[] mainGame { get { return new[] {
-				"Prefab Main Camera#MainCamera: Camera, iPadCameraAdjust", "Prefab Main Camera", "IpadBorders",
-				"MainGameUIController#MainGameUIController: MainGameUIController", "GridTest: GridTest", "Board", "TutorialDelayHelper: TutorialDelayHelper",
+				"Prefab Main Camera", "IpadBorders", "Board", "TutorialClickDisabler", "TutorialDelayHelper: TutorialDelayHelper",
+				"GameOverScreen: IfGameOverScreen", "MainGameUIController#MainGameUIController: MainGameUIController(grid=GridTest;creatureInspector=CreatureInspector;" +
+					"endturnButton=EndTurnButton;playerBar=PlayerBar;opponentBar=OpponentBar;tutorialClickDisabler=TutorialClickDisabler;gameOverScreen=GameOverScreen;" +
+					"timeOutview=MenuHandler/TimeOutView;graveyardButton=PlayerBar/GraveyardButton;opponentGraveyardButton=OpponentBar/GraveyardButton)",
+				"GridTest: GridTest(uiController=MainGameUIController;matchIntroView=MenuHandler/MatchIntroView;gameOverScreen=GameOverScreen;nodeParent=Board;hand=HandTouchManager)",
 				"HandTouchManager: BoxCollider, HandTouchManager", "OpponentsCards: BoxCollider, OpponentsCards",
-				"DiscardTouchManager: BoxCollider, DiscardTouchManager", "DiscardTouchManager/Discard Background: PackedSprite", "DiscardTouchManager/labelDiscard: SpriteText",
-				"DiscardTouchManager/ScrollLeft: UIButton", "DiscardTouchManager/ScrollRight: UIButton", "DiscardTouchManager/mover",
+				"DiscardTouchManager/Discard Background: PackedSprite", "DiscardTouchManager/labelDiscard: SpriteText", "DiscardTouchManager/ScrollLeft: UIButton",
+				"DiscardTouchManager/ScrollRight: UIButton", "DiscardTouchManager/mover",
+				"DiscardTouchManager: BoxCollider, DiscardTouchManager(buttonScrollLeft=DiscardTouchManager/ScrollLeft;buttonScrollRight=DiscardTouchManager/ScrollRight)",
 				"MessageBar#MainGameNotifier: PackedSprite, MessageBar", "MessageBar/text: SpriteText", "MessageBar/text2: SpriteText",
 				"BarMessage#MainGameBarNotifier: PackedSprite, MessageBar", "BarMessage/text: SpriteText", "BarMessage/text2: SpriteText",
-				"CreatureInspector: CreatureInspector", "CreatureInspector/Card Picture", "CreatureInspector/AbilityText: SpriteText",
-				"ZoomedCardView: ZoomedCardView", "ZoomedCardView/Card Picture: SimpleSprite", "ZoomedCardView/Background darkener: SimpleSprite",
-				"GameOverScreen: IfGameOverScreen",
-				"PlayerBar", "PlayerBar/HeroButton: UIButton, IfHeroButton > MainGameUIController.LocalHeroClick", "PlayerBar/HeroButton/Hero targeting: PackedSprite, MeshRenderer, IfTargeting",
+				"CreatureInspector/Card Picture", "CreatureInspector/AbilityText: SpriteText",
+				"CreatureInspector: CreatureInspector(cardPicture=CreatureInspector/Card Picture;abilityText=CreatureInspector/AbilityText)",
+				"ZoomedCardView: ZoomedCardView", "ZoomedCardView/Card Picture: SimpleSprite", "ZoomedCardView/Background darkener: SimpleSprite, UIButton > ZoomedCardView.Dismiss",
+				"PlayerBar/HeroButton: UIButton, IfHeroButton > MainGameUIController.LocalHeroClick", "PlayerBar/HeroButton/Hero targeting: PackedSprite, MeshRenderer, IfTargeting",
 				"PlayerBar/HeroButton/Hero name: SpriteText", "PlayerBar/AbilityButton: UIButton, IfAbilityButton > MainGameUIController.LocalAbilityClick",
 				"PlayerBar/AbilityButton/Ability targeting: PackedSprite, MeshRenderer, IfTargeting", "PlayerBar/AbilityButton/Ability-Button Text: SpriteText",
 				"PlayerBar/Faction: PackedSprite, BarFactionSymbol", "PlayerBar/GraveyardButton: UIButton",
-				"PlayerBar/Resources: SpriteText, NumberDisplay, IfStatCounter", "PlayerBar/Resources/CountChangeFlash: PackedSprite",
-				"PlayerBar/Domination: SpriteText, NumberDisplay, IfStatCounter", "PlayerBar/Domination/CountChangeFlash: PackedSprite",
-				"OpponentBar", "OpponentBar/HeroButton: UIButton, IfHeroButton > MainGameUIController.OpponentHeroClick", "OpponentBar/HeroButton/Hero targeting: PackedSprite, MeshRenderer, IfTargeting",
-				"OpponentBar/HeroButton/Hero name: SpriteText", "OpponentBar/Faction: PackedSprite, BarFactionSymbol", "OpponentBar/GraveyardButton: UIButton",
-				"OpponentBar/Resources: SpriteText, NumberDisplay, IfStatCounter", "OpponentBar/Resources/CountChangeFlash: PackedSprite",
-				"OpponentBar/Domination: SpriteText, NumberDisplay, IfStatCounter", "OpponentBar/Domination/CountChangeFlash: PackedSprite",
-				"EndTurnButton: UIButton > MainGameUIController.EndTurn", "Menu button: UIButton > MainGameUIController.ToggleMenu", "TutorialClickDisabler",
-				"MenuHandler: MenuHandler", "MenuHandler/MatchIntroView: UIButton, MatchIntroView", "MenuHandler/MatchIntroView/LocalHero", "MenuHandler/MatchIntroView/OpponentHero",
+				"PlayerBar/Resources: SpriteText, NumberDisplay, IfStatCounter(playerType=LOCAL)", "PlayerBar/Resources/CountChangeFlash: PackedSprite",
+				"PlayerBar/Domination: SpriteText, NumberDisplay, IfStatCounter(playerType=LOCAL;statType=DOMINATION)", "PlayerBar/Domination/CountChangeFlash: PackedSprite",
+				"OpponentBar/HeroButton: UIButton, IfHeroButton(localOrOpponent=OPPONENT) > MainGameUIController.OpponentHeroClick",
+				"OpponentBar/HeroButton/Hero targeting: PackedSprite, MeshRenderer, IfTargeting", "OpponentBar/HeroButton/Hero name: SpriteText",
+				"OpponentBar/Faction: PackedSprite, BarFactionSymbol(localOrRemotePlayer=REMOTE)", "OpponentBar/GraveyardButton: UIButton",
+				"OpponentBar/Resources: SpriteText, NumberDisplay, IfStatCounter(playerType=REMOTE)", "OpponentBar/Resources/CountChangeFlash: PackedSprite",
+				"OpponentBar/Domination: SpriteText, NumberDisplay, IfStatCounter(playerType=REMOTE;statType=DOMINATION)", "OpponentBar/Domination/CountChangeFlash: PackedSprite",
+				"Background: UIButton, MainGameBackgroundClick > Background.click", "EndTurnButton: UIButton > MainGameUIController.EndTurn",
+				"Menu button: UIButton > MainGameUIController.ToggleMenu",
+				"MenuHandler/MatchIntroView: UIButton, MatchIntroView", "MenuHandler/MatchIntroView/LocalHero", "MenuHandler/MatchIntroView/OpponentHero",
 				"MenuHandler/TimeOutView: TimeOutView", "MenuHandler/TimeOutView/TimeLeft: SpriteText", "MenuHandler/Menu Header",
 				"MenuHandler/Menu Header/LabelTitle: SpriteText", "MenuHandler/Menu Header/LabelSubTitle: SpriteText",
 				"MenuHandler/menuBackButton: UIButton > MainGameUIController.DismissMenu", "MenuHandler/menuForfeitButton: UIButton > MenuHandler.Forfeit",
-				"MenuHandler/FadeElement", "MenuHandler/BigBackground: MenuBackgroundAnimation", "MenuHandler/SmallBackground: MenuBackgroundAnimation"
+				"MenuHandler/FadeElement", "MenuHandler/BigBackground: MenuBackgroundAnimation", "MenuHandler/SmallBackground: MenuBackgroundAnimation",
+				"MenuHandler: MenuHandler(bigBackgroundAnimationGO=MenuHandler/BigBackground;smallBackgroundAnimationGO=MenuHandler/SmallBackground)"
 		}; } }
 
-		// The Inspector's references: "<object path>.<field> = <object path>|@<Resources path>|<enum value>".
-		static readonly string[] mainGameFields = {
-			"MainGameUIController.grid = GridTest", "MainGameUIController.creatureInspector = CreatureInspector", "MainGameUIController.endturnButton = EndTurnButton",
-			"MainGameUIController.playerBar = PlayerBar", "MainGameUIController.opponentBar = OpponentBar", "MainGameUIController.tutorialClickDisabler = TutorialClickDisabler",
-			"MainGameUIController.gameOverScreen = GameOverScreen", "MainGameUIController.timeOutview = MenuHandler/TimeOutView",
-			"MainGameUIController.graveyardButton = PlayerBar/GraveyardButton", "MainGameUIController.opponentGraveyardButton = OpponentBar/GraveyardButton",
-			"GridTest.uiController = MainGameUIController", "GridTest.matchIntroView = MenuHandler/MatchIntroView", "GridTest.gameOverScreen = GameOverScreen",
-			"GridTest.nodePrefab = @MainGame/Node", "GridTest.nodeParent = Board", "GridTest.hand = HandTouchManager",
-			"DiscardTouchManager.mover = DiscardTouchManager/mover", "DiscardTouchManager.buttonScrollLeft = DiscardTouchManager/ScrollLeft",
-			"DiscardTouchManager.buttonScrollRight = DiscardTouchManager/ScrollRight", "DiscardTouchManager.labelDiscard = DiscardTouchManager/labelDiscard",
-			"CreatureInspector.cardPicture = CreatureInspector/Card Picture", "CreatureInspector.abilityText = CreatureInspector/AbilityText",
-			"MenuHandler.bigBackgroundAnimationGO = MenuHandler/BigBackground", "MenuHandler.smallBackgroundAnimationGO = MenuHandler/SmallBackground",
-			"MenuHandler.resultScreenPrefab = @MainGame/ResultScreen", "MenuHandler/MatchIntroView.matchIntroPlayerInfoPrefab = @MainGame/MatchIntroPlayerInfo",
-			"PlayerBar/Faction.turnIndicatorPrefab = @MainGame/TurnIndicator", "PlayerBar/Faction.secondaryFactionPrefab = @MainGame/SecondaryFaction",
-			"OpponentBar/Faction.turnIndicatorPrefab = @MainGame/TurnIndicator", "OpponentBar/Faction.secondaryFactionPrefab = @MainGame/SecondaryFaction",
-			"OpponentBar/HeroButton.localOrOpponent = OPPONENT", "OpponentBar/Faction.localOrRemotePlayer = REMOTE",
-			"PlayerBar/Resources.playerType = LOCAL", "PlayerBar/Domination.playerType = LOCAL", "PlayerBar/Domination.statType = DOMINATION",
-			"OpponentBar/Resources.playerType = REMOTE", "OpponentBar/Domination.playerType = REMOTE", "OpponentBar/Domination.statType = DOMINATION"
+		// The Inspector's links to prefabs (Resources): "<object path>.<field> = <Resources path>".
+		static readonly string[] mainGamePrefabs = {
+			"GridTest.nodePrefab = MainGame/Node", "MenuHandler.resultScreenPrefab = MainGame/ResultScreen",
+			"MenuHandler/MatchIntroView.matchIntroPlayerInfoPrefab = MainGame/MatchIntroPlayerInfo",
+			"PlayerBar/Faction.turnIndicatorPrefab = MainGame/TurnIndicator", "PlayerBar/Faction.secondaryFactionPrefab = MainGame/SecondaryFaction",
+			"OpponentBar/Faction.turnIndicatorPrefab = MainGame/TurnIndicator", "OpponentBar/Faction.secondaryFactionPrefab = MainGame/SecondaryFaction"
 		};
 
 		// Called by Build after each scene's lines.
@@ -63,7 +58,7 @@ namespace Extraordinaries.Host
 		{
 			if (scene != STATES.MainGame)
 				return;
-			foreach (string line in mainGameFields)
+			foreach (string line in mainGamePrefabs)
 			{
 				string[] parts = line.Split('=');
 				string target = parts[0].Trim();
@@ -77,15 +72,18 @@ namespace Extraordinaries.Host
 				Wire(node.GetComponent<UIButton>(), node.GetComponent<IfNode>(), "Click");
 				node.AddComponent<NodeName>();
 				GameObject result = Prefab("MainGame/ResultScreen");
-				SetField(result, "resultScreenLocalHeroInfoPrefab", "@MainGame/ResultScreenLocalHeroInfo");
-				SetField(result, "resultScreenOpponentHeroInfoPrefab", "@MainGame/ResultScreenOpponentHeroInfo");
+				SetField(result, "resultScreenLocalHeroInfoPrefab", "MainGame/ResultScreenLocalHeroInfo");
+				SetField(result, "resultScreenOpponentHeroInfoPrefab", "MainGame/ResultScreenOpponentHeroInfo");
 				Wire(result.transform.FindChild("ResultMenu/BackToMenuButton").GetComponent<UIButton>(), result.GetComponent<ResultScreen>(), "Dismiss");
 				foreach (string indicator in new[] { "CardStatIndicatorHand", "CardStatIndicatorTable", "cardStatIndicatorSmallMenu" })
-					SetField(Prefab("CardStuff/" + indicator), "loyaltyPrefab", "@CardStuff/LoyaltyIndicator");
-				// the hero info texts' font material (FontLoader reads its name)
+					SetField(Prefab("CardStuff/" + indicator), "loyaltyPrefab", "CardStuff/LoyaltyIndicator");
+				// the hero info texts: their font material (FontLoader reads its name), set by the code rather than from a translation key
 				foreach (string info in new[] { "ResultScreenLocalHeroInfo", "ResultScreenOpponentHeroInfo" })
-					foreach (Renderer text in Prefab("MainGame/" + info).GetComponentsInChildren<Renderer>())
-						text.sharedMaterial = text.material;
+					foreach (FontLoader text in Prefab("MainGame/" + info).GetComponentsInChildren<FontLoader>())
+					{
+						text.renderer.sharedMaterial = text.renderer.material;
+						text.AutoLoadTranslations = false;
+					}
 			}
 		}
 
@@ -101,26 +99,17 @@ namespace Extraordinaries.Host
 			button.methodToInvoke = method;
 		}
 
-		// Sets the field on the script of g that has it: an enum value, a Resources prefab (@path) or a scene object (or its component of the field's type).
-		static void SetField(GameObject g, string field, string value)
+		// Sets the field on the script of g that has it to the prefab at the Resources path.
+		static void SetField(GameObject g, string field, string path)
 		{
 			foreach (MonoBehaviour script in g.GetComponents<MonoBehaviour>())
 			{
 				FieldInfo f = script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (f == null)
-					continue;
-				object v;
-				if (f.FieldType.IsEnum)
-					v = Enum.Parse(f.FieldType, value);
-				else if (value.StartsWith("@"))
-					v = Prefab(value.Substring(1));
-				else
+				if (f != null)
 				{
-					GameObject o = Find(value).gameObject;
-					v = f.FieldType == typeof(GameObject) ? (object)o : o.GetComponent(f.FieldType);
+					f.SetValue(script, Prefab(path));
+					return;
 				}
-				f.SetValue(script, v);
-				return;
 			}
 			throw new ArgumentException("no field " + field + " on " + g.name);
 		}

@@ -1,6 +1,7 @@
 // The scenes of the game as the player builds them: no scene files exist, so each scene is a list of the objects that
 // its scripts look up by name, tag or type, one line each: "<path>[#<tag>]: <Script>, <Script>(<field>=<object path>)[ > <object path>.<method>]".
-// As the Inspector did: "(field=path)" sets a script's reference (one named like the field is found by the stand-in itself),
+// As the Inspector did: "(field=path)" sets a script's reference (one named like the field is found by the stand-in itself;
+// an array field gets the children of the object at the path; a number or enum field the value written),
 // and the part after ">" wires an EZ GUI control's methodToInvoke to the script of that object that has the method.
 using System;
 using System.Collections.Generic;
@@ -50,8 +51,19 @@ namespace Extraordinaries.Host
 			{
 				string[] set = field.Value.Split('=');
 				FieldInfo f = field.Key.GetType().GetField(set[0].Trim(), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				Transform target = Find(set[1].Trim());
-				f.SetValue(field.Key, f.FieldType == typeof(GameObject) ? (object)target.gameObject : target.GetComponent(f.FieldType));
+				string value = set[1].Trim();
+				if (f.FieldType.IsValueType)	// a number, flag or enum value
+					f.SetValue(field.Key, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+				else if (f.FieldType.IsArray)	// an array: the children of the object at the path, in order
+				{
+					Transform parent = Find(value);
+					Array items = Array.CreateInstance(f.FieldType.GetElementType(), parent.childCount);
+					for (int i = 0; i < items.Length; i++)
+						items.SetValue(Reference(parent.GetChild(i), f.FieldType.GetElementType()), i);
+					f.SetValue(field.Key, items);
+				}
+				else
+					f.SetValue(field.Key, Reference(Find(value), f.FieldType));
 			}
 			foreach (KeyValuePair<Component, string> wire in wires)
 			{
@@ -64,6 +76,11 @@ namespace Extraordinaries.Host
 						control.scriptWithMethodToInvoke = script;
 			}
 			AfterBuild((STATES)index);
+		}
+
+		static object Reference(Transform target, Type type)
+		{
+			return type == typeof(GameObject) ? (object)target.gameObject : target.GetComponent(type);
 		}
 
 		static readonly List<KeyValuePair<Component, string>> wires = new List<KeyValuePair<Component, string>>();
@@ -82,7 +99,8 @@ namespace Extraordinaries.Host
 				{
 					string[] script = entry.Split('(', ')');
 					string type = script[0].Trim();
-					Component c = t.gameObject.AddComponent(Type.GetType(type + ", Extraordinaries") ?? Type.GetType("UnityEngine." + type + ", UnityEngine", true));
+					Component c = t.gameObject.AddComponent(Type.GetType(type + ", Extraordinaries") ?? Type.GetType("Extraordinaries.Host." + type)
+						?? Type.GetType("UnityEngine." + type + ", UnityEngine", true));
 					if (c is AutoSpriteControlBase && wire.Length > 1)
 						wires.Add(new KeyValuePair<Component, string>(c, wire[1].Trim()));
 					if (script.Length > 1)

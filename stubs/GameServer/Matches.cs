@@ -10,7 +10,7 @@ namespace GameServer
 {
 	public class Match
 	{
-		public Session[] seats = new Session[2]; // seat 0 plays P1 and has the odd turns
+		public Session[] seats = new Session[2]; // seat 0 plays P1 and has the odd turns, seat 1 plays P2
 		public bool friend, over;
 		public int seed, turn = 1;
 		public string layout;
@@ -81,7 +81,7 @@ namespace GameServer
 					Match match = Playing(s);
 					Session opponent = match.seats[1 - s.seat];
 					return new InitPlayerReply { playerData = new[] { PlayerData(s.account, s.deck, opponent.account.rating), PlayerData(opponent.account, opponent.deck, s.account.rating) },
-						playerId = (Player.PLAYER_ID)s.seat, gridType = 0, randomSeed = match.seed, boardLayout = match.layout };
+						playerId = (Player.PLAYER_ID)(s.seat + 1), gridType = 0, randomSeed = match.seed, boardLayout = match.layout };
 				case CurrentHandMessage x: return new CurrentHandReply { cards = Playing(s).hand[s.seat].ToArray() };
 				case DiscardedCardsMessage x: return new DiscardedCardsReply { p1cards = Playing(s).graveyard[0].ToArray(), p2cards = Playing(s).graveyard[1].ToArray() };
 				case GameToOpponentMessage x: Move(s, x); return new ReplyMessage();
@@ -121,7 +121,7 @@ namespace GameServer
 				Session s = m.seats[seat];
 				s.match = m;
 				s.seat = seat;
-				int id = 2 + seat * 1000; // 0 and 1 are the heroes
+				int id = 100 + seat * 1000; // the heroes' ids are their PLAYER_ID
 				foreach (CardCountData c in s.deck.cards)
 				{
 					for (int i = 0; i < c.count; i++) m.deck[seat].Add(new CardData(id++, c.cardClass));

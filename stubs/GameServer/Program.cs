@@ -38,12 +38,9 @@ namespace GameServer
 		public static WebApplication Start(int port)
 		{
 			string resources = Path.Combine(AppContext.BaseDirectory, "Resources");
-			if (!Directory.Exists(resources))
-			{
-				resources = Path.Combine(AppContext.BaseDirectory, "001_Assets", "Resources");
-			}
 			Settings = Config.Parse(File.ReadAllText(Path.Combine(resources, "config.xml")));
 			Server server = new Server(File.ReadAllText(Path.Combine(resources, "cards.xml")));
+			MessageSerializer.serialize(new ReplyMessage()); // makes the serializer now rather than on the first request
 			string auth = "Basic " + Cryptography.EncodeBase64(Cryptography.Decrypt(Settings.ServerUsername) + ":" + Cryptography.Decrypt(Settings.ServerPassword));
 
 			WebApplicationBuilder builder = WebApplication.CreateBuilder();

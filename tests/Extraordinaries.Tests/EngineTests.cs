@@ -5,8 +5,8 @@ using System.Threading;
 using GarbeRio.GameEngine;
 using P = GarbeRio.GameEngine.Player.PLAYER_ID;
 
-// The engine keeps one Game at a time (Game.Instance): these tests do not run in parallel with other game tests.
-[Collection("Game")]
+// One Game at a time (Game.Instance) and one card table: in the collection of the other game tests, not in parallel.
+[Collection("Unity host")]
 public class EngineTests
 {
 	static EngineTests()

@@ -15,6 +15,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using GarbeRio.Extraordinaries.Server;
+using GarbeRio.GameEngine;
 using GenericServer;
 
 // The client's messages, their serializer and reply handling (issue 7), and the game server stand-in through them (issue 8).
@@ -30,16 +31,19 @@ public class NetworkTests
 		{
 			UnityEngine.Host.RunFrame();
 			if (UnityEngine.Host.Exceptions.Count > failures) throw new Exception("a script failed", UnityEngine.Host.Exceptions[failures]);
-			Thread.Sleep(10);
+			Thread.Sleep(30); // game time about as fast as real time, as the client's ten-second time-out expects
 		}
 		Assert.NotNull(result());
 		return result();
 	}
 
+	// The client's server: a test's own, with nothing left queued for an earlier one.
 	public static void PointAt(int port)
 	{
 		Config.PortOverride = port;
 		ConnectionManager.Instance.Initialize();
+		ConnectionManager._StopPoll();
+		ConnectionManager.ResetSession();
 	}
 
 	[Fact]
@@ -189,11 +193,12 @@ public sealed class GameServerProcess : IDisposable
 		Assert.True(listening.Task.Wait(TimeSpan.FromMinutes(3)), "the game server did not start");
 	}
 
+	static readonly HttpClient client = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = (r, c, ch, e) => true });
+
 	// The test's own seat: the game's messages posted straight to the server.
 	public Message Send(Message msg)
 	{
 		Config config = Config.GetConfig();
-		HttpClient client = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = (r, c, ch, e) => true });
 		HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, "https://127.0.0.1:" + Port + "/" + config.ServerApplicationPath);
 		request.Headers.Add("Authorization", "Basic " + Cryptography.EncodeBase64(Cryptography.Decrypt(config.ServerUsername) + ":" + Cryptography.Decrypt(config.ServerPassword)));
 		request.Content = new FormUrlEncodedContent(new Dictionary<string, string> { { "data", MessageSerializer.serialize(msg) } });
@@ -237,25 +242,53 @@ public class GameServerTests : IClassFixture<GameServerProcess>
 		return email;
 	}
 
-	// A quick match: the client's deck chosen and queued through the game's code, the other seat played by the test; returns that seat's session.
-	int QuickMatch()
+	// The other seat, played by the test with the game's messages: logged in with its default deck; returns its session.
+	int Seat(out DeckData deck)
 	{
 		string email = "seat" + DateTime.Now.Ticks + "@example.com";
 		server.Send(new GenericServer.RegisterMessage { email = email, password = MessageCreator.HashString("other") });
 		int seat = ((LoginReply)server.Send(new GenericServer.LoginMessage { email = email, password = MessageCreator.HashString("other") })).sessionId;
 		int hero = ((GetDeckProductsReply)server.Send(new GetDeckProductsMessage(seat))).products[0].hero;
+		deck = ((ChooseDefaultDeckReply)server.Send(new ChooseDefaultDeckMessage(seat) { heroId = hero })).deck;
+		return seat;
+	}
 
+	// The client logged in with its default deck, through the game's code.
+	static DeckData ClientDeck(int hero)
+	{
 		LogIn("secret");
 		DeckData deck = null;
 		MessageCreator._ChooseDefaultDeck((error, d, pool) => deck = d, hero);
+		return NetworkTests.Frames(() => deck);
+	}
+
+	// A quick match: the client queued through the game's code, then the test's seat; returns that seat's session.
+	int QuickMatch()
+	{
+		DeckData seatDeck;
+		int seat = Seat(out seatDeck);
 		int waited = 0;
-		MessageCreator._QuickMatch((error, wait) => waited = error == null ? wait : -1, NetworkTests.Frames(() => deck).deckId);
+		MessageCreator._QuickMatch((error, wait) => waited = error == null ? wait : -1, ClientDeck(seatDeck.heroId).deckId);
 		NetworkTests.Frames(() => waited != 0 ? "" : null);
 		Assert.True(waited > 0);
-
-		DeckData seatDeck = ((ChooseDefaultDeckReply)server.Send(new ChooseDefaultDeckMessage(seat) { heroId = hero })).deck;
 		server.Send(new WaitForQuickMatchMessage(seat) { deckId = seatDeck.deckId });
 		return seat;
+	}
+
+	[Fact]
+	public void FriendGameIsJoinedByItsCodeAndAWrongCodeIsRefused()
+	{
+		DeckData seatDeck;
+		int seat = Seat(out seatDeck);
+		int code = ((CreateFriendGameReply)server.Send(new CreateFriendGameMessage(seat) { deckId = seatDeck.deckId })).gameCode;
+		DeckData deck = ClientDeck(seatDeck.heroId);
+		Assert.Equal("Invalid game code", Result(del => MessageCreator._JoinFriendGame(del, 0, code == 99999 ? 10000 : code + 1))[0]);
+		Assert.Null(Result(del => MessageCreator._JoinFriendGame(del, 0, code))[0]); // the code checked, as FriendMatchMenu does
+		Assert.Null(Result(del => MessageCreator._JoinFriendGame(del, deck.deckId, code))[0]);
+		Assert.IsType<MatchFoundMessage>(((PollReply)server.Send(new GenericServer.PollMessage(seat))).events[0]);
+		InitPlayerData[] players = null;
+		MessageCreator._InitPlayer((error, data, id, grid, seed, layout) => players = data);
+		Assert.StartsWith("seat", NetworkTests.Frames(() => players)[1].name);
 	}
 
 	[Fact]
@@ -275,22 +308,58 @@ public class GameServerTests : IClassFixture<GameServerProcess>
 		int seat = QuickMatch();
 		Assert.IsType<MatchFoundMessage>(((PollReply)server.Send(new GenericServer.PollMessage(seat))).events[0]);
 		object[] init = null;
-		MessageCreator._InitPlayer((error, players, id, grid, seed, layout) => init = new object[] { error, players, id, layout });
+		MessageCreator._InitPlayer((error, players, id, grid, seed, layout) => init = new object[] { error, players, id, seed, layout });
 		NetworkTests.Frames(() => init);
-		InitPlayerData[] players = (InitPlayerData[])init[1];
 		Assert.Null(init[0]);
-		Assert.Equal(MainSupport.playerNick, players[0].name);
-		Assert.StartsWith("seat", players[1].name);
-		Assert.False(string.IsNullOrEmpty((string)init[3]));
+		InitPlayerData[] data = (InitPlayerData[])init[1];
+		Assert.Equal(MainSupport.playerNick, data[0].name);
+		Assert.StartsWith("seat", data[1].name);
 
-		if ((GarbeRio.GameEngine.Player.PLAYER_ID)init[2] == GarbeRio.GameEngine.Player.PLAYER_ID.P2)
+		// the client's match, set up as GridTest.InitRemoteGame does
+		Player.PLAYER_ID me = (Player.PLAYER_ID)init[2], other = Game.OpponentOfPlayerID(me);
+		CardManager.Initialize(File.ReadAllText(Path.Combine(UnityEngine.Resources.folder, "cards.xml")));
+		Game.Release();
+		Game game = new Game(null, null, Game.GameType.REMOTE);
+		RemotePlayController controller = new RemotePlayController(game);
+		game.PlayController = controller;
+		game.SetPlayerForID(new RemotePlayer(me, game, controller, data[0].deckSize), me);
+		game.SetPlayerForID(new RemotePlayer(other, game, controller, data[1].deckSize), other);
+		game.LocalPlayerID = me;
+		game.LocalPlayer.SetHeroCardWithClass(data[0].heroClass);
+		game.OpposingPlayer.SetHeroCardWithClass(data[1].heroClass);
+		game.RandomSeed = (int)init[3];
+		game.InitGrid((string)init[4]);
+		game.InitGame();
+		ConnectionManager.lastReceivedSequence = 1; // the client's match-found event, which its deck selection had
+		if (me == Player.PLAYER_ID.P1)
 		{
-			server.Send(new EndTurnMessage(seat));
+			// the client's move reaches the seat's polls; its reply starts the client's own polls
+			Assert.True(controller.EndTurn(me));
+			NetworkTests.Frames(() => ((PollReply)server.Send(new GenericServer.PollMessage(seat) { sequence = 1 })).events.OfType<EndTurnMessage>().FirstOrDefault());
 		}
-		Assert.Null(Result(del => MessageCreator._EndTurn(del))[0]);
-		List<Message> events = ((PollReply)server.Send(new GenericServer.PollMessage(seat) { sequence = 1 })).events;
-		Assert.IsType<EndTurnMessage>(Assert.Single(events));
+		else
+		{
+			MessageCreator._StartPoll();
+		}
+
+		// the test's seat deploys a creature of its hand where its rules let it, and ends its turn:
+		// the client's polls play both on its game, and the turn is the client's
+		CardData[] hand = ((CurrentHandReply)server.Send(new CurrentHandMessage(seat))).cards;
+		var deploy = (from c in hand from Node n in game.Grid.GetAllNodes()
+			let critter = CardManager.GetCopyOfCard(game, c.cardClass, c.id, other) as Creature
+			where critter != null && n.Card == null && Customization.CanDeployToNode(other, critter, n) && Customization.PlayerDeploysCreature(game, other, critter, true)
+			select new { c, n }).First();
+		KeyValuePair<int, int> xy = game.Grid.GetIndexFromReference(deploy.n);
+		server.Send(new DeployCreatureMessage(seat) { card = deploy.c, coordinate = new CoordinateData(xy.Key, xy.Value) });
+		server.Send(new EndTurnMessage(seat));
+		NetworkTests.Frames(() => game.PlayerIDWithTurn == me ? "" : null);
+		Assert.Equal(me == Player.PLAYER_ID.P1 ? 3 : 2, game.TurnNumber);
+		Assert.Same(deploy.n, ((Creature)game.Grid.GetCardWithID(deploy.c.id)).HostNode);
+		Assert.Equal(other, game.Grid.GetCardWithID(deploy.c.id).Owner);
 		ConnectionManager._StopPoll();
+		NetworkTests.Frames(() => ConnectionManager.isEmptyBuffer() ? "" : null); // the hand asked for at the turn's start
+		Game.Release();
+		PlayController.Release();
 	}
 
 	[Fact]

@@ -6,7 +6,7 @@ using P = GarbeRio.GameEngine.Player.PLAYER_ID;
 using Progress = GarbeRio.GameEngine.TutorialManager.TutorialProgress;
 
 // The tutorial (issue 11): the first tutorial played through GridTest.StartTutorialGame to its end, and its checks.
-[Collection("Game")]
+[Collection("Unity host")]
 public class TutorialTests
 {
 	static TutorialTests()
@@ -28,9 +28,9 @@ public class TutorialTests
 
 	// The tutorial screen's tap starts RULES_1 (GridTest.StartTutorialGame); then what the match scene does with it:
 	// GridTest.Awake and InitTutorialGame deal the board, GridTest.DelayedTutorialUI shows the first step.
-	static TutorialUIController StartFirstTutorial()
+	static TutorialUIController StartTutorial(Progress progress)
 	{
-		TutorialManager.Instance.CurrentTutorial = Progress.RULES_1;
+		TutorialManager.Instance.CurrentTutorial = progress;
 		TutorialUIController screen = TutorialUIController.Instance;
 		screen.SetTutorialUI();
 		Tap(screen);
@@ -65,6 +65,31 @@ public class TutorialTests
 		return Game.Instance.LocalPlayer.HandCards.cards.Find(c => c.CardClass == cardClass);
 	}
 
+	static Creature Unit(int cardClass)
+	{
+		return Game.Instance.Grid.GetCreaturesForPlayer(P.P1).Find(c => c.CardClass == cardClass);
+	}
+
+	// The opponent's turn, as MainGameUIController.TutorialPoller makes it.
+	static void OpponentTurn(TutorialUIController tutorial)
+	{
+		int turn = Game.Instance.TurnNumber;
+		TutorialOpponent.Instance.BeginTurn();
+		for (int i = 0; i < 20 && !TutorialOpponent.Instance.MakeMove(); i++)
+		{
+			if (TutorialOpponent.Instance.showTutorialText)
+			{
+				tutorial.SetTutorialUI();
+				Tap(tutorial);
+			}
+		}
+		if (Game.Instance.TurnNumber == turn)
+		{
+			PlayController.Instance.EndTurn(P.P2);
+		}
+		tutorial.SetTutorialUI();
+	}
+
 	// What MainGameUIController.PlayCreatureTo does with a creature of the hand or of the board.
 	static bool Play(TutorialUIController tutorial, Creature critter, Node node)
 	{
@@ -78,7 +103,7 @@ public class TutorialTests
 	[Fact]
 	public void TheFirstTutorialIsPlayedToItsEnd()
 	{
-		TutorialUIController tutorial = StartFirstTutorial();
+		TutorialUIController tutorial = StartTutorial(Progress.RULES_1);
 		Game game = Game.Instance;
 		Assert.Equal(2, game.LocalPlayer.HandCards.cards.Count);
 		Tap(tutorial);
@@ -94,12 +119,8 @@ public class TutorialTests
 		PlayController.Instance.EndTurn(P.P1);
 		tutorial.SetTutorialUI();
 
-		// the opponent's turn, as MainGameUIController.TutorialPoller makes it: the tutorial holds turn 2, so the
-		// opponent ends it itself
-		TutorialOpponent.Instance.BeginTurn();
-		while (!TutorialOpponent.Instance.MakeMove()) { }
+		OpponentTurn(tutorial);
 		Assert.Equal(3, game.TurnNumber);
-		tutorial.SetTutorialUI();
 		Tap(tutorial);
 		Assert.True(Play(tutorial, guard, tutorial.NodeAt(7)));
 		Assert.True(game.IsGameOver());
@@ -110,13 +131,31 @@ public class TutorialTests
 		Tap(tutorial);
 		Assert.True(TutorialManager.Instance.IsTutorialDone(Progress.RULES_1));
 		Assert.Equal(Progress.RULES_2, TutorialManager.Instance.CurrentTutorial);
-		Assert.False(TutorialManager.GameStarted);
+
+		// the next run goes on from there
+		TutorialManager.Release();
+		Assert.Equal(Progress.RULES_2, TutorialManager.Instance.CurrentTutorial);
+	}
+
+	[Fact]
+	public void QuittingFromTheMatchMenuSkipsTheTutorialForGood()
+	{
+		StartTutorial(Progress.RULES_1);
+		// MainGameUIController.ForfeitConfirmation in a tutorial
+		PlayController.Instance.Forfeit(P.P1);
+		TutorialManager.Instance.UserSkippedTutorial();
+		Assert.Equal(Progress.DONE, TutorialManager.Instance.CurrentTutorial);
+		Assert.False(TutorialManager.Instance.IsTutorialDone(Progress.RULES_1));
+
+		TutorialManager.Release();
+		Assert.Equal(Progress.DONE, TutorialManager.Instance.CurrentTutorial);
+		Assert.True(TutorialManager.Instance.IsTutorialDone(Progress.DONE));
 	}
 
 	[Fact]
 	public void AMoveThatTheStepDoesNotAskForIsRefused()
 	{
-		TutorialUIController tutorial = StartFirstTutorial();
+		TutorialUIController tutorial = StartTutorial(Progress.RULES_1);
 		Tap(tutorial);
 		Tap(tutorial);
 		// the step asks for the Stone Guard on the stronghold: the rules would take the Iron Beast there, the tutorial not
@@ -127,5 +166,60 @@ public class TutorialTests
 		Assert.Null(stronghold.Card);
 		Assert.False(tutorial.CanEndTurn());
 		Assert.Equal("deploy 35 17", Step(tutorial));
+	}
+
+	// Each scripted tutorial match is won by doing what its steps ask; in free play the unit walks on to the
+	// enemy stronghold.
+	[Theory]
+	[InlineData(Progress.RULES_2)]
+	[InlineData(Progress.RULES_3)]
+	public void TheOtherRuleTutorialsArePlayedToTheirEnd(Progress progress)
+	{
+		TutorialUIController tutorial = StartTutorial(progress);
+		Game game = Game.Instance;
+		for (int i = 0; i < 100 && !game.IsGameOver(); i++)
+		{
+			string[] step = tutorial.CurrentStep;
+			if (TutorialUIController.WaitForUserInput)
+			{
+				Tap(tutorial);
+			}
+			else if (game.PlayerIDWithTurn == P.P2)
+			{
+				OpponentTurn(tutorial);
+			}
+			else if (step[0] == "deploy" || step[0] == "move")
+			{
+				int cardClass = int.Parse(step[1]);
+				Creature critter = step[0] == "deploy" ? InHand(cardClass) as Creature : Unit(cardClass);
+				Assert.True(Play(tutorial, critter, tutorial.NodeAt(int.Parse(step[2]))), string.Join(" ", step));
+			}
+			else
+			{
+				Assert.Contains(step[0], new[] { "end", "play" });
+				if (step[0] == "play")
+				{
+					// the unit on the board's middle column, nearest to the enemy stronghold (2)
+					Creature critter = null;
+					int y = 5;
+					foreach (Creature c in game.Grid.GetCreaturesForPlayer(P.P1))
+					{
+						int cx, cy;
+						game.Grid.GetIndexFromReference(c.HostNode, out cx, out cy);
+						if (cx == 2 && cy < y)
+						{
+							critter = c;
+							y = cy;
+						}
+					}
+					Play(tutorial, critter, tutorial.NodeAt(y * 5 - 3));
+				}
+				PlayController.Instance.EndTurn(P.P1);
+				tutorial.SetTutorialUI();
+			}
+		}
+		Assert.True(game.IsGameOver());
+		tutorial.SetTutorialUI();
+		Assert.True(TutorialManager.playerWon);
 	}
 }

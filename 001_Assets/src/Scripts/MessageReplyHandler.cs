@@ -115,7 +115,7 @@ public static class MessageReplyHandler
 				return;
 			}
 			Game game = Game.Instance;
-			if (game == null || game.Grid == null || !(PlayController.Instance is RemotePlayController))
+			if (game == null || game.BoardLayout == null || !(PlayController.Instance is RemotePlayController))
 			{
 				return; // the match is not ready yet: the server sends it again with the next poll
 			}

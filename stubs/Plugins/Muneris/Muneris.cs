@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 // Base of every Muneris callback.
@@ -97,10 +98,12 @@ namespace Muneris
 		}
 
 		// Runs the messages posted before this frame; those posted meanwhile wait for the next one.
+		// A callback's exception does not stop the other messages; the first one is thrown at the end, as Unity reports it.
 		internal static void Deliver()
 		{
 			List<Action> now = pending;
 			pending = new List<Action>();
+			Exception failed = null;
 			foreach (Action action in now)
 			{
 				try
@@ -109,9 +112,14 @@ namespace Muneris
 				}
 				catch (Exception e)
 				{
-					Debug.LogException(e);
+					if (failed == null)
+						failed = e;
+					else
+						Debug.LogException(e);
 				}
 			}
+			if (failed != null)
+				ExceptionDispatchInfo.Capture(failed).Throw();
 		}
 	}
 

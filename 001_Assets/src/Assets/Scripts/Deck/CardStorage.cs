@@ -140,6 +140,7 @@ public class CardStorage
 	{
 		ChangePoolCount(cardClass, -1);
 		SavePool();
+		FitDecksToPool(cardClass);
 	}
 
 	public void ConvertedToElite(int cardClass)
@@ -147,6 +148,25 @@ public class CardStorage
 		ChangePoolCount(cardClass, -ELITE_CONVERSION_COST);
 		ChangePoolCount(CardManager.EliteVersionOf(cardClass), 1);
 		SavePool();
+		FitDecksToPool(cardClass);
+	}
+
+	// A card gone from the pool (sold, made elite) leaves the decks that held more copies than remain.
+	private void FitDecksToPool(int cardClass)
+	{
+		int left = GetCardCountFromPoolNoEx(cardClass);
+		foreach (DeckData deck in decks.Values)
+		{
+			CardCountData card = deck.cards.Find(c => c.cardClass == cardClass);
+			if (card == null || card.count <= left)
+				continue;
+			card.count = left;
+			if (left == 0)
+				deck.cards.Remove(card);
+			deck.lastEdited = DateTime.Now;
+			modifiedSlots.Add(deck.saveSlot);
+			SaveManager.SaveDeck(deck);
+		}
 	}
 
 	private void ChangePoolCount(int cardClass, int change)

@@ -36,6 +36,7 @@ public class TutorialUIController : MonoBehaviour
 	private bool inputAllowed;
 	private bool ended;				// the match's ending is shown
 	private bool needsLogin;		// the tutorial screen asks the player to log in
+	private bool introShown;		// the tutorial screen shows its text
 	private Game hookedGame;
 	private Card freeEliteCard;
 	private TutorialBird screenBird;
@@ -47,6 +48,7 @@ public class TutorialUIController : MonoBehaviour
 			if (_instance == null)
 			{
 				_instance = new GameObject("TutorialUIController").AddComponent<TutorialUIController>();
+				WaitForUserInput = false;
 			}
 			return _instance;
 		}
@@ -62,7 +64,9 @@ public class TutorialUIController : MonoBehaviour
 	{
 		if (_instance == null)
 		{
+			// a new scene's tutorial: no text of the last one waits
 			_instance = this;
+			WaitForUserInput = false;
 		}
 	}
 
@@ -158,6 +162,10 @@ public class TutorialUIController : MonoBehaviour
 
 	public void DelayedAllowInput()
 	{
+		if (this != _instance)
+		{
+			return;		// the tutorial of a scene that is gone
+		}
 		inputAllowed = true;
 		if (InMatch && MainGameUIController.Instance != null)
 		{
@@ -300,12 +308,12 @@ public class TutorialUIController : MonoBehaviour
 		{
 			shownPart = TurnPart;
 			ShowText(Translations.GetString(Arg(s, 1)), false);
-			bool upgrade = Current == TutorialManager.TutorialProgress.MY_COLLECTION && TurnPart == 5;
-			if (upgrade)
+			// MY_COLLECTION's part 5: upgrade the shown card (not sell it)
+			SellButtonHighlight(false);
+			if (Current == TutorialManager.TutorialProgress.MY_COLLECTION && TurnPart == 5)
 			{
 				TriggerShowUpgradeHighlight();
 			}
-			SellButtonHighlight(false);
 		}
 		else
 		{
@@ -382,6 +390,16 @@ public class TutorialUIController : MonoBehaviour
 		else if (s[0] == "deploy")
 		{
 			StartNodeAnimationEvent(NodeStats.NODE_TYPE.STRONGHOLD);
+			// the hand card to play (HandTouchManager highlights it)
+			foreach (IfMainGameCard handCard in FindObjectsOfType(typeof(IfMainGameCard)))
+			{
+				if (!(handCard is IfMiniCard) && handCard.Card != null && handCard.Card.CardClass == Arg(s, 1)
+					&& handCard.Card.Owner == Game.Instance.LocalPlayerID)
+				{
+					ShowTargetingHighlightEvent(handCard.gameObject);
+					break;
+				}
+			}
 		}
 		MainGameUIController ui = MainGameUIController.Instance;
 		if (ui != null && (s[0] == "deploy" || s[0] == "move"))
@@ -633,8 +651,9 @@ public class TutorialUIController : MonoBehaviour
 	private void ScreenStep()
 	{
 		TutorialManager.TutorialProgress t = Current;
-		if (!WaitForUserInput)
+		if (!introShown)
 		{
+			introShown = true;
 			needsLogin = NeedsLogin(t);
 			bool canSkip = !TutorialManager.startedFromMenu && t != TutorialManager.TutorialProgress.DONE
 				&& t != TutorialManager.TutorialProgress.UNDONE;
@@ -647,6 +666,7 @@ public class TutorialUIController : MonoBehaviour
 			return;
 		}
 		WaitForUserInput = false;
+		introShown = false;
 		if (needsLogin)
 		{
 			StateMachine.ChangeState(STATES.LoginScreen);

@@ -31,6 +31,13 @@ public class LinksMenuManager : MonoBehaviour
 		Destroy(gameCircleButton.gameObject);
 	}
 	
+	// The link buttons (their Inspector methods): each page opens in the browser.
+	void WebsitePressed() { MainSupport.OpenURL("https://extraordinaries.example/"); }
+	void ForumPressed() { MainSupport.OpenURL("https://forum.extraordinaries.example/"); }
+	void FacebookPressed() { MainSupport.OpenURL("https://facebook.example/extraordinaries"); }
+	void GooglePlusPressed() { MainSupport.OpenURL("https://plus.google.example/extraordinaries"); }
+	void TwitterPressed() { MainSupport.OpenURL("https://twitter.example/extraordinaries"); }
+
 	public static void SetMenuItemState(UIButton item, bool enabled) {
 		item.SetControlState(enabled ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED);
 		SpriteText spriteText = item.gameObject.GetComponentInChildren<SpriteText>();

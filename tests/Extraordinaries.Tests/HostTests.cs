@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Extraordinaries.Host;
+using UnityEngine;
+
+// The start (issue 13) and the menus as the host builds them: taps on their buttons, from scene 0 on (jobs 3, 17, 19, 21).
+[Collection("Unity host")]
+public class HostTests
+{
+	static readonly string data = Path.Combine(Path.GetTempPath(), "ExtraordinariesHostTests");
+
+	public HostTests()
+	{
+		UnityEngine.Host.Quit();
+		if (Directory.Exists(data))
+			Directory.Delete(data, true);
+		Application.persistentDataPath = data;
+		PlayerPrefs.DeleteAll();
+		// no server answers: a port that nothing listens on
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		NetworkTests.PointAt(port);
+		ConnectionManager.Instance.disableConnections = false;
+	}
+
+	// The player starts the game: scene 0, a fresh install's tutorial screen skipped, the main menu offline.
+	static void StartToMainMenu()
+	{
+		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		GarbeRio.GameEngine.TutorialManager.Release();
+		TutorialUIController.Release();
+		SinglePlayerGame.offlineGame = true;
+		MainSupport.offlinePopupShown = false;
+		Scenes.Start();
+		UnityEngine.Host.RunFor(1f);
+		Assert.Equal("Tutorial", Application.loadedLevelName);
+		// skipped on the first run; on the next the tutorial screen only says it is done
+		Tap(Scenes.Find("bird(Clone)/skip").gameObject.activeSelf ? "bird(Clone)/skip" : "bird(Clone)/continue");
+		UnityEngine.Host.RunFor(2f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
+	static void Tap(string path)
+	{
+		Transform t = Scenes.Find(path);
+		Assert.True(t != null, "no object " + path);
+		Assert.True(t.GetComponent<AutoSpriteControlBase>().Press(), path + " takes no input");
+		UnityEngine.Host.RunFor(0.5f);
+	}
+
+	static string Text(string path)
+	{
+		return Scenes.Find(path).GetComponent<SpriteText>().Text;
+	}
+
+	[Fact]
+	public void TheGameStartsToTheMainMenuOfflineAndBackLeadsToTheMenuBefore()
+	{
+		StartToMainMenu();
+		Assert.True(SinglePlayerGame.offlineGame);
+		Assert.Equal("Log in", Text("MainMenuMenu/Main/LoginButton/Label"));
+		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, Scenes.Find("MainMenuMenu/Main/ShopButton").GetComponent<UIButton>().controlState);
+
+		Tap("MainMenuMenu/Main/PlayButton");
+		Assert.Equal("PlayMenu", Application.loadedLevelName);
+		Assert.False(Scenes.Find("PlayMenu/OnlineMatchButton").GetComponent<UIButton>().Press());
+		Tap("PlayMenu/HowToPlayButton");
+		Assert.Equal("HelpMenu", Application.loadedLevelName);
+		Tap("HelpMenu/BackButton");
+		Assert.Equal("PlayMenu", Application.loadedLevelName);
+		Tap("PlayMenu/BackButton");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		// and from the main menu offline, Back is the way to log in
+		Tap("MainMenuMenu/Main/LoginButton");
+		Assert.Equal("LoginScreen", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void MusicAndSoundSwitchedOffInTheOptionsStayOffAfterARestart()
+	{
+		StartToMainMenu();
+		Tap("MainMenuMenu/Main/OptionsButton");
+		Assert.Equal("OptionsScreen", Application.loadedLevelName);
+		Tap("AccountMenu/ToggleMusic");
+		Tap("AccountMenu/ToggleSound");
+		Assert.False(AudioManager.Instance.IsMusicEnabled());
+		Tap("BackButton");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+
+		// the next run reads the saved data again
+		UnityEngine.Host.Quit();
+		Application.persistentDataPath = Path.Combine(data, "other");
+		PlayerPrefs.HasKey("MusicOn");
+		Application.persistentDataPath = data;
+		StartToMainMenu();
+		Assert.False(AudioManager.Instance.IsMusicEnabled());
+		Assert.False(AudioManager.Instance.IsSoundEnabled());
+		Tap("MainMenuMenu/Main/OptionsButton");
+		Assert.Equal(0, Scenes.Find("AccountMenu/ToggleMusic").GetComponent<UIStateToggleBtn>().StateNum);
+		Assert.Equal(0, Scenes.Find("AccountMenu/ToggleSound").GetComponent<UIStateToggleBtn>().StateNum);
+		Tap("AccountMenu/ToggleMusic");
+		Assert.True(AudioManager.Instance.IsMusicEnabled());
+	}
+
+	[Fact]
+	public void EachLinkOpensItsPage()
+	{
+		StartToMainMenu();
+		Tap("MainMenuMenu/Main/LinksButton");
+		Assert.Null(Scenes.Find("LinksMenu/Main/GameCircleButton"));
+		foreach (string link in new[] { "Website", "Forum", "Facebook", "GooglePlus", "Twitter" })
+		{
+			Application.lastOpenedURL = null;
+			Tap("LinksMenu/Main/" + link + "Button");
+			Assert.StartsWith("https://", Application.lastOpenedURL);
+		}
+		Tap("LinksMenu/Main/BackButton");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void AHelpTopicStartsItsTutorialAndLockedOnesDoNot()
+	{
+		StartToMainMenu();
+		Tap("MainMenuMenu/Main/PlayButton");
+		Tap("PlayMenu/HowToPlayButton");
+		Transform list = Scenes.Find("HelpMenu/ScrollList");
+		Assert.Equal(7, list.childCount);
+		Assert.Equal("Tutorial 2", list.GetChild(1).FindChild("LabelTitle").GetComponent<SpriteText>().Text);
+		// offline, the shop's tutorial (the fourth) takes no taps
+		list.GetChild(3).FindChild("Button").GetComponent<UIButton>().Press();
+		UnityEngine.Host.RunFor(0.5f);
+		Assert.Equal("HelpMenu", Application.loadedLevelName);
+		list.GetChild(1).FindChild("Button").GetComponent<UIButton>().Press();
+		UnityEngine.Host.RunFor(0.5f);
+		Assert.Equal("Tutorial", Application.loadedLevelName);
+		Assert.Equal(GarbeRio.GameEngine.TutorialManager.TutorialProgress.RULES_2, GarbeRio.GameEngine.TutorialManager.Instance.CurrentTutorial);
+	}
+}

@@ -1,0 +1,223 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Extraordinaries.Host;
+using GarbeRio.GameEngine;
+using UnityEngine;
+using GarbeRio.Extraordinaries.Server;
+
+// A match on the host's MainGame scene, played through the taps a user makes (jobs 5, 6): deploy, move, end turn,
+// conquest, the result screen and back to the menus.
+[Collection("Unity host")]
+public class MatchTests
+{
+	public MatchTests()
+	{
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ExtraordinariesMatchTests");
+		UnityEngine.Host.Quit();
+		PlayerPrefs.DeleteAll();
+		// a new player: the state machine starts again with the first scene (fresh install: the tutorial screen)
+		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Game.Release();
+		PlayController.Release();
+		SinglePlayerGame.ResetState();
+		Scenes.Start();
+		UnityEngine.Host.RunFor(1f);
+	}
+
+	static void Tap(string path)
+	{
+		Transform t = Scenes.Find(path);
+		Assert.True(t != null, "no object " + path);
+		Assert.True(t.GetComponent<AutoSpriteControlBase>().Press(), path + " takes no input");
+		UnityEngine.Host.RunFor(1f);
+	}
+
+	static string NodeOf(Creature c)
+	{
+		foreach (IfNode n in UnityEngine.Object.FindObjectOfType<GridTest>().IfNodes)
+			if (n.node == c.HostNode)
+				return "Board/" + n.name;
+		return null;
+	}
+
+	// Hotseat (GridTest.Awake with no game): P1 deploys on its stronghold and walks to P2's; P2 only ends its turns.
+	[Fact]
+	public void HotseatMatchIsWonByConquestThroughTaps()
+	{
+		Game.Release();
+		StateMachine.ChangeState(STATES.MainGame);
+		UnityEngine.Host.RunFor(3f);
+		Game game = Game.Instance;
+		Assert.Equal(Game.GameType.LOCAL_HOTSEAT, game.Type);
+		Tap("MenuHandler/MatchIntroView");
+
+		Card unit = game.LocalPlayer.HandCards.cards.Find(c => c is Creature && Customization.CanHandCardBePlayed(game, c, Player.PLAYER_ID.P1));
+		Tap("HandTouchManager/Card" + unit.CardClass + "(Clone)");
+		Assert.Equal(MainGameUIController.UI_MODE.UNIT_DEPLOY, MainGameUIController.Instance.UIMode);
+		Tap("Board/Node 2,4");
+		Creature creature = (Creature)unit;
+		Assert.Equal("Board/Node 2,4", NodeOf(creature));
+
+		for (int row = 3; row >= 0 && !game.IsGameOver(); row--)
+		{
+			Tap("EndTurnButton");
+			Assert.Equal(Player.PLAYER_ID.P2, game.PlayerIDWithTurn);
+			Tap("EndTurnButton");
+			Tap(NodeOf(creature) + "/miniCard" + unit.CardClass + "(Clone)");
+			Assert.Equal(MainGameUIController.UI_MODE.CARD_INSPECT, MainGameUIController.Instance.UIMode);
+			Tap("Board/Node 2," + row);
+			Assert.Equal("Board/Node 2," + row, NodeOf(creature));
+		}
+		Assert.True(game.IsGameOver());
+		UnityEngine.Host.RunFor(5f);
+		Assert.Equal("VICTORY", Scenes.Find("MenuHandler/Menu Header/LabelTitle").GetComponent<SpriteText>().Text);
+		Tap("MenuHandler/ResultScreen(Clone)/ResultMenu/BackToMenuButton");
+		UnityEngine.Host.RunFor(2f);
+		Assert.Equal(STATES.PlayMenu, StateMachine.currentState);
+		foreach (Exception e in UnityEngine.Host.Exceptions) Console.WriteLine("EXC " + e.GetType().Name + " " + e.Message + " @ " + e.StackTrace.Split('\n')[0]);
+	}
+
+	// Single player (jobs 4, 6, 7): an enemy and a deck chosen, the AI's turn, the hero's targeted ability, forfeit, the result screen.
+	[Fact]
+	public void CampaignMatchAgainstTheAIToTheResultScreen()
+	{
+		DeckData deck = new DeckData();
+		deck.saveSlot = 1;
+		deck.heroId = 13;
+		foreach (Deck.CardInfo info in CardManager.GetSingleplayerAIDeck(13, 1))
+		{
+			CardCountData count = deck.cards.Find(c => c.cardClass == info.CardClass);
+			if (count == null)
+				deck.cards.Add(new CardCountData(info.CardClass, 1));
+			else
+				count.count++;
+		}
+		CardStorage.Instance.SaveDeckLocally(deck);
+		foreach (SM_EVENTS e in new[] { SM_EVENTS.TutorialExit, SM_EVENTS.PlayMenuScreen, SM_EVENTS.OfflineGame })
+		{
+			StateMachine.Trigger(e);
+			UnityEngine.Host.RunFor(2f);
+		}
+		Tap("EnemyTabNormal(Clone)");
+		Assert.Equal(STATES.DeckSelection, StateMachine.currentState);
+		Tap("DeckScrollList/scrollList/listItemPrefabNormal(Clone)/DeckButton");
+		UnityEngine.Host.RunFor(3f);
+		Game game = Game.Instance;
+		Assert.Equal(Game.GameType.LOCAL_AI, game.Type);
+		Assert.Equal(SinglePlayerGame.Instance.chosenEnemy.hero.CardClass, game.OpposingPlayer.HeroCard.CardClass);
+		Tap("MenuHandler/MatchIntroView");
+
+		// the AI's turn: it deploys and hands the turn back
+		Tap("EndTurnButton");
+		for (int i = 0; i < 300 && game.TurnNumber < 3; i++)
+		{
+			UnityEngine.Host.RunFor(1f);
+			if (MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.ZOOMED_CARD_VIEW)
+				Tap("ZoomedCardView/Background darkener");	// the card the AI played, shown until the player dismisses it
+		}
+		Assert.Equal(3, game.TurnNumber);
+		Creature enemy = game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P2)[0];
+
+		// Loki's ability: 1 damage to the enemy unit tapped
+		int damage = enemy.DamageTaken;
+		Tap("PlayerBar/HeroButton");
+		Tap("PlayerBar/AbilityButton");
+		Assert.Equal(MainGameUIController.UI_MODE.ENEMY_CREATURE_SELECTION, MainGameUIController.Instance.UIMode);
+		Tap(NodeOf(enemy) + "/miniCard" + enemy.CardClass + "(Clone)");
+		Assert.True(enemy.DamageTaken == damage + 1 || enemy.HostNode == null);
+
+		Tap("Menu button");
+		Tap("MenuHandler/menuForfeitButton");
+		Tap("SimplePopupSmall(Clone)/ButtonYes");
+		UnityEngine.Host.RunFor(5f);
+		Assert.Equal(Translations.GetString(1295).ToUpper(), Scenes.Find("MenuHandler/Menu Header/LabelTitle").GetComponent<SpriteText>().Text);
+		Assert.Equal(Translations.GetString(1187).ToUpper(), Scenes.Find("MenuHandler/Menu Header/LabelSubTitle").GetComponent<SpriteText>().Text);
+		Assert.False(SinglePlayerGame.Instance.gameWon);
+		Tap("MenuHandler/ResultScreen(Clone)/ResultMenu/BackToMenuButton");
+		Assert.Equal(STATES.SinglePlayerLobby, StateMachine.currentState);
+	}
+
+	// The first tutorial (job 9) from a fresh install: the bird's taps, the Stone Guard deployed and walked to the enemy stronghold.
+	[Fact]
+	public void FirstTutorialMatchIsPlayedFromTheTutorialScreen()
+	{
+		foreach (string path in new[] { "bird(Clone)/continue", "bird(Clone)/continue" })
+			Tap(path);
+		UnityEngine.Host.RunFor(5f);
+		Assert.Equal(Game.GameType.TUTORIAL, Game.Instance.Type);
+		foreach (string path in new[] { "bird(Clone)/continue", "bird(Clone)/continue", "HandTouchManager/Card35(Clone)", "Board/Node 2,3",
+			"bird(Clone)/continue", "Board/Node 2,3/miniCard35(Clone)", "Board/Node 2,2", "bird(Clone)/continue", "EndTurnButton" })
+			Tap(path);
+		UnityEngine.Host.RunFor(8f);
+		foreach (string path in new[] { "bird(Clone)/continue", "Board/Node 2,2/miniCard35(Clone)", "Board/Node 2,1" })
+			Tap(path);
+		Assert.True(Game.Instance.IsGameOver());
+		Assert.True(TutorialManager.playerWon);
+		UnityEngine.Host.RunFor(3f);
+		Tap("bird(Clone)/continue");
+		UnityEngine.Host.RunFor(3f);
+		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
+		Assert.Equal(TutorialManager.TutorialProgress.RULES_2, TutorialManager.Instance.CurrentTutorial);
+	}
+
+	[Fact]
+	public void ExploreLong()
+	{
+		DeckData deck = new DeckData();
+		deck.saveSlot = 1;
+		deck.heroId = 13;
+		foreach (Deck.CardInfo info in CardManager.GetSingleplayerAIDeck(13, 1))
+		{
+			CardCountData count = deck.cards.Find(c => c.cardClass == info.CardClass);
+			if (count == null) deck.cards.Add(new CardCountData(info.CardClass, 1)); else count.count++;
+		}
+		CardStorage.Instance.SaveDeckLocally(deck);
+		foreach (SM_EVENTS e in new[] { SM_EVENTS.TutorialExit, SM_EVENTS.PlayMenuScreen, SM_EVENTS.OfflineGame }) { StateMachine.Trigger(e); UnityEngine.Host.RunFor(2f); }
+		Tap("EnemyTabNormal(Clone)");
+		Tap("DeckScrollList/scrollList/listItemPrefabNormal(Clone)/DeckButton");
+		UnityEngine.Host.RunFor(3f);
+		Game game = Game.Instance;
+		Tap("MenuHandler/MatchIntroView");
+		GridTest grid = UnityEngine.Object.FindObjectOfType<GridTest>();
+		for (int turn = 0; turn < 40 && !game.IsGameOver(); turn++)
+		{
+			if (game.PlayerIDWithTurn == Player.PLAYER_ID.P1)
+			{
+				foreach (Card c in game.LocalPlayer.HandCards.cards.ToArray())
+				{
+					if (!(c is Creature) || !Customization.CanHandCardBePlayed(game, c, Player.PLAYER_ID.P1)) continue;
+					IfNode target = grid.IfNodes.Find(n => Customization.CanDeployToNode(Player.PLAYER_ID.P1, (Creature)c, n.node));
+					if (target == null) continue;
+					Program.Run("tap HandTouchManager/Card" + c.CardClass + "(Clone)");
+					Program.Run("tap Board/" + target.name);
+					UnityEngine.Host.RunFor(1f);
+					break;
+				}
+				foreach (Creature u in game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P1).ToArray())
+				{
+					if (game.IsGameOver() || u.HostNode == null) continue;
+					IfNode target = grid.IfNodes.Find(n => Customization.CanEnterNode(u, n.node) && n.node.Card != null && n.node.Card.Owner == Player.PLAYER_ID.P2)
+						?? grid.IfNodes.Find(n => Customization.CanEnterNode(u, n.node));
+					if (target == null) continue;
+					string from = NodeOf(u);
+					Program.Run("tap " + from + "/miniCard" + u.CardClass + "(Clone)");
+					Program.Run("tap Board/" + target.name);
+					UnityEngine.Host.RunFor(4f);
+				}
+				if (!game.IsGameOver()) Program.Run("tap EndTurnButton");
+			}
+			for (int i = 0; i < 300 && game.PlayerIDWithTurn == Player.PLAYER_ID.P2 && !game.IsGameOver(); i++)
+			{
+				UnityEngine.Host.RunFor(1f);
+				if (MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.ZOOMED_CARD_VIEW) Program.Run("tap ZoomedCardView/Background darkener");
+			}
+			UnityEngine.Host.RunFor(2f);
+			Console.WriteLine("TURN " + game.TurnNumber + " P1 units " + game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P1).Count + " P2 units " + game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P2).Count + " grave " + game.LocalPlayer.Graveyard.cards.Count);
+		}
+		UnityEngine.Host.RunFor(6f);
+		Program.Run("texts");
+		foreach (Exception e in UnityEngine.Host.Exceptions) Console.WriteLine("EXC " + e.GetType().Name + " " + e.Message + " @ " + e.StackTrace.Split('\n')[0]);
+	}
+}
