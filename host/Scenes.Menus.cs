@@ -1,5 +1,5 @@
 // The menu scenes (see Scenes.cs for the line format). Buttons that change state invoke GlobalUIController's methods;
-// "Templates/..." objects stand for the prefabs that the Inspector linked (the code instantiates them).
+// "Templates/..." objects and the list items' roots (Row, DeckListItem, ...) stand for the prefabs that the Inspector linked (the code instantiates them).
 using System.Collections.Generic;
 
 namespace Extraordinaries.Host
@@ -102,13 +102,13 @@ namespace Extraordinaries.Host
 				"SinglePlayerManager/Heroes/SP-Hero-Card-79", "SinglePlayerManager/Heroes/SP-Hero-Card-141", "SinglePlayerManager/Heroes/SP-Hero-Card-142",
 				"SinglePlayerManager/Heroes/SP-Hero-Card-151", "SinglePlayerManager/Heroes/SP-Hero-Card-152" } },
 				{ STATES.Leaderboard, Join(new[] {
-				"Leaderboard: LeaderboardScrollList(listItemPrefabNormalCollapsed=Templates/Row;listItemPrefabLightCollapsed=Templates/Row;" +
-					"listItemPrefabNormalExpanded=Templates/RowExpanded;listItemPrefabLightExpanded=Templates/RowExpanded;scrollList=Leaderboard/ScrollList)",
+				"Leaderboard: LeaderboardScrollList(listItemPrefabNormalCollapsed=Row;listItemPrefabLightCollapsed=Row;" +
+					"listItemPrefabNormalExpanded=RowExpanded;listItemPrefabLightExpanded=RowExpanded;scrollList=Leaderboard/ScrollList)",
 				"Leaderboard/ScrollList: UIScrollList", "Leaderboard/BackButton: UIButton > GlobalUIController.buttonBack",
 				"Menu Header/LabelTitle: SpriteText", "Menu Header/LabelSubTitle: SpriteText" },
-				Item("Templates/Row", "LeaderboardListItem", "PlayerRankSpriteText", "PlayerNameSpriteText", "PlayerPointsSpriteText"), new[] { "Templates/Row/SilverLine" },
-				Item("Templates/RowExpanded", "LeaderboardListItemExpanded", "PlayerRankSpriteText", "PlayerNameSpriteText", "PlayerPointsSpriteText",
-					"PlayerLevelSpriteText", "PlayerMatchesSpriteText"), new[] { "Templates/RowExpanded/SilverLine" }) },
+				Item("Row", "LeaderboardListItem", "PlayerRankSpriteText", "PlayerNameSpriteText", "PlayerPointsSpriteText"), new[] { "Row/SilverLine" },
+				Item("RowExpanded", "LeaderboardListItemExpanded", "PlayerRankSpriteText", "PlayerNameSpriteText", "PlayerPointsSpriteText",
+					"PlayerLevelSpriteText", "PlayerMatchesSpriteText"), new[] { "RowExpanded/SilverLine" }) },
 				{ STATES.ShopScreen, Join(new[] {
 				"Shop: Shop(zoomView=ZoomedCardView;boosterViewGO=BoosterView;menuTitleHeader=Menu Header/LabelTitle;menuSubHeader=Menu Header/LabelSubTitle)",
 				"ShopBackButton: UIButton > GlobalUIController.buttonBack",
@@ -117,8 +117,9 @@ namespace Extraordinaries.Host
 					"shopStarterDeckListItemPrefabNormal=Templates/DeckItem;shopStarterDeckListItemPrefabLight=Templates/DeckItem)",
 				"BoosterView/BoosterPile", "BoosterView/BottomBlocker", "BoosterView/BoosterPack", "BoosterView/BoosterViewListButton: UIButton", "BoosterView: ShopBoosterView",
 				"ZoomedCardView/Card Picture", "ZoomedCardView/BuyCardButton", "ZoomedCardView/Background darkener: SimpleSprite", "ZoomedCardView: ZoomedCardView",
-				"InfluenceCounter/Number: SpriteText, NumberDisplay", "InfluenceCounter/NumberBg", "InfluenceCounter: ShopInfluenceCounter",
-				"VoucherScreen: ShopVoucherScreen", "Menu Header/LabelTitle: SpriteText, FontLoader", "Menu Header/LabelSubTitle: SpriteText, FontLoader" },
+				"InfluenceCounter/Number: SpriteText, NumberDisplay", "InfluenceCounter/NumberBg", "InfluenceCounter: ShopInfluenceCounter(pollWaitTime=5)",
+				"VoucherScreen: ShopVoucherScreen", "Menu Header/LabelTitle: SpriteText, MeshRenderer, SceneMaterial, FontLoader(AutoLoadTranslations=false)",
+				"Menu Header/LabelSubTitle: SpriteText, MeshRenderer, SceneMaterial, FontLoader(AutoLoadTranslations=false)" },
 				Item("Templates/Item", "ShopListItem", "Title", "Subtitle", "RightSide"), new[] { "Templates/Item/Image: PackedSprite" },
 				Item("Templates/BoosterItem", "ShopListItem", "Title", "Subtitle", "RightSide", "DescriptionTitle", "Description"),
 				new[] { "Templates/BoosterItem/Image: PackedSprite", "Templates/BoosterItem/ButtonBuyBooster: UIButton" },
@@ -130,11 +131,12 @@ namespace Extraordinaries.Host
 				"IpadBorders#IpadBorders", "Templates/Symbol: PackedSprite", "Templates/DeckEditorCardRing",
 				"Templates/DeckEditorCardRing/Count: DeckEditorCardCount(cardCount=Templates/DeckEditorCardRing/Count/Number), MeshRenderer",
 				"Templates/DeckEditorCardRing/Count/Number: SpriteText, MeshRenderer",
-				"Templates/DeckButton: UIButton, DeckButton(symbolPrefab=Templates/Symbol)", "Templates/DeckListItem: DeckListItem(SymbolPrefab=Templates/Symbol)",
-				"Templates/DeckListItem/Button: UIButton", "PositionHelper1", "PositionHelper2", "PositionHelper3",
+				"Templates/DeckButton: UIButton, DeckButton(symbolPrefab=Templates/Symbol)", "DeckListItem: DeckListItem(SymbolPrefab=Templates/Symbol)",
+				"DeckListItem/DeckButton: UIButton", "DeckListItem/SymbolPosition", "DeckListItem/DeckNameSpriteText: SpriteText",
+				"DeckListItem/DeckCardsSpriteText: SpriteText", "DeckListItem/DeckMatchesSpriteText: SpriteText", "PositionHelper1", "PositionHelper2", "PositionHelper3",
 				"ZoomedCardView/Card Picture", "ZoomedCardView/Background darkener: SimpleSprite", "ZoomedCardView: ZoomedCardView",
-				"DeckEdit: EditorDeckEdit, BoxCollider", "DeckEdit/Mover", "CardPoolEdit: EditorCardPoolEdit(cardRingPrefab=Templates/DeckEditorCardRing), BoxCollider", "CardPoolEdit/Mover",
-				"DeckScrollList#DeckScrollList: UIScrollList, DeckScrollList(listItemPrefabNormal=Templates/DeckListItem;listItemPrefabLight=Templates/DeckListItem;scrollList=DeckScrollList)",
+				"DeckEdit: EditorDeckEdit, BoxCollider", "DeckEdit/Mover", "DeckEdit/labelDeckCardCount: SpriteText", "CardPoolEdit: EditorCardPoolEdit(cardRingPrefab=Templates/DeckEditorCardRing), BoxCollider", "CardPoolEdit/Mover",
+				"DeckScrollList#DeckScrollList: UIScrollList, DeckScrollList(listItemPrefabNormal=DeckListItem;listItemPrefabLight=DeckListItem;scrollList=DeckScrollList)",
 				"NewDeckCreator#NewDeckCreator: NewDeckCreator(DeckButtonPrefab=Templates/DeckButton)",
 				"DeckEditor/DarkBackgroundButton: UIButton, BgButton", "DeckEditor/PopupBg",
 				"DeckEditor/MenuExit/SaveButton: UIButton > DeckEditor.ExitAndSave", "DeckEditor/MenuExit/CancelButton: UIButton > DeckEditor.HideExitMenu",
@@ -145,12 +147,12 @@ namespace Extraordinaries.Host
 				"DeckEditor: DeckEditor", "LoyaltyIconLeft: PackedSprite", "LoyaltyIconRight: PackedSprite" } },
 				{ STATES.DeckSelection, new[] {
 				"DeckScrollList#DeckScrollList: DeckScrollList", "DeckScrollList/scrollList: UIScrollList", "Menu Header: MenuHeader", "Menu Header/LabelTitle: SpriteText", "Menu Header/LabelSubTitle: SpriteText",
-				"Templates/SymbolPrefab: PackedSprite", "Templates/listItemPrefabNormal: DeckListItem", "Templates/listItemPrefabNormal/DeckButton: UIButton",
-				"Templates/listItemPrefabNormal/SymbolPosition", "Templates/listItemPrefabNormal/DeckNameSpriteText: SpriteText",
-				"Templates/listItemPrefabNormal/DeckCardsSpriteText: SpriteText", "Templates/listItemPrefabNormal/DeckMatchesSpriteText: SpriteText",
-				"Templates/listItemPrefabLight: DeckListItem", "Templates/listItemPrefabLight/DeckButton: UIButton", "Templates/listItemPrefabLight/SymbolPosition",
-				"Templates/listItemPrefabLight/DeckNameSpriteText: SpriteText", "Templates/listItemPrefabLight/DeckCardsSpriteText: SpriteText",
-				"Templates/listItemPrefabLight/DeckMatchesSpriteText: SpriteText",
+				"Templates/SymbolPrefab: PackedSprite", "listItemPrefabNormal: DeckListItem", "listItemPrefabNormal/DeckButton: UIButton",
+				"listItemPrefabNormal/SymbolPosition", "listItemPrefabNormal/DeckNameSpriteText: SpriteText",
+				"listItemPrefabNormal/DeckCardsSpriteText: SpriteText", "listItemPrefabNormal/DeckMatchesSpriteText: SpriteText",
+				"listItemPrefabLight: DeckListItem", "listItemPrefabLight/DeckButton: UIButton", "listItemPrefabLight/SymbolPosition",
+				"listItemPrefabLight/DeckNameSpriteText: SpriteText", "listItemPrefabLight/DeckCardsSpriteText: SpriteText",
+				"listItemPrefabLight/DeckMatchesSpriteText: SpriteText",
 				"DeckScrollList/FriendCode/friendGameCode: SpriteText", "DeckScrollList/BackButton: UIButton > GlobalUIController.buttonBack" } },
 				{ STATES.FriendMatch, new[] {
 				"FriendMatchMenu: FriendMatchMenu", "FriendMatchMenu/CodeField: UITextField", "FriendMatchMenu/CreateGameButton: UIButton > FriendMatchMenu.CreateGame",

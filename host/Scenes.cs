@@ -121,17 +121,42 @@ namespace Extraordinaries.Host
 			return t;
 		}
 
-		// An object by its path from the scene's root: "Root/Child/Child".
+		// An object by its path from the scene's root: "Root/Child/Child"; "Child[2]" is the third child of that name (a list's items).
 		public static Transform Find(string path)
 		{
-			int slash = path.IndexOf('/');
-			GameObject root = GameObject.Find(slash < 0 ? path : path.Substring(0, slash));
-			return root == null || slash < 0 ? (root == null ? null : root.transform) : root.transform.FindChild(path.Substring(slash + 1));
+			string[] steps = path.Split('/');
+			GameObject root = GameObject.Find(steps[0]);
+			Transform t = root == null ? null : root.transform;
+			for (int i = 1; i < steps.Length && t != null; i++)
+			{
+				int open = steps[i].LastIndexOf('[');
+				int n = open > 0 && steps[i].EndsWith("]") ? int.Parse(steps[i].Substring(open + 1, steps[i].Length - open - 2)) : 0;
+				string name = open > 0 && steps[i].EndsWith("]") ? steps[i].Substring(0, open) : steps[i];
+				Transform parent = t;
+				t = null;
+				foreach (Transform child in parent)
+					if (child.name == name && n-- == 0)
+					{
+						t = child;
+						break;
+					}
+			}
+			return t;
 		}
 
 		public static string PathOf(Transform t)
 		{
-			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+			if (t.parent == null)
+				return t.name;
+			int same = 0, index = 0;
+			foreach (Transform sibling in t.parent)
+				if (sibling.name == t.name)
+				{
+					if (sibling == t)
+						index = same;
+					same++;
+				}
+			return PathOf(t.parent) + "/" + t.name + (same > 1 ? "[" + index + "]" : "");
 		}
 	}
 }

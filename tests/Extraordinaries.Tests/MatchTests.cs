@@ -6,8 +6,8 @@ using GarbeRio.GameEngine;
 using UnityEngine;
 using GarbeRio.Extraordinaries.Server;
 
-// A match on the host's MainGame scene, played through the taps a user makes (jobs 5, 6): deploy, move, end turn,
-// conquest, the result screen and back to the menus.
+// Matches on the host's scenes, played through the taps a user makes (jobs 4 to 7, 9): deploy, move, end turn, the AI's
+// turn, a targeted hero ability, conquest or forfeit, the result screen and back to the menus.
 [Collection("Unity host")]
 public class MatchTests
 {
@@ -22,6 +22,9 @@ public class MatchTests
 		Game.Release();
 		PlayController.Release();
 		SinglePlayerGame.ResetState();
+		TutorialManager.Release();
+		TutorialUIController.Release();
+		MainGameUIController.Release();
 		Scenes.Start();
 		UnityEngine.Host.RunFor(1f);
 	}
@@ -53,7 +56,8 @@ public class MatchTests
 		Assert.Equal(Game.GameType.LOCAL_HOTSEAT, game.Type);
 		Tap("MenuHandler/MatchIntroView");
 
-		Card unit = game.LocalPlayer.HandCards.cards.Find(c => c is Creature && Customization.CanHandCardBePlayed(game, c, Player.PLAYER_ID.P1));
+		Card unit = game.LocalPlayer.HandCards.cards.Find(c => c is Creature && Customization.CanHandCardBePlayed(game, c, Player.PLAYER_ID.P1)
+			&& (((Creature)c).GetPersistentStats() as CreatureStats).canConquer != false);
 		Tap("HandTouchManager/Card" + unit.CardClass + "(Clone)");
 		Assert.Equal(MainGameUIController.UI_MODE.UNIT_DEPLOY, MainGameUIController.Instance.UIMode);
 		Tap("Board/Node 2,4");
@@ -160,64 +164,5 @@ public class MatchTests
 		UnityEngine.Host.RunFor(3f);
 		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
 		Assert.Equal(TutorialManager.TutorialProgress.RULES_2, TutorialManager.Instance.CurrentTutorial);
-	}
-
-	[Fact]
-	public void ExploreLong()
-	{
-		DeckData deck = new DeckData();
-		deck.saveSlot = 1;
-		deck.heroId = 13;
-		foreach (Deck.CardInfo info in CardManager.GetSingleplayerAIDeck(13, 1))
-		{
-			CardCountData count = deck.cards.Find(c => c.cardClass == info.CardClass);
-			if (count == null) deck.cards.Add(new CardCountData(info.CardClass, 1)); else count.count++;
-		}
-		CardStorage.Instance.SaveDeckLocally(deck);
-		foreach (SM_EVENTS e in new[] { SM_EVENTS.TutorialExit, SM_EVENTS.PlayMenuScreen, SM_EVENTS.OfflineGame }) { StateMachine.Trigger(e); UnityEngine.Host.RunFor(2f); }
-		Tap("EnemyTabNormal(Clone)");
-		Tap("DeckScrollList/scrollList/listItemPrefabNormal(Clone)/DeckButton");
-		UnityEngine.Host.RunFor(3f);
-		Game game = Game.Instance;
-		Tap("MenuHandler/MatchIntroView");
-		GridTest grid = UnityEngine.Object.FindObjectOfType<GridTest>();
-		for (int turn = 0; turn < 40 && !game.IsGameOver(); turn++)
-		{
-			if (game.PlayerIDWithTurn == Player.PLAYER_ID.P1)
-			{
-				foreach (Card c in game.LocalPlayer.HandCards.cards.ToArray())
-				{
-					if (!(c is Creature) || !Customization.CanHandCardBePlayed(game, c, Player.PLAYER_ID.P1)) continue;
-					IfNode target = grid.IfNodes.Find(n => Customization.CanDeployToNode(Player.PLAYER_ID.P1, (Creature)c, n.node));
-					if (target == null) continue;
-					Program.Run("tap HandTouchManager/Card" + c.CardClass + "(Clone)");
-					Program.Run("tap Board/" + target.name);
-					UnityEngine.Host.RunFor(1f);
-					break;
-				}
-				foreach (Creature u in game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P1).ToArray())
-				{
-					if (game.IsGameOver() || u.HostNode == null) continue;
-					IfNode target = grid.IfNodes.Find(n => Customization.CanEnterNode(u, n.node) && n.node.Card != null && n.node.Card.Owner == Player.PLAYER_ID.P2)
-						?? grid.IfNodes.Find(n => Customization.CanEnterNode(u, n.node));
-					if (target == null) continue;
-					string from = NodeOf(u);
-					Program.Run("tap " + from + "/miniCard" + u.CardClass + "(Clone)");
-					Program.Run("tap Board/" + target.name);
-					UnityEngine.Host.RunFor(4f);
-				}
-				if (!game.IsGameOver()) Program.Run("tap EndTurnButton");
-			}
-			for (int i = 0; i < 300 && game.PlayerIDWithTurn == Player.PLAYER_ID.P2 && !game.IsGameOver(); i++)
-			{
-				UnityEngine.Host.RunFor(1f);
-				if (MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.ZOOMED_CARD_VIEW) Program.Run("tap ZoomedCardView/Background darkener");
-			}
-			UnityEngine.Host.RunFor(2f);
-			Console.WriteLine("TURN " + game.TurnNumber + " P1 units " + game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P1).Count + " P2 units " + game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P2).Count + " grave " + game.LocalPlayer.Graveyard.cards.Count);
-		}
-		UnityEngine.Host.RunFor(6f);
-		Program.Run("texts");
-		foreach (Exception e in UnityEngine.Host.Exceptions) Console.WriteLine("EXC " + e.GetType().Name + " " + e.Message + " @ " + e.StackTrace.Split('\n')[0]);
 	}
 }
