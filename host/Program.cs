@@ -12,6 +12,9 @@ namespace Extraordinaries.Host
 			int i = Array.IndexOf(args, "--data");
 			if (i >= 0 && i + 1 < args.Length)
 				Application.persistentDataPath = Path.GetFullPath(args[i + 1]);
+			int port = Array.IndexOf(args, "--port");	// the game server stand-in's port, instead of config.xml's
+			if (port >= 0 && port + 1 < args.Length)
+				Config.PortOverride = int.Parse(args[port + 1]);
 			Scenes.Start();
 			Console.WriteLine("ready");
 			string line;

@@ -78,7 +78,8 @@ namespace Extraordinaries.Host
 				"PlayMenu/OnlineMatchButton/SubtitleRight: SpriteText", "PlayMenu/FriendMatchButton: UIButton > GlobalUIController.buttonFriendMatch",
 				"PlayMenu/SinglePlayerButton: UIButton > GlobalUIController.buttonOfflineGame", "PlayMenu/HowToPlayButton: UIButton > GlobalUIController.buttonHelpMenu",
 				"PlayMenu/ReplaysButton: UIButton", "PlayMenu/LeaderboardsButton: UIButton > GlobalUIController.buttonLeaderboards",
-				"PlayMenu/TutorialButton: UIButton > GlobalUIController.buttonTutorialScreen", "PlayMenu/BackButton: UIButton > GlobalUIController.buttonBack" } },
+				"PlayMenu/TutorialButton: UIButton > GlobalUIController.buttonTutorialScreen", "PlayMenu/BackButton: UIButton > GlobalUIController.buttonBack",
+				"XPBar#XPBarParent: XPBarUpdateHelper", "XPBar/Bar: UIProgressBar", "XPBar/CurrentXPText: SpriteText", "XPBar/XPBarPlayerLevel: SpriteText" } },
 				{ STATES.OptionsScreen, AccountMenu("AccountMenu/LanguageButton: UIButton, LanguageButton_Options(_flag=AccountMenu/LanguageButton/Flag) > GlobalUIController.buttonLanguageMenu",
 					"AccountMenu/LanguageButton/Flag: SimpleSprite, MeshRenderer") },
 				{ STATES.AccountManagement, AccountMenu() },
@@ -100,7 +101,8 @@ namespace Extraordinaries.Host
 				{ STATES.SinglePlayerLobby, new[] { "SinglePlayerManager: SinglePlayerManager", "SinglePlayerManager/Heroes/SP-Hero-Card-2", "SinglePlayerManager/Heroes/SP-Hero-Card-13",
 				"SinglePlayerManager/Heroes/SP-Hero-Card-47", "SinglePlayerManager/Heroes/SP-Hero-Card-50", "SinglePlayerManager/Heroes/SP-Hero-Card-62", "SinglePlayerManager/Heroes/SP-Hero-Card-65",
 				"SinglePlayerManager/Heroes/SP-Hero-Card-79", "SinglePlayerManager/Heroes/SP-Hero-Card-141", "SinglePlayerManager/Heroes/SP-Hero-Card-142",
-				"SinglePlayerManager/Heroes/SP-Hero-Card-151", "SinglePlayerManager/Heroes/SP-Hero-Card-152" } },
+				"SinglePlayerManager/Heroes/SP-Hero-Card-151", "SinglePlayerManager/Heroes/SP-Hero-Card-152",
+				"XPBar#XPBarParent: XPBarUpdateHelper", "XPBar/Bar: UIProgressBar", "XPBar/CurrentXPText: SpriteText", "XPBar/XPBarPlayerLevel: SpriteText" } },
 				{ STATES.Leaderboard, Join(new[] {
 				"Leaderboard: LeaderboardScrollList(listItemPrefabNormalCollapsed=Row;listItemPrefabLightCollapsed=Row;" +
 					"listItemPrefabNormalExpanded=RowExpanded;listItemPrefabLightExpanded=RowExpanded;scrollList=Leaderboard/ScrollList)",

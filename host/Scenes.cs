@@ -36,6 +36,7 @@ namespace Extraordinaries.Host
 			foreach (STATES s in scenes.Keys)
 				names[(int)s] = s.ToString();
 			UnityEngine.Host.RegisterScenes(names, Build);
+			LinkXPManager();
 			Application.LoadLevel(0);
 		}
 
@@ -52,7 +53,7 @@ namespace Extraordinaries.Host
 				string[] set = field.Value.Split('=');
 				FieldInfo f = field.Key.GetType().GetField(set[0].Trim(), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				string value = set[1].Trim();
-				if (f.FieldType.IsValueType)	// a number, flag or enum value
+				if (f.FieldType.IsValueType || f.FieldType == typeof(string))	// a number, flag, enum value or text
 					f.SetValue(field.Key, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 				else if (f.FieldType.IsArray)	// an array: the children of the object at the path, in order
 				{

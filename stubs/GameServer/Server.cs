@@ -143,7 +143,7 @@ namespace GameServer
 				case GetDecksAndCardPoolMessage x: return new GetDecksAndCardPoolReply { cardPool = Pool(a), decks = a.decks };
 				case ChooseDefaultDeckMessage x: return ChooseDefaultDeck(a, x.heroId);
 
-				case GetExperienceMultiplierMessage x: return new GetExperienceMultiplierReply { multiplier = (DateTime.UtcNow - a.created).TotalDays < 3 ? 1.5f : 1f };
+				case GetExperienceMultiplierMessage x: return new GetExperienceMultiplierReply { multiplier = Multiplier(a) };
 				case SetPlayerExperience x: return SetExperience(a, x.oldExperience, x.newExperience);
 				case RewardCardProductPricesMessage x: return new RewardCardProductPricesReply { prices = rewardPrices };
 				case UnlockRewardCardMessage x: return new UnlockRewardCardReply { cardclass = ChangeReward(a, x.level, x.rarity, true) };
@@ -327,6 +327,7 @@ namespace GameServer
 		Message SetExperience(Account a, int oldXP, int newXP)
 		{
 			if (newXP < oldXP) throw new Refused("Experience cannot go down");
+			newXP = oldXP + (int)((newXP - oldXP) * Multiplier(a)); // the client sends the gain before its multiplier, which the server applies
 			List<RewardCards> got = new List<RewardCards>();
 			int from = SPConfig.GetLevelWithXP(Math.Max(oldXP, a.experience));
 			a.experience = Math.Max(a.experience, newXP);
@@ -337,6 +338,11 @@ namespace GameServer
 				got.Add(r);
 			}
 			return new SetPlayerExperienceReply { rewardCards = got };
+		}
+
+		static float Multiplier(Account a)
+		{
+			return (DateTime.UtcNow - a.created).TotalDays < 3 ? 1.5f : 1f;
 		}
 
 		readonly RewardCardProductPrices rewardPrices = new RewardCardProductPrices { unlockUncommon = 50, unlockRare = 100, redrawCommon = 10, redrawUncommon = 20, redrawRare = 40 };

@@ -32,7 +32,7 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
-			string key = folder + "|" + path + "|" + type.FullName;
+			string key = folder + "|" + path + "|" + (type == typeof(GameObject) ? typeof(Object) : type).FullName;	// one prefab, asked for either way
 			Object o;
 			if (loaded.TryGetValue(key, out o) && o != null) return o;
 			o = Find(path, type);

@@ -4,9 +4,10 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using Extraordinaries.Host;
+using GarbeRio.Extraordinaries.Server;
 using UnityEngine;
 
-// The start (issue 13) and the menus as the host builds them: taps on their buttons, from scene 0 on (jobs 3, 17, 19, 21).
+// The start (issue 13) and the menus as the host builds them: taps on their buttons, from scene 0 on (jobs 3, 17, 19, 21, 23).
 [Collection("Unity host")]
 public class HostTests
 {
@@ -28,8 +29,8 @@ public class HostTests
 		ConnectionManager.Instance.disableConnections = false;
 	}
 
-	// The player starts the game: scene 0, a fresh install's tutorial screen skipped, the main menu offline.
-	static void StartToMainMenu()
+	// The player starts the game (again): the program's statics as a new process has them, scene 0.
+	internal static void Start()
 	{
 		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
@@ -39,6 +40,12 @@ public class HostTests
 		MainSupport.offlinePopupShown = false;
 		Scenes.Start();
 		UnityEngine.Host.RunFor(1f);
+	}
+
+	// A fresh install's tutorial screen skipped: the main menu offline.
+	internal static void StartToMainMenu()
+	{
+		Start();
 		Assert.Equal("Tutorial", Application.loadedLevelName);
 		// skipped on the first run; on the next the tutorial screen only says it is done
 		Tap(Scenes.Find("bird(Clone)/skip").gameObject.activeSelf ? "bird(Clone)/skip" : "bird(Clone)/continue");
@@ -46,7 +53,7 @@ public class HostTests
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 
-	static void Tap(string path)
+	internal static void Tap(string path)
 	{
 		Transform t = Scenes.Find(path);
 		Assert.True(t != null, "no object " + path);
@@ -54,7 +61,7 @@ public class HostTests
 		UnityEngine.Host.RunFor(0.5f);
 	}
 
-	static string Text(string path)
+	internal static string Text(string path)
 	{
 		return Scenes.Find(path).GetComponent<SpriteText>().Text;
 	}
@@ -96,7 +103,7 @@ public class HostTests
 		// the next run reads the saved data again
 		UnityEngine.Host.Quit();
 		Application.persistentDataPath = Path.Combine(data, "other");
-		PlayerPrefs.HasKey("MusicOn");
+		PlayerPrefs.HasKey("MusicOn");	// (the saved data of another folder read, so that ours is read from its file again)
 		Application.persistentDataPath = data;
 		StartToMainMenu();
 		Assert.False(AudioManager.Instance.IsMusicEnabled());
@@ -125,6 +132,23 @@ public class HostTests
 	}
 
 	[Fact]
+	public void TheTextureSetIsChosenForTheScreenSize()
+	{
+		try
+		{
+			Screen.height = 480;
+			Assert.True(TextureManager.Instance.IsResolution(TextureManager.RESOLUTION._320X480));
+			UnityEngine.Host.Quit();	// the next run, on a larger screen
+			Screen.height = 640;
+			Assert.True(TextureManager.Instance.IsResolution(TextureManager.RESOLUTION._640X960));
+		}
+		finally
+		{
+			Screen.height = 640;
+		}
+	}
+
+	[Fact]
 	public void AHelpTopicStartsItsTutorialAndLockedOnesDoNot()
 	{
 		StartToMainMenu();
@@ -141,5 +165,87 @@ public class HostTests
 		UnityEngine.Host.RunFor(0.5f);
 		Assert.Equal("Tutorial", Application.loadedLevelName);
 		Assert.Equal(GarbeRio.GameEngine.TutorialManager.TutorialProgress.RULES_2, GarbeRio.GameEngine.TutorialManager.Instance.CurrentTutorial);
+	}
+}
+
+// The log-in screen and the online menus against the game server stand-in (jobs 2, 16, 20).
+[Collection("Unity host")]
+public class HostOnlineTests : IClassFixture<GameServerProcess>
+{
+	readonly GameServerProcess server;
+	readonly string email = "host" + DateTime.Now.Ticks + "@example.com";
+
+	public HostOnlineTests(GameServerProcess server)
+	{
+		this.server = server;
+		UnityEngine.Host.Quit();
+		string data = Path.Combine(Path.GetTempPath(), "ExtraordinariesHostOnlineTests");
+		if (Directory.Exists(data))
+			Directory.Delete(data, true);
+		Application.persistentDataPath = data;
+		PlayerPrefs.DeleteAll();
+		NetworkTests.PointAt(server.Port);
+		ConnectionManager.Instance.disableConnections = false;
+		server.Send(new GenericServer.RegisterMessage { email = email, password = MessageCreator.HashString("secret") });
+	}
+
+	// From the offline main menu, Back leads to the log-in screen: the player's fields typed, the log-in button tapped.
+	void LogIn(string password)
+	{
+		HostTests.StartToMainMenu();
+		HostTests.Tap("MainMenuMenu/Main/LoginButton");
+		Scenes.Find("LoginMenu/TextFieldAccountName").GetComponent<UITextField>().Type(email);
+		Scenes.Find("LoginMenu/TextFieldPassword").GetComponent<UITextField>().Type(password);
+		HostTests.Tap("LoginMenu/ToggleRememberMe");
+		HostTests.Tap("LoginMenu/LoginRegisterButton");
+		if (password != "secret")
+			return;
+		// a new account chooses its first deck, then the main menu
+		UnityEngine.Host.RunFor(3f);
+		if (Application.loadedLevelName != "MainMenu")
+			HostTests.Tap("DefaultDeckSelection(Clone)/ChooseDeckButton");
+		UnityEngine.Host.RunFor(4f);
+	}
+
+	[Fact]
+	public void AWrongPasswordIsRefusedTheRightOneLogsInAndTheNextRunLogsInByItself()
+	{
+		LogIn("wrong");
+		Assert.Equal("LoginScreen", Application.loadedLevelName);
+		Assert.Equal("Wrong user name or password.", HostTests.Text("Loader(Clone)/FeedbackText"));
+
+		LogIn("secret");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.False(SinglePlayerGame.offlineGame);
+		// the news, read in the player's language
+		HostTests.Tap("MainMenuMenu/Main/NewsButton");
+		Assert.StartsWith("New heroes in the shop", HostTests.Text("NewsManager/News/NewsText"));
+
+		UnityEngine.Host.Quit();
+		HostTests.Start();
+		UnityEngine.Host.RunFor(3f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.NotEqual(-1, ConnectionManager.SessionId);
+	}
+
+	[Fact]
+	public void TheAccountScreenChangesTheNameOnTheServerAndRefusesABadEmail()
+	{
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/AccountButton");
+		Assert.Equal("AccountManagement", Application.loadedLevelName);
+		Assert.Equal(email, HostTests.Text("TextFieldEmail/Text"));
+		Scenes.Find("TextFieldUserName").GetComponent<UITextField>().Type("HostPlayer");
+		HostTests.Tap("ButtonSaveUserName");
+		UnityEngine.Host.RunFor(1f);
+		GetUserInfoAndCardsReply info = (GetUserInfoAndCardsReply)server.Send(new GetUserInfoAndCardsMessage(ConnectionManager.SessionId));
+		Assert.Equal("HostPlayer", info.username);
+
+		Scenes.Find("TextFieldEmail").GetComponent<UITextField>().Type("no-address");
+		HostTests.Tap("ButtonSaveUserName");
+		Assert.Equal("That e-mail address is not valid.", HostTests.Text("Loader(Clone)/FeedbackText"));
+		Assert.Equal(email, HostTests.Text("TextFieldEmail/Text"));
+		HostTests.Tap("BackButton");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 }

@@ -10,6 +10,7 @@ public class LoginHandler : MonoBehaviour
 	string password;
 	bool rememberMe;
 	string pendingUserName;
+	string loginError;
 
 	// The log-in button.
 	public void LoginPressed()
@@ -20,6 +21,7 @@ public class LoginHandler : MonoBehaviour
 
 	public void Login(string account, string password, bool rememberMe)
 	{
+		loginError = null;
 		this.account = account;
 		this.password = password;
 		this.rememberMe = rememberMe;
@@ -82,10 +84,10 @@ public class LoginHandler : MonoBehaviour
 	{
 		if (error != null)
 		{
-			Refuse(MainSupport.TranslationFromError(error));
+			Refuse(MainSupport.TranslationFromError(loginError ?? error));
 			return;
 		}
-		Login(account, password, true);
+		MessageCreator._LogIn(LoginReply, account, password);
 	}
 
 	void PasswordSetReply(string error)
@@ -103,6 +105,12 @@ public class LoginHandler : MonoBehaviour
 
 	void LoginReply(string error)
 	{
+		if (error != null && loginError == null && GetComponent<LoginMenu>() != null)
+		{
+			loginError = error; // the log-in / register button: an account that the log-in does not know is made, as LogInGUI does
+			MessageCreator._Register(RegisterReply, account, password);
+			return;
+		}
 		if (error != null)
 		{
 			Refuse(MainSupport.TranslationFromError(error));
@@ -154,7 +162,21 @@ public class LoginHandler : MonoBehaviour
 		SaveManager.SetPasswordSet(isPasswordSetByUser);
 		SaveManager.SetSPexperience(SPexperience);
 		CardStorage.Instance.InitializeCards(listCardPool, deckList);
+		if (!isDefaultDeckChosen && (deckList == null || deckList.Count == 0))
+		{
+			ChooseFirstDeck();
+			return;
+		}
 		Done();
+	}
+
+	// A new account chooses its first deck on DefaultDeckSelection, which goes on to the main menu.
+	void ChooseFirstDeck()
+	{
+		Destroy(loader.gameObject);
+		loader = null;
+		GameObject selection = (GameObject)Instantiate(Resources.Load("Support/DefaultDeckSelection"));
+		selection.GetComponent<DefaultDeckSelection>().loaderPrefab = ((GameObject)Resources.Load("Support/Loader")).GetComponent<LoaderIcon>();
 	}
 
 	void Done()
