@@ -15,6 +15,9 @@ namespace Extraordinaries.Host
 			int port = Array.IndexOf(args, "--port");	// the game server stand-in's port, instead of config.xml's
 			if (port >= 0 && port + 1 < args.Length)
 				Config.PortOverride = int.Parse(args[port + 1]);
+			int tool = Array.IndexOf(args, "--tool");	// a developer tool: its script is put in every scene
+			if (tool >= 0 && tool + 1 < args.Length)
+				Scenes.Tool = args[tool + 1];
 			Scenes.Start();
 			Console.WriteLine("ready");
 			string line;
@@ -39,7 +42,13 @@ namespace Extraordinaries.Host
 				UnityEngine.Host.RunFor(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
 				return true;
 			case "trigger":
-				StateMachine.Trigger((SM_EVENTS)Enum.Parse(typeof(SM_EVENTS), arg));
+				SM_EVENTS e;
+				if (!Enum.TryParse(arg, out e))
+				{
+					Console.WriteLine("no SM_EVENTS value " + arg);
+					return true;
+				}
+				StateMachine.Trigger(e);
 				break;
 			case "tap":
 				AutoSpriteControlBase control = Control<AutoSpriteControlBase>(arg);

@@ -77,7 +77,11 @@ namespace Extraordinaries.Host
 						control.scriptWithMethodToInvoke = script;
 			}
 			AfterBuild((STATES)index);
+			if (Tool != null)
+				Add(Tool + ": " + Tool);
 		}
+
+		public static string Tool;	// the host's --tool option: a developer tool's script, held by an object of its name in every scene
 
 		static object Reference(Transform target, Type type)
 		{

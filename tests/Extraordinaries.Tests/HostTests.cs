@@ -198,6 +198,7 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		Scenes.Find("LoginMenu/TextFieldPassword").GetComponent<UITextField>().Type(password);
 		HostTests.Tap("LoginMenu/ToggleRememberMe");
 		HostTests.Tap("LoginMenu/LoginRegisterButton");
+		UnityEngine.Host.RunFor(1f);	// the log-in refused, then the register that it tries refused too
 		if (password != "secret")
 			return;
 		// a new account chooses its first deck, then the main menu
