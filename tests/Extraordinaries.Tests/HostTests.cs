@@ -53,12 +53,12 @@ public class HostTests
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 
-	internal static void Tap(string path)
+	internal static void Tap(string path, float wait = 0.5f)
 	{
 		Transform t = Scenes.Find(path);
 		Assert.True(t != null, "no object " + path);
 		Assert.True(t.GetComponent<AutoSpriteControlBase>().Press(), path + " takes no input");
-		UnityEngine.Host.RunFor(0.5f);
+		UnityEngine.Host.RunFor(wait);
 	}
 
 	internal static string Text(string path)

@@ -31,10 +31,7 @@ public class MatchTests
 
 	static void Tap(string path)
 	{
-		Transform t = Scenes.Find(path);
-		Assert.True(t != null, "no object " + path);
-		Assert.True(t.GetComponent<AutoSpriteControlBase>().Press(), path + " takes no input");
-		UnityEngine.Host.RunFor(1f);
+		HostTests.Tap(path, 1f);
 	}
 
 	static string NodeOf(Creature c)

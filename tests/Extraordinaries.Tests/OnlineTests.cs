@@ -47,16 +47,9 @@ public class OnlineTests : IClassFixture<GameServerProcess>, IDisposable
 
 	static void Tap(string path)
 	{
-		Transform t = Scenes.Find(path);
-		Assert.True(t != null, "no object " + path);
-		Assert.True(t.GetComponent<AutoSpriteControlBase>().Press(), path + " takes no input");
-		UnityEngine.Host.RunFor(1f);
+		HostTests.Tap(path, 1f);
 	}
 
-	static string Text(string path)
-	{
-		return Scenes.Find(path).GetComponent<SpriteText>().Text;
-	}
 
 	// A new account logged in from the start screen, its first deck chosen, then quick match with that deck.
 	void QuickMatchFromTheMenus()
@@ -104,7 +97,7 @@ public class OnlineTests : IClassFixture<GameServerProcess>, IDisposable
 		Assert.IsType<RemotePlayController>(PlayController.Instance);
 		Assert.IsType<RemotePlayer>(game.OpposingPlayer);
 		UnityEngine.Host.RunFor(3f);
-		Assert.StartsWith("SEAT", Text("MenuHandler/MatchIntroView/OpponentHero/MatchIntroPlayerInfo(Clone)/Player name"));
+		Assert.StartsWith("SEAT", HostTests.Text("MenuHandler/MatchIntroView/OpponentHero/MatchIntroPlayerInfo(Clone)/Player name"));
 		Tap("MenuHandler/MatchIntroView");
 		UnityEngine.Host.RunFor(2f);
 		Player.PLAYER_ID me = game.LocalPlayerID, other = Game.OpponentOfPlayerID(me);
@@ -130,15 +123,15 @@ public class OnlineTests : IClassFixture<GameServerProcess>, IDisposable
 		Tap("EndTurnButton");
 		Until(() => game.PlayerIDWithTurn == other);
 		server.Send(new ForfeitMessage(seat));
-		Until(() => Text("MenuHandler/Menu Header/LabelTitle") == "VICTORY");
+		Until(() => HostTests.Text("MenuHandler/Menu Header/LabelTitle") == "VICTORY");
 		UnityEngine.Host.RunFor(3f);
-		Assert.Equal("+" + (int)(SPConfig.XpFromWinning(1) * 1.5f), Text("MenuHandler/ResultScreen(Clone)/LocalPlayerStats/XP/Change"));
+		Assert.Equal("+" + (int)(SPConfig.XpFromWinning(1) * 1.5f), HostTests.Text("MenuHandler/ResultScreen(Clone)/LocalPlayerStats/XP/Change"));
 
 		// back on the play menu: the experience bar at level 2 and the level-up view with its reward card
 		Tap("MenuHandler/ResultScreen(Clone)/ResultMenu/BackToMenuButton");
 		UnityEngine.Host.RunFor(3f);
 		Assert.Equal("PlayMenu", Application.loadedLevelName);
-		Assert.Equal(Translations.GetString(1381, 2), Text("XPBar/XPBarPlayerLevel"));
+		Assert.Equal(Translations.GetString(1381, 2), HostTests.Text("XPBar/XPBarPlayerLevel"));
 		Tap("LevelUpView(Clone)/IntroScreen");
 		int reward = (int)XPManager.Instance.unshownRewards[0].common;
 		int owned = CardStorage.Instance.GetCardCountFromPoolNoEx(reward);
@@ -161,8 +154,8 @@ public class OnlineTests : IClassFixture<GameServerProcess>, IDisposable
 		UnityEngine.Host.RunFor(2f);
 		Assert.Equal(Game.GameType.LOCAL_AI, Game.Instance.Type);
 		Assert.Equal(STATES.MainGame, StateMachine.currentState);
-		Assert.NotEqual(Text("MenuHandler/MatchIntroView/LocalHero/MatchIntroPlayerInfo(Clone)/Player name"),
-			Text("MenuHandler/MatchIntroView/OpponentHero/MatchIntroPlayerInfo(Clone)/Player name"));
+		Assert.NotEqual(HostTests.Text("MenuHandler/MatchIntroView/LocalHero/MatchIntroPlayerInfo(Clone)/Player name"),
+			HostTests.Text("MenuHandler/MatchIntroView/OpponentHero/MatchIntroPlayerInfo(Clone)/Player name"));
 		Assert.Equal(failures, UnityEngine.Host.Exceptions.Count);	// no script failed on the way
 	}
 }
