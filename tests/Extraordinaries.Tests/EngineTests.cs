@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Threading;
 using GarbeRio.GameEngine;
 using P = GarbeRio.GameEngine.Player.PLAYER_ID;
@@ -282,6 +284,67 @@ public class EngineTests
 		Assert.Equal(2, enemy.DamageTaken);
 		Assert.DoesNotContain(firebolt, p1.HandCards.cards);
 		Assert.Equal(resources - firebolt.ResourceCost, (p1.GetPlayerStats() as PlayerStats).resources);
+	}
+
+	// Players, nodes and units in one string: what an ability can change.
+	static string Snapshot(Game game)
+	{
+		StringBuilder s = new StringBuilder();
+		foreach (Player p in new[] { game.PlayerWithID(P.P1), game.PlayerWithID(P.P2) })
+			s.Append(p.GetPlayerStats()).Append(p.HandSize).Append('/').Append(p.GraveyardSize).Append('/').Append(p.DeckSize).Append(';');
+		foreach (Node n in game.Grid.GetAllNodes())
+		{
+			s.Append(';').Append(Customization.NodeOwner(n));
+			if (n.Card != null)
+				s.Append(n.Card.CardClass).Append(n.Card.Ability?.TotalResourceCost()).AppendJoin(",", typeof(CreatureStats).GetFields().Select(f => f.GetValue(n.Card.GetActiveStats())));
+		}
+		return s.ToString();
+	}
+
+	// Each card's own ability, used as the UI uses it (a unit or node from the board where it asks for a target), changes the game.
+	[Fact]
+	public void EveryCardAbilityResolvesAndChangesTheGame()
+	{
+		List<string> failed = new List<string>();
+		List<Card> cards = CardManager.GetCardsMatching(c => c.Ability != null && c.Ability.trigger == null && !CardManager.IsElite(c.CardClass));
+		Assert.True(cards.Count >= 41);	// heroes, units and spells of the cards file
+		foreach (Card reference in cards)
+		{
+			Game game = StartHotseatGame();
+			Player p1 = game.PlayerWithID(P.P1);
+			PlayController pc = game.PlayController;
+			p1.ApplyPlayerEffect(Customization.CreateResourceChange(20, 0), null, false);
+			game.PlayerWithID(P.P2).ApplyPlayerEffect(Customization.CreateResourceChange(3, 0), null, false);	// for Extortion
+			Put(game, 10, P.P1, 1, 3).Destroyed();	// a unit in the graveyard (Avatar of Osiris)
+			Put(game, 10, P.P1, 1, 2);	// a second friendly unit (Raiding Party)
+			Creature enemy = Put(game, 36, P.P2, 2, 1), friend = Put(game, 36, P.P1, 3, 2);	// strength 2, with an ability (Affliction)
+			foreach (Creature c in new[] { enemy, friend })
+				c.ApplyAbilityEffectAdditive(new CreatureStats { damageTaken = 1 });	// damaged, alive (heals, Execution)
+			if (reference is Hero)
+				p1.SetHeroCardWithClass(reference.CardClass);
+			Card card = reference is Hero ? p1.HeroCard : reference is Creature ? Put(game, reference.CardClass, P.P1, 2, 2) : GiveCard(game, reference.CardClass, P.P1);	// next to the enemy, on a resource node (Herald)
+			string before = Snapshot(game);
+			bool done;
+			try
+			{
+				if (card.Ability.RequiresTargeting2() == Ability.TargetingType.Creature)
+					done = pc.ActivateAbilityWithTargetCreature(P.P1, card, enemy) || pc.ActivateAbilityWithTargetCreature(P.P1, card, friend);
+				else if (card.Ability.RequiresTargeting2() == Ability.TargetingType.Node)
+					done = game.Grid.GetAllNodes().Exists(n => Customization.IsNodeInGame(n) && pc.ActivateAbilityWithTargetNode(P.P1, card, n));
+				else
+					done = pc.ActivateAbility(P.P1, card);
+			}
+			catch (Exception e)
+			{
+				failed.Add(reference.CardClass + " " + reference.Name + ": " + e);
+				continue;
+			}
+			if (card.Ability is Ability_ReturnToOwnersHand)
+				Assert.Contains(game.PlayerWithID(P.P2).HandCards.cards, c => c.CardID == enemy.CardID);
+			if (!done || Snapshot(game) == before)
+				failed.Add(reference.CardClass + " " + reference.Name + (done ? ": no change" : ": not activated"));
+		}
+		Assert.Empty(failed);
 	}
 
 	[Fact]

@@ -377,7 +377,7 @@ namespace GarbeRio.GameEngine
 
 		public virtual void AddCardToDeck(Deck.CardInfo cardInfo)
 		{
-			deck.Add(CardManager.GetCopyOfCard(game, cardInfo.CardClass, cardInfo.CardID, playerID));
+			deck.cards.Insert(0, CardManager.GetCopyOfCard(game, cardInfo.CardClass, cardInfo.CardID, playerID));	// on top: the callers draw it next
 		}
 
 		public virtual void AddCardToDeckShuffle(Deck.CardInfo cardInfo)
