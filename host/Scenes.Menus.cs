@@ -118,9 +118,17 @@ namespace Extraordinaries.Host
 					"shopBoosterListItemPrefabNormal=Templates/BoosterItem;shopBoosterListItemPrefabLight=Templates/BoosterItem;" +
 					"shopStarterDeckListItemPrefabNormal=Templates/DeckItem;shopStarterDeckListItemPrefabLight=Templates/DeckItem)",
 				"BoosterView/BoosterPile", "BoosterView/BottomBlocker", "BoosterView/BoosterPack", "BoosterView/BoosterViewListButton: UIButton", "BoosterView: ShopBoosterView",
-				"ZoomedCardView/Card Picture", "ZoomedCardView/BuyCardButton", "ZoomedCardView/Background darkener: SimpleSprite", "ZoomedCardView: ZoomedCardView",
+				"ZoomedCardView/Card Picture", "ZoomedCardView/Background darkener: SimpleSprite", "ZoomedCardView: ZoomedCardView",
+				"ZoomedCardView/BuyCardButton: UIButton, PackedSprite, ShopBuyButtonState(type=BUY) > Shop.CardShopPurchaseCard",
+				"ZoomedCardView/SellCardButton: UIButton, PackedSprite, ShopBuyButtonState(type=SELL) > Shop.CardShopSellCard",
+				"ZoomedCardView/ConvertCardButton: UIButton, PackedSprite, ShopBuyButtonState(type=CONVERT) > Shop.CardShopConvertCardToElite",
 				"InfluenceCounter/Number: SpriteText, NumberDisplay", "InfluenceCounter/NumberBg", "InfluenceCounter: ShopInfluenceCounter(pollWaitTime=5)",
-				"VoucherScreen: ShopVoucherScreen", "Menu Header/LabelTitle: SpriteText, MeshRenderer, SceneMaterial, FontLoader(AutoLoadTranslations=false)",
+				"VoucherScreen: ShopVoucherScreen(redeemButton=VoucherScreen/GiftCode/RedeemButton;tfVoucher=VoucherScreen/GiftCode/TextFieldVoucher;" +
+					"setReferrerButton=VoucherScreen/Referrer/SetReferrerButton;tfReferrer=VoucherScreen/Referrer/TextFieldReferrer;referrerGameObject=VoucherScreen/Referrer;" +
+					"giftCodeGameObject=VoucherScreen/GiftCode;textItems=VoucherScreen/Texts;stMyReferralCode=VoucherScreen/Texts/MyReferralCode)",
+				"VoucherScreen/GiftCode/RedeemButton: UIButton > VoucherScreen.RedeemVoucher", "VoucherScreen/GiftCode/TextFieldVoucher: UITextField",
+				"VoucherScreen/Referrer/SetReferrerButton: UIButton > VoucherScreen.SetReferrer", "VoucherScreen/Referrer/TextFieldReferrer: UITextField",
+				"VoucherScreen/Texts/MyReferralCode: SpriteText", "Menu Header/LabelTitle: SpriteText, MeshRenderer, SceneMaterial, FontLoader(AutoLoadTranslations=false)",
 				"Menu Header/LabelSubTitle: SpriteText, MeshRenderer, SceneMaterial, FontLoader(AutoLoadTranslations=false)" },
 				Item("Templates/Item", "ShopListItem", "Title", "Subtitle", "RightSide"), new[] { "Templates/Item/Image: PackedSprite" },
 				Item("Templates/BoosterItem", "ShopListItem", "Title", "Subtitle", "RightSide", "DescriptionTitle", "Description"),

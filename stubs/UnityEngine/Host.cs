@@ -44,6 +44,7 @@ namespace UnityEngine
 			inFrame = true;
 			try
 			{
+				DestroyDue();	// what was destroyed between frames (a host's tap) is gone before this frame's Start
 				if (requestWait > 0) WWW.WaitForRequests(requestWait);
 				Time.Advance(FrameTime);
 				while (pendingAsync.Count > 0)
@@ -63,11 +64,16 @@ namespace UnityEngine
 				Coroutine.Resume(Coroutine.UpdatePhase);
 				foreach (MonoBehaviour b in scripts) if (b.started && Runs(b)) Call(b, "LateUpdate", null);
 				Coroutine.Resume(Coroutine.EndOfFramePhase);
-				for (int i = 0; i < toDestroy.Count; i++)
-					if (toDestroy[i].Value <= Time.time + 1e-4f) { Object o = toDestroy[i].Key; toDestroy.RemoveAt(i--); DestroyNow(o); }
+				DestroyDue();
 			}
 			finally { inFrame = false; }
 			if (pendingLoad >= 0) { int index = pendingLoad; pendingLoad = -1; LoadScene(index); }
+		}
+
+		static void DestroyDue()
+		{
+			for (int i = 0; i < toDestroy.Count; i++)
+				if (toDestroy[i].Value <= Time.time + 1e-4f) { Object o = toDestroy[i].Key; toDestroy.RemoveAt(i--); DestroyNow(o); }
 		}
 
 		static bool Runs(MonoBehaviour b) { return !b.destroyed && b.enabledValue && b.gameObject.activeInHierarchy; }

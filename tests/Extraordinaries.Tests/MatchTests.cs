@@ -103,7 +103,7 @@ public class MatchTests
 		}
 		Tap("EnemyTabNormal(Clone)");
 		Assert.Equal(STATES.DeckSelection, StateMachine.currentState);
-		Tap("DeckScrollList/scrollList/listItemPrefabNormal(Clone)/DeckButton");
+		Tap("DeckScrollList/scrollList/Mover/listItemPrefabNormal(Clone)/DeckButton");
 		UnityEngine.Host.RunFor(3f);
 		Game game = Game.Instance;
 		Assert.Equal(Game.GameType.LOCAL_AI, game.Type);

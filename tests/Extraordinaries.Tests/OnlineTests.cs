@@ -70,7 +70,7 @@ public class OnlineTests : IClassFixture<GameServerProcess>, IDisposable
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Tap("MainMenuMenu/Main/PlayButton");
 		Tap("PlayMenu/OnlineMatchButton");
-		Tap("DeckScrollList/scrollList/listItemPrefabNormal(Clone)/DeckButton");
+		Tap("DeckScrollList/scrollList/Mover/listItemPrefabNormal(Clone)/DeckButton");
 		UnityEngine.Host.RunFor(2f);
 	}
 

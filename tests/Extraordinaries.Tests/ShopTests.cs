@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GarbeRio.Extraordinaries.Server;
+using GarbeRio.GameEngine;
 using UnityEngine;
 
 // The shop's products and purchases (issue 12), through Shop's own code against the game server stand-in.
@@ -101,6 +102,59 @@ public class ShopTests : IClassFixture<GameServerProcess>, IDisposable
 		Assert.Contains(shop.GetScrollList().ItemsInUse, i => i.Data is InfluenceProduct);
 	}
 
+	[Fact]
+	public void ACardSoldFromTheCollectionGivesItsVendorPriceAndOneCopyLeavesThePool()
+	{
+		DeckTests.LogIn();
+		DeckProduct deck = ((GetDeckProductsReply)server.Send(new GetDeckProductsMessage(ConnectionManager.SessionId))).products[0];
+		server.Send(new PurchaseDeckMessage(ConnectionManager.SessionId) { productID = deck.productID });
+		Shop shop = LoadShop();
+		int influence = shop.InfluenceCounter.GetInfluence();
+
+		// my collection: a faction, then one of its cards in the zoom view, sold
+		Shop.ChangeSubState(Shop.SUB_STATE.MY_COLLECTION);
+		NetworkTests.Frames(() => shop.GetScrollList().ItemsInUse.FirstOrDefault()).transform.FindChild("Button").GetComponent<UIButton>().Press();
+		Card card = shop.GetScrollList().ItemsInUse[0].Card;
+		int count = CardStorage.Instance.GetCardCountFromPool(card.CardClass);
+		shop.GetScrollList().ItemsInUse[0].transform.FindChild("Button").GetComponent<UIButton>().Press();
+		Host.RunFor(1f);
+		Assert.True(GameObject.Find("ZoomedCardView").transform.FindChild("SellCardButton").GetComponent<UIButton>().Press());
+		Host.RunFrame();
+		PressPopup("ButtonYes");
+		NetworkTests.Frames(() => CardStorage.Instance.GetCardCountFromPoolNoEx(card.CardClass) < count ? "" : null);
+
+		int price = ((GetVendorPricesReply)server.Send(new GetVendorPricesMessage(ConnectionManager.SessionId))).vendorPrices.GetPrice(card.Rarity, card.IsElite);
+		Assert.Equal(influence + price, shop.InfluenceCounter.GetInfluence());
+		Assert.Equal(influence + price, ((GetInfluenceReply)server.Send(new GetInfluenceMessage(ConnectionManager.SessionId))).influence);
+		Assert.Equal(count - 1, CardStorage.Instance.GetCardCountFromPool(card.CardClass));
+		Assert.Equal(count - 1, ((GetDecksAndCardPoolReply)server.Send(new GetDecksAndCardPoolMessage(ConnectionManager.SessionId))).cardPool.Single(c => c.cardClass == card.CardClass).count);
+	}
+
+	[Fact]
+	public void AFriendsReferralCodeGivesTheRewardCardToBothAndShowsIt()
+	{
+		DeckTests.LogIn();
+		int friend = ConnectionManager.SessionId;
+		string code = ((GetUserInformationReply)server.Send(new GetUserInformation(friend))).referralCode;
+		DeckTests.LogIn();
+		Shop shop = LoadShop();
+
+		Shop.ChangeSubState(Shop.SUB_STATE.VOUCHERS);
+		ShopVoucherScreen codes = shop.voucherScreen;
+		codes.setReferrerButton.scriptWithMethodToInvoke = codes; // as the scene wired the button
+		codes.setReferrerButton.methodToInvoke = "SetReferrer";
+		codes.tfReferrer.Type(code);
+		Assert.True(codes.setReferrerButton.Press());
+		NetworkTests.Frames(() => UnityEngine.Object.FindObjectOfType(typeof(SimplePopup)));
+		PressPopup("ButtonBG"); // "friend code accepted": the reward card comes into the pool and is shown
+		Card reward = NetworkTests.Frames(() => shop.zoomView.DisplayedCard);
+
+		Assert.True(MainSupport.referrerSet);
+		Assert.Equal(1, CardStorage.Instance.GetCardCountFromPool(reward.CardClass));
+		foreach (int session in new[] { ConnectionManager.SessionId, friend })
+			Assert.Equal(1, ((GetDecksAndCardPoolReply)server.Send(new GetDecksAndCardPoolMessage(session))).cardPool.Single(c => c.cardClass == reward.CardClass).count);
+	}
+
 	static void PressPopup(string button)
 	{
 		SimplePopup popup = (SimplePopup)UnityEngine.Object.FindObjectsOfType(typeof(SimplePopup)).Last();
@@ -155,6 +209,12 @@ public class ShopTests : IClassFixture<GameServerProcess>, IDisposable
 		shop.voucherScreen = Make("VoucherScreen: ShopVoucherScreen").GetComponent<ShopVoucherScreen>();
 		shop.menuTitleHeader = Make("Menu Header/LabelTitle: SpriteText, FontLoader").GetComponent<FontLoader>();
 		shop.menuSubHeader = Make("Menu Header/LabelSubTitle: SpriteText, FontLoader").GetComponent<FontLoader>();
+		// the zoom view's sell button, as the scene wired it to the shop
+		UIButton sell = Make("ZoomedCardView/SellCardButton: UIButton, PackedSprite, ShopBuyButtonState").GetComponent<UIButton>();
+		sell.GetComponent<ShopBuyButtonState>().type = ShopBuyButtonState.Type.SELL;
+		sell.GetComponent<ShopBuyButtonState>().shop = shop;
+		sell.scriptWithMethodToInvoke = shop;
+		sell.methodToInvoke = "CardShopSellCard";
 	}
 
 	// A shop list item as its prefab holds it: texts, image and buttons.

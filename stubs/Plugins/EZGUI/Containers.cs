@@ -46,7 +46,7 @@ public class UIScrollList : MonoBehaviour
 		position = Mathf.Clamp(position, 0, items.Count);
 		items.Insert(position, item);
 		item.SetList(this);
-		item.transform.parent = transform;
+		item.transform.parent = Mover();
 		item.gameObject.SetActive(true);
 		if (item.IsContainer())
 			((UIListItemContainer)item).ScanChildren();
@@ -86,6 +86,24 @@ public class UIScrollList : MonoBehaviour
 		while (items.Count > 0)
 			RemoveItem(items.Count - 1, destroy, false);
 		scrollPos = 0;
+	}
+
+	// EZ GUI keeps the items under the list's first child, the mover that scrolls them; the game walks them there.
+	Transform Mover()
+	{
+		Transform mover = transform.FindChild("Mover");
+		if (mover == null)
+		{
+			mover = new GameObject("Mover").transform;
+			mover.parent = transform;
+			foreach (Transform child in transform)
+				if (child != mover)
+				{
+					child.parent = null;	// after the mover
+					child.parent = transform;
+				}
+		}
+		return mover;
 	}
 
 	// Items top to bottom in list order, each knowing its index.
