@@ -154,7 +154,7 @@ public class HostTests
 		StartToMainMenu();
 		Tap("MainMenuMenu/Main/PlayButton");
 		Tap("PlayMenu/HowToPlayButton");
-		Transform list = Scenes.Find("HelpMenu/ScrollList");
+		Transform list = Scenes.Find("HelpMenu/ScrollList/Mover");
 		Assert.Equal(7, list.childCount);
 		Assert.Equal("Tutorial 2", list.GetChild(1).FindChild("LabelTitle").GetComponent<SpriteText>().Text);
 		// offline, the shop's tutorial (the fourth) takes no taps
