@@ -61,14 +61,33 @@ namespace Extraordinaries.Host
 				if (field != null)
 					field.Type(space < 0 ? "" : arg.Substring(space + 1));
 				break;
+			case "press":	// an OnGUI button, by its label ("Label[1]": the second of that label)
+				int n;
+				if (!GUI.Press(Scenes.Indexed(arg, out n), n))
+					Console.WriteLine("no OnGUI button " + arg);
+				break;
+			case "enter":	// into an OnGUI text field, by its label or its number: "<label or number>=<text>"
+				int eq = arg.IndexOf('=');
+				string key = Scenes.Indexed(eq < 0 ? arg : arg.Substring(0, eq).Trim(), out n);
+				int order;
+				bool byOrder = int.TryParse(key, out order);
+				if (!GUI.Type(byOrder ? null : key, byOrder ? order : n, eq < 0 ? "" : arg.Substring(eq + 1).Trim()))
+					Console.WriteLine("no OnGUI text field " + key);
+				break;
 			case "texts":
 				foreach (SpriteText text in UnityEngine.Object.FindObjectsOfType(typeof(SpriteText)))
 					Console.WriteLine(Scenes.PathOf(text.transform) + ": " + text.Text);
 				foreach (UITextField text in UnityEngine.Object.FindObjectsOfType(typeof(UITextField)))
 					Console.WriteLine(Scenes.PathOf(text.transform) + ": " + text.Text);
+				int fields = 0;	// what OnGUI drew in the last frame
+				foreach (GUI.Drawn d in GUI.LastFrame)
+					if (d.kind == "text field")
+						Console.WriteLine(Scenes.PathOf(d.script.transform) + " text field " + fields++ + (d.label.Length > 0 ? " " + d.label : "") + ": " + d.text);
+					else if (d.kind != "button")
+						Console.WriteLine(Scenes.PathOf(d.script.transform) + " " + d.kind + ": " + d.text);
 				return true;
 			default:
-				Console.WriteLine("commands: trigger <SM_EVENTS value>, tap <object path>, type <object path> <text>, wait <seconds>, texts, quit");
+				Console.WriteLine("commands: trigger <SM_EVENTS value>, tap <object path>, type <object path> <text>, press <label>, enter <label or number>=<text>, wait <seconds>, texts, quit");
 				return true;
 			}
 			UnityEngine.Host.RunFor(0.1f);

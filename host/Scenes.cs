@@ -48,6 +48,8 @@ namespace Extraordinaries.Host
 				Add(line);
 			foreach (string line in scenes[(STATES)index])
 				Add(line);
+			if (Tool != null)
+				Add(Tool.Split('(')[0] + ": " + Tool);
 			foreach (KeyValuePair<Component, string> field in fields)
 			{
 				string[] set = field.Value.Split('=');
@@ -77,11 +79,10 @@ namespace Extraordinaries.Host
 						control.scriptWithMethodToInvoke = script;
 			}
 			AfterBuild((STATES)index);
-			if (Tool != null)
-				Add(Tool + ": " + Tool);
 		}
 
-		public static string Tool;	// the host's --tool option: a developer tool's script, held by an object of its name in every scene
+		// The host's --tool option: a developer tool's script, held by an object of its name in every scene; "Script(field=value;...)" sets its Inspector fields.
+		public static string Tool;
 
 		static object Reference(Transform target, Type type)
 		{
@@ -134,9 +135,8 @@ namespace Extraordinaries.Host
 			Transform t = root == null ? null : root.transform;
 			for (int i = 1; i < steps.Length && t != null; i++)
 			{
-				int open = steps[i].LastIndexOf('[');
-				int n = open > 0 && steps[i].EndsWith("]") ? int.Parse(steps[i].Substring(open + 1, steps[i].Length - open - 2)) : 0;
-				string name = open > 0 && steps[i].EndsWith("]") ? steps[i].Substring(0, open) : steps[i];
+				int n;
+				string name = Indexed(steps[i], out n);
 				Transform parent = t;
 				t = null;
 				foreach (Transform child in parent)
@@ -147,6 +147,15 @@ namespace Extraordinaries.Host
 					}
 			}
 			return t;
+		}
+
+		// "Name[2]": the name, and in n the index among same-named ones (0 without brackets).
+		public static string Indexed(string name, out int n)
+		{
+			int open = name.LastIndexOf('[');
+			bool indexed = open > 0 && name.EndsWith("]");
+			n = indexed ? int.Parse(name.Substring(open + 1, name.Length - open - 2)) : 0;
+			return indexed ? name.Substring(0, open) : name;
 		}
 
 		public static string PathOf(Transform t)

@@ -1,4 +1,8 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin): nothing drawn, no button ever pressed, text fields keep their text.
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin): nothing drawn; OnGUI runs once a frame and what it
+// drew (labels, boxes, buttons, text fields) is kept; the host's click on a button or typing into a field comes on the next pass.
+using System;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -31,22 +35,84 @@ namespace UnityEngine
 
 	public static class GUI
 	{
+		// What one OnGUI pass drew: kind is "label", "box", "button" or "text field"; a field's label is the label drawn before it.
+		public sealed class Drawn { public MonoBehaviour script; public string kind, label, text; }
+		static List<Drawn> drawing = new List<Drawn>();
+		static MonoBehaviour script;
+		static string lastLabel, pressLabel, fieldLabel, typed;
+		static int pressIndex, fieldIndex;
+
+		// What the last frame's OnGUI drew, a newline written \n.
+		public static List<Drawn> LastFrame { get; private set; } = new List<Drawn>();
+
+		// The host's click on the index-th button of that label, on the next pass; false if the last frame drew none.
+		public static bool Press(string label, int index)
+		{
+			if (LastFrame.FindAll(d => d.kind == "button" && d.label == label).Count <= index) return false;
+			pressLabel = label;
+			pressIndex = index;
+			return true;
+		}
+
+		// The host's typing into the index-th text field of that label (of any label if null), on the next pass; false if the last frame drew none.
+		public static bool Type(string label, int index, string text)
+		{
+			if (LastFrame.FindAll(d => d.kind == "text field" && (label == null || d.label == label)).Count <= index) return false;
+			fieldLabel = label;
+			fieldIndex = index;
+			typed = text;
+			return true;
+		}
+
+		// The frame's OnGUI pass, after LateUpdate: OnGUI of every script that runs.
+		internal static void Pass(List<MonoBehaviour> scripts, Predicate<MonoBehaviour> runs)
+		{
+			drawing = new List<Drawn>();
+			foreach (MonoBehaviour b in scripts)
+				if (runs(b)) { script = b; lastLabel = ""; Host.Call(b, "OnGUI", null); }
+			LastFrame = drawing;
+			pressLabel = typed = null;
+		}
+
+		static string Draw(string kind, string text)
+		{
+			text = (text ?? "").Replace("\n", "\\n");
+			drawing.Add(new Drawn { script = script, kind = kind, label = kind == "text field" ? lastLabel : text, text = text });
+			if (kind == "label") lastLabel = text;
+			return text;
+		}
+
+		internal static bool Clicked(string text)
+		{
+			if (Draw("button", text) != pressLabel || pressIndex-- != 0) return false;
+			pressLabel = null;
+			return true;
+		}
+
+		// A text field (a password's text shown as its mask character, '\0' for none); the host's typing is its new text.
+		internal static string Field(string text, char mask)
+		{
+			if (typed != null && (fieldLabel == null || fieldLabel == lastLabel) && fieldIndex-- == 0) { text = typed; typed = null; }
+			Draw("text field", mask == '\0' ? text : new string(mask, text.Length));
+			return text;
+		}
+
 		public static GUISkin skin = new GUISkin();
 		public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
 		public static bool enabled = true, changed;
 		public static int depth;
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static void Box(Rect position, string text) { }
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static void Label(Rect position, string text) { Draw("label", text); }
+		public static void Label(Rect position, string text, GUIStyle style) { Draw("label", text); }
+		public static void Box(Rect position, string text) { Draw("box", text); }
+		public static bool Button(Rect position, string text) { return Clicked(text); }
+		public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(text); }
 		public static bool Button(Rect position, Texture image) { return false; }
-		public static string TextField(Rect position, string text) { return text; }
-		public static string TextField(Rect position, string text, int maxLength) { return text; }
-		public static string PasswordField(Rect position, string password, char maskChar) { return password; }
-		public static string PasswordField(Rect position, string password, char maskChar, int maxLength) { return password; }
-		public static string TextArea(Rect position, string text) { return text; }
-		public static string TextArea(Rect position, string text, int maxLength) { return text; }
+		public static string TextField(Rect position, string text) { return Field(text, '\0'); }
+		public static string TextField(Rect position, string text, int maxLength) { return Field(text, '\0'); }
+		public static string PasswordField(Rect position, string password, char maskChar) { return Field(password, maskChar); }
+		public static string PasswordField(Rect position, string password, char maskChar, int maxLength) { return Field(password, maskChar); }
+		public static string TextArea(Rect position, string text) { return Field(text, '\0'); }
+		public static string TextArea(Rect position, string text, int maxLength) { return Field(text, '\0'); }
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
 		public static void DrawTexture(Rect position, Texture image) { }
 	}
@@ -71,17 +137,21 @@ namespace UnityEngine
 		public static void EndScrollView() { }
 		public static void Space(float pixels) { }
 		public static void FlexibleSpace() { }
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-		public static void Box(string text, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
-		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return text; }
-		public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) { return password; }
-		public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
+		public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(new Rect(), text); }
+		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(new Rect(), text); }
+		public static void Box(string text, params GUILayoutOption[] options) { GUI.Box(new Rect(), text); }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked(text); }
+		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Clicked(text); }
+		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Field(text, '\0'); }
+		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Field(text, '\0'); }
+		public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) { return GUI.PasswordField(new Rect(), password, maskChar); }
+		public static string TextArea(string text, params GUILayoutOption[] options) { return GUI.Field(text, '\0'); }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
-		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
+		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options)
+		{
+			for (int i = 0; i < texts.Length; i++) if (GUI.Clicked(texts[i])) selected = i;
+			return selected;
+		}
 		public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) { return selected; }
 	}
 }

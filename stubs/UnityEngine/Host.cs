@@ -63,6 +63,7 @@ namespace UnityEngine
 				RunTimers();
 				Coroutine.Resume(Coroutine.UpdatePhase);
 				foreach (MonoBehaviour b in scripts) if (b.started && Runs(b)) Call(b, "LateUpdate", null);
+				GUI.Pass(scripts, b => b.started && Runs(b));
 				Coroutine.Resume(Coroutine.EndOfFramePhase);
 				DestroyDue();
 			}

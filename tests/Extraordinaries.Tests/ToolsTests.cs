@@ -1,6 +1,9 @@
+using System.Linq;
+using Extraordinaries.Host;
 using GarbeRio.Extraordinaries.Server;
+using UnityEngine;
 
-// The developer tools (job 24): RatingTest's "Calculate", the Glicko rating update of RatingCalculatorTest.
+// The developer tools (job 24): RatingTest's "Calculate", the Glicko rating update of RatingCalculatorTest; RatingTest on the host (--tool).
 [Collection("Unity host")]
 public class ToolsTests
 {
@@ -24,5 +27,31 @@ public class ToolsTests
 		Assert.Equal(999, l, 6);
 		Assert.Equal(30, wRD, 6);
 		Assert.Equal(2471, RatingCalculatorTest.GetRealRating(w, wRD));
+	}
+
+	[Fact]
+	public void RatingTestOnTheHostTakesTypedRatingsAndShowsTheNewOnes()
+	{
+		UnityEngine.Host.Quit();
+		Scenes.Tool = "RatingTest";
+		try
+		{
+			HostTests.Start();
+			// its OnGUI: ratings typed into its fields, the right player chosen as the winner, Calculate pressed
+			Program.Run("enter P1 Rating=1700");
+			Program.Run("enter 4=250");
+			Program.Run("press Right");
+			Program.Run("press Calculate");
+			double p1 = 1700, p1RD = 300, p1DeckRD = 50, p2 = 1500, p2RD = 250, p2DeckRD = 50;
+			RatingCalculatorTest.UpdateRatings(ref p2, ref p2RD, ref p2DeckRD, ref p1, ref p1RD, ref p1DeckRD);
+			GUI.Drawn[] fields = GUI.LastFrame.FindAll(d => d.kind == "text field").ToArray();
+			Assert.Equal(new[] { p1, p1RD, p1DeckRD, p2, p2RD, p2DeckRD }, fields.Select(f => double.Parse(f.text)));
+			Assert.Equal("P2 RD", fields[4].label);
+		}
+		finally
+		{
+			Scenes.Tool = null;
+			UnityEngine.Host.Quit();
+		}
 	}
 }
