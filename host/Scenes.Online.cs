@@ -1,4 +1,6 @@
-// The experience and level-up prefabs as their Inspector linked them: the XP manager's level-up view, and that view's buttons.
+// The experience and level-up prefabs as their Inspector linked them: the XP manager's level-up view, and that view's buttons;
+// and the audio manager's clips.
+using System;
 using UnityEngine;
 
 namespace Extraordinaries.Host
@@ -21,6 +23,18 @@ namespace Extraordinaries.Host
 				Wire(view.transform.FindChild(parts[0].Trim()).GetComponent<UIButton>(), view.GetComponent<LevelUpView>(), parts[1].Trim());
 			}
 			SetField((GameObject)Resources.Load("Support/_XPManager"), "levelUpViewPrefab", "Support/LevelUpView");	// loaded as XPManager.Instance loads it
+		}
+
+		// Each Music and SFX value that the game plays, paired with a blank clip named after it (its audio source prefab is the stand-in's blank one).
+		static void LinkAudioManager()
+		{
+			AudioManager audio = ((GameObject)Resources.Load("Support/_AudioManager")).GetComponent<AudioManager>();
+			audio.musicKeys = new[] { Music.Theme, Music.DeckEditor, Music.InGame };
+			audio.sfxKeys = new[] { SFX.ButtonPressed, SFX.SelectUnit, SFX.DestroyUnit, SFX.MoveUnit, SFX.PlayUnitCard, SFX.SelectCard, SFX.Strike,
+				SFX.TurnEnd, SFX.TurnStart, SFX.ConquerLocation, SFX.ConquerEmpty, SFX.DeselectUnit, SFX.GainDominance, SFX.GainResources,
+				SFX.PlayActionCard, SFX.UseAbility, SFX.ZoomOnCard, SFX.Timer, SFX.WinningCoda };
+			audio.musicClips = Array.ConvertAll(audio.musicKeys, key => Resources.Load<AudioClip>("Audio/" + key));
+			audio.sfxClips = Array.ConvertAll(audio.sfxKeys, key => Resources.Load<AudioClip>("Audio/" + key));
 		}
 	}
 }

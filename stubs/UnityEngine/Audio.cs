@@ -1,4 +1,4 @@
-// Stand-in for Unity's audio (AudioSource, AudioClip, AudioListener): playing state only, no sound.
+// Stand-in for Unity's audio (AudioSource, AudioClip, AudioListener): playing state only, no sound; a source logs the clip it plays, stops or mutes.
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
@@ -9,13 +9,15 @@ namespace UnityEngine
 	public sealed class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop, playOnAwake = true;
 		public float volume = 1f, pitch = 1f;
 		public bool isPlaying { get; private set; }
 		public float time { get; set; }
-		public void Play() { isPlaying = clip != null; }
+		bool muted;
+		public bool mute { get { return muted; } set { if (isPlaying && value != muted) Debug.Log("AudioSource: " + clip.name + (value ? " muted" : " unmuted")); muted = value; } }
+		public void Play() { isPlaying = clip != null; if (isPlaying) Debug.Log("AudioSource: plays " + clip.name + (muted ? " (muted)" : "")); }
 		public void Play(ulong delay) { Play(); }
-		public void Stop() { isPlaying = false; }
+		public void Stop() { if (isPlaying) Debug.Log("AudioSource: stops " + clip.name); isPlaying = false; }
 		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }

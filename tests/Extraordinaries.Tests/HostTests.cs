@@ -92,9 +92,11 @@ public class HostTests
 	public void MusicAndSoundSwitchedOffInTheOptionsStayOffAfterARestart()
 	{
 		StartToMainMenu();
+		Assert.False(Playing("Theme").mute);
 		Tap("MainMenuMenu/Main/OptionsButton");
 		Assert.Equal("OptionsScreen", Application.loadedLevelName);
 		Tap("AccountMenu/ToggleMusic");
+		Assert.True(Playing("Theme").mute);
 		Tap("AccountMenu/ToggleSound");
 		Assert.False(AudioManager.Instance.IsMusicEnabled());
 		Tap("BackButton");
@@ -108,11 +110,19 @@ public class HostTests
 		StartToMainMenu();
 		Assert.False(AudioManager.Instance.IsMusicEnabled());
 		Assert.False(AudioManager.Instance.IsSoundEnabled());
+		Assert.True(Playing("Theme").mute);
 		Tap("MainMenuMenu/Main/OptionsButton");
+		Assert.Null(Playing("ButtonPressed"));
 		Assert.Equal(0, Scenes.Find("AccountMenu/ToggleMusic").GetComponent<UIStateToggleBtn>().StateNum);
 		Assert.Equal(0, Scenes.Find("AccountMenu/ToggleSound").GetComponent<UIStateToggleBtn>().StateNum);
 		Tap("AccountMenu/ToggleMusic");
 		Assert.True(AudioManager.Instance.IsMusicEnabled());
+	}
+
+	// The audio manager's source playing that clip (its music, or a sound), if any.
+	static AudioSource Playing(string clip)
+	{
+		return Array.Find(AudioManager.Instance.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip.name == clip);
 	}
 
 	[Fact]
