@@ -24,6 +24,7 @@ public class SupportTests
 			Assert.Equal(Languages.de_DE, Translations.CurrentLanguage);
 			Assert.Equal("Dein Zug", Translations.GetString(1174));
 			Assert.Equal("Spiel beenden?", Translations.GetString(Translations.TranslationKey.QUIT_QUESTION));
+			Assert.Equal("Tutorial 2: Kämpfen.", Translations.GetString(3072));	// the tutorial's texts too
 			Assert.Equal(SystemLanguage.German, SaveManager.GetLanguage());
 
 			// a language without a texts file falls back to English
@@ -38,6 +39,17 @@ public class SupportTests
 		{
 			Translations.LanguageChangedEvent -= changed;
 		}
+	}
+
+	[Fact]
+	public void TheDominationAndStrongholdTipsNameWhatTheyPointAt()
+	{
+		Translations.ChangeLanguage("en_US");
+		Tip domination = Tip._CreateTip(Tip.TIP_ID.DOMINATION_PLAYER, Vector3.zero);
+		Tip stronghold = Tip._CreateTip(Tip.TIP_ID.STRONGHOLD_OPPONENT, Vector3.zero);
+		UnityEngine.Host.RunFor(0.1f);
+		Assert.Contains("Your domination", domination.tipText.Text);
+		Assert.Contains("Enemy stronghold", stronghold.tipText.Text);
 	}
 
 	[Fact]
