@@ -87,17 +87,23 @@ namespace Extraordinaries.Host
 				"HelpMenu: HelpScrollList(listItemPrefabNormal=Templates/HelpItem;listItemPrefabLight=Templates/HelpItem;popupItems=HelpMenu/PopupItems;" +
 					"prevButton=HelpMenu/PopupItems/PrevButton;nextButton=HelpMenu/PopupItems/NextButton;pageNumber=HelpMenu/PopupItems/PageNumber;" +
 					"scrollList=HelpMenu/ScrollList;tutorialImages=HelpMenu/TutorialImages)",
-				"HelpMenu/ScrollList: UIScrollList", "HelpMenu/PopupItems/PrevButton: UIButton > HelpMenu.prevTutorialPressed",
+				"HelpMenu/ScrollList: UIScrollList",
+				// the list's own item, "How to play": its pages in a popup (InitList adds the tutorials after it)
+				"HelpMenu/ScrollList/Mover/HowToPlay: HelpListItem(TutorialButton=HelpMenu/ScrollList/Mover/HowToPlay/Button;" +
+					"TutorialTitleSpriteText=HelpMenu/ScrollList/Mover/HowToPlay/LabelTitle;TutorialSubTitleSpriteText=HelpMenu/ScrollList/Mover/HowToPlay/LabelSubTitle), UIListItemContainer",
+				"HelpMenu/ScrollList/Mover/HowToPlay/Button: UIButton > HelpMenu.ListButtonPressed", "HelpMenu/ScrollList/Mover/HowToPlay/LabelSubTitle: SpriteText",
+				"HelpMenu/ScrollList/Mover/HowToPlay/LabelTitle: SpriteText, MeshRenderer, SceneMaterial, FontLoader(TranslationKey=1600)",
+				"HelpMenu/PopupItems/PrevButton: UIButton > HelpMenu.prevTutorialPressed",
 				"HelpMenu/PopupItems/NextButton: UIButton > HelpMenu.nextTutorialPressed", "HelpMenu/PopupItems/PageNumber: SpriteText",
 				"HelpMenu/BackButton: UIButton > GlobalUIController.buttonBack",
 				"Templates/HelpItem: HelpListItem(CompletedIcon=Templates/HelpItem/CompletedIcon;TutorialButton=Templates/HelpItem/Button;" +
 					"TutorialTitleSpriteText=Templates/HelpItem/LabelTitle;TutorialSubTitleSpriteText=Templates/HelpItem/LabelSubTitle)",
 				"Templates/HelpItem/Button: UIButton", "Templates/HelpItem/LabelTitle: SpriteText", "Templates/HelpItem/LabelSubTitle: SpriteText",
 				"Templates/HelpItem/CompletedIcon: PackedSprite" }, HelpPages(), new[] {
-				// the combat page of "how to play": a toughness, a fast attack and a slow attack unit
-				"HelpMenu/TutorialImages/Page9: TutorialCombatPage(toughnessCardId=19;fastAttackCardId=15;slowAttackCardId=31;parentToughnessCard=HelpMenu/TutorialImages/Page9/Toughness;" +
-					"parentFastAttackCard=HelpMenu/TutorialImages/Page9/FastAttack;parentSlowAttackCard=HelpMenu/TutorialImages/Page9/SlowAttack)",
-				"HelpMenu/TutorialImages/Page9/Toughness", "HelpMenu/TutorialImages/Page9/FastAttack", "HelpMenu/TutorialImages/Page9/SlowAttack" }) },
+				// the combat page of "how to play" (its fifth, "Fighting"): a toughness, a fast attack and a slow attack unit
+				"HelpMenu/TutorialImages/Page5: TutorialCombatPage(toughnessCardId=19;fastAttackCardId=15;slowAttackCardId=31;parentToughnessCard=HelpMenu/TutorialImages/Page5/Toughness;" +
+					"parentFastAttackCard=HelpMenu/TutorialImages/Page5/FastAttack;parentSlowAttackCard=HelpMenu/TutorialImages/Page5/SlowAttack)",
+				"HelpMenu/TutorialImages/Page5/Toughness", "HelpMenu/TutorialImages/Page5/FastAttack", "HelpMenu/TutorialImages/Page5/SlowAttack" }) },
 				{ STATES.SinglePlayerLobby, new[] { "SinglePlayerManager: SinglePlayerManager", "SinglePlayerManager/Heroes/SP-Hero-Card-2", "SinglePlayerManager/Heroes/SP-Hero-Card-13",
 				"SinglePlayerManager/Heroes/SP-Hero-Card-47", "SinglePlayerManager/Heroes/SP-Hero-Card-50", "SinglePlayerManager/Heroes/SP-Hero-Card-62", "SinglePlayerManager/Heroes/SP-Hero-Card-65",
 				"SinglePlayerManager/Heroes/SP-Hero-Card-79", "SinglePlayerManager/Heroes/SP-Hero-Card-141", "SinglePlayerManager/Heroes/SP-Hero-Card-142",

@@ -2,7 +2,8 @@
 // its scripts look up by name, tag or type, one line each: "<path>[#<tag>]: <Script>, <Script>(<field>=<object path>)[ > <object path>.<method>]".
 // As the Inspector did: "(field=path)" sets a script's reference (one named like the field is found by the stand-in itself;
 // an array field gets the children of the object at the path; a number or enum field the value written),
-// and the part after ">" wires an EZ GUI control's methodToInvoke to the script of that object that has the method.
+// and the part after ">" wires an EZ GUI control's methodToInvoke to the script of that object that has the method
+// (a method that takes the control is added as its value-changed delegate).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -74,8 +75,14 @@ namespace Extraordinaries.Host
 				AutoSpriteControlBase control = (AutoSpriteControlBase)wire.Key;
 				control.methodToInvoke = wire.Value.Substring(dot + 1);
 				foreach (MonoBehaviour script in target.GetComponents<MonoBehaviour>())
-					if (script.GetType().GetMethod(control.methodToInvoke, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+				{
+					MethodInfo m = script.GetType().GetMethod(control.methodToInvoke, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					EZValueChangedDelegate handler = m == null ? null : (EZValueChangedDelegate)Delegate.CreateDelegate(typeof(EZValueChangedDelegate), script, m, false);
+					if (handler != null)	// a method that takes the control: its value-changed delegate, as the code adds to list items
+						control.AddValueChangedDelegate(handler);
+					else if (m != null)
 						control.scriptWithMethodToInvoke = script;
+				}
 			}
 			AfterBuild((STATES)index);
 			if (Tool != null)

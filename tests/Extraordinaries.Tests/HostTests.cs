@@ -165,16 +165,37 @@ public class HostTests
 		Tap("MainMenuMenu/Main/PlayButton");
 		Tap("PlayMenu/HowToPlayButton");
 		Transform list = Scenes.Find("HelpMenu/ScrollList/Mover");
-		Assert.Equal(7, list.childCount);
-		Assert.Equal("Tutorial 2", list.GetChild(1).FindChild("LabelTitle").GetComponent<SpriteText>().Text);
+		Assert.Equal(8, list.childCount);	// "How to play", then the seven tutorials
+		Assert.Equal("Tutorial 2", list.GetChild(2).FindChild("LabelTitle").GetComponent<SpriteText>().Text);
 		// offline, the shop's tutorial (the fourth) takes no taps
-		list.GetChild(3).FindChild("Button").GetComponent<UIButton>().Press();
+		list.GetChild(4).FindChild("Button").GetComponent<UIButton>().Press();
 		UnityEngine.Host.RunFor(0.5f);
 		Assert.Equal("HelpMenu", Application.loadedLevelName);
-		list.GetChild(1).FindChild("Button").GetComponent<UIButton>().Press();
+		list.GetChild(2).FindChild("Button").GetComponent<UIButton>().Press();
 		UnityEngine.Host.RunFor(0.5f);
 		Assert.Equal("Tutorial", Application.loadedLevelName);
 		Assert.Equal(GarbeRio.GameEngine.TutorialManager.TutorialProgress.RULES_2, GarbeRio.GameEngine.TutorialManager.Instance.CurrentTutorial);
+	}
+
+	[Fact]
+	public void HowToPlayPagesThroughToTheCombatPageAndCloses()
+	{
+		StartToMainMenu();
+		Tap("MainMenuMenu/Main/PlayButton");
+		Tap("PlayMenu/HowToPlayButton");
+		Tap("HelpMenu/ScrollList/Mover/HowToPlay/Button");
+		Assert.Equal("1/15", Text("HelpMenu/PopupItems/PageNumber"));
+		for (int i = 0; i < 5; i++)
+			Tap("HelpMenu/PopupItems/NextButton");
+		Tap("HelpMenu/PopupItems/PrevButton");
+		Assert.Equal("Fighting", Text("SimplePopupLarge(Clone)/Title"));
+		GameObject combat = Scenes.Find("HelpMenu/TutorialImages/Page5").gameObject;
+		Assert.True(combat.activeSelf);
+		Assert.Equal(3, combat.GetComponentsInChildren<IfCard>(true).Length);
+		Tap("SimplePopupLarge(Clone)/ButtonBG");
+		Assert.False(combat.activeSelf);
+		Tap("HelpMenu/ScrollList/Mover/HowToPlay/Button");	// back on the list, it opens again
+		Assert.Equal("1/15", Text("HelpMenu/PopupItems/PageNumber"));
 	}
 }
 
