@@ -261,6 +261,16 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 	}
 
 	[Fact]
+	public void ThePlayMenuShowsThePlayersRankAndRating()
+	{
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/PlayButton", 1f);
+		GetRankReply rank = (GetRankReply)server.Send(new GetRankMessage(ConnectionManager.SessionId));
+		Assert.Equal("Rank: " + rank.rank, HostTests.Text("PlayMenu/OnlineMatchButton/SubtitleLeft"));
+		Assert.Equal("Rating: " + rank.rating, HostTests.Text("PlayMenu/OnlineMatchButton/SubtitleRight"));
+	}
+
+	[Fact]
 	public void TheAccountScreenChangesTheNameOnTheServerAndRefusesABadEmail()
 	{
 		LogIn("secret");

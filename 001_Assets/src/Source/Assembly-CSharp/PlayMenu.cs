@@ -49,6 +49,7 @@ public class PlayMenu : MonoBehaviour
             _howToPlay.transform.localPosition = new Vector3(5f,-14f,0f);
             _replays.gameObject.SetActiveRecursively(false);
         }
+        if (!SinglePlayerGame.offlineGame) MessageCreator._GetRank(GetRankReply);
     }
 
     void UpdateRating(int rating)
