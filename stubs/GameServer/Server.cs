@@ -191,7 +191,8 @@ namespace GameServer
 			if (facebookId == null && !Validation._EmailFormat(email ?? "")) throw new Refused("Invalid email address");
 			if (email != null && Find(email) != null) throw new Refused("Email address is already in use!");
 			Account a = new Account { id = accounts.Count + 1, email = email, password = password, facebookId = facebookId, platform = platform, passwordSet = password != null };
-			string name = username ?? (email != null ? email.Split('@')[0] : "player");
+			// the e-mail's local part as a name that the game's user-name rule lets through (Validation._UserNameFormat), room left for a number
+			string name = username ?? (email != null ? new string(email.Split('@')[0].Select(c => char.IsLetterOrDigit(c) ? c : '_').Take(14).ToArray()) : "player");
 			a.username = name;
 			for (int i = 2; accounts.Exists(o => o.username == a.username); i++)
 			{
