@@ -249,4 +249,31 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		HostTests.Tap("BackButton");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
+
+	[Fact]
+	public void ANewEmailAloneIsSavedAndTheNextRunLogsInWithIt()
+	{
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/AccountButton");
+		Scenes.Find("TextFieldEmail").GetComponent<UITextField>().Type("new" + email);
+		HostTests.Tap("ButtonSaveUserName", 1f);
+
+		UnityEngine.Host.Quit();
+		HostTests.Start();
+		UnityEngine.Host.RunFor(3f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal("new" + email, MainSupport.AccountName);
+	}
+
+	[Fact]
+	public void AFailedAutomaticLogInShowsTheRefusalAndTheFieldsAndRegistersNothing()
+	{
+		SaveManager.SetLoginInformation("gone" + email, "secret");
+		HostTests.Start();
+		UnityEngine.Host.RunFor(1f);
+		Assert.Equal("LoginScreen", Application.loadedLevelName);
+		Assert.Equal("Wrong user name or password.", HostTests.Text("Loader(Clone)/FeedbackText"));
+		Assert.True(Scenes.Find("LoginMenu/TextFieldAccountName").gameObject.activeSelf);
+		Assert.Throws<GenericServer.MessageErrorException>(() => server.Send(new GenericServer.LoginMessage { email = "gone" + email, password = MessageCreator.HashString("secret") }));
+	}
 }

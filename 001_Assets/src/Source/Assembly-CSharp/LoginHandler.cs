@@ -11,11 +11,13 @@ public class LoginHandler : MonoBehaviour
 	bool rememberMe;
 	string pendingUserName;
 	string loginError;
+	bool registerUnknown;	// set by the log-in button: the automatic log-in makes no account
 
 	// The log-in button.
 	public void LoginPressed()
 	{
 		LoginMenu menu = GetComponent<LoginMenu>();
+		registerUnknown = true;
 		Login(menu.AccountName(), menu.Password(), menu.RememberMe());
 	}
 
@@ -105,7 +107,7 @@ public class LoginHandler : MonoBehaviour
 
 	void LoginReply(string error)
 	{
-		if (error != null && loginError == null && GetComponent<LoginMenu>() != null)
+		if (error != null && loginError == null && registerUnknown)
 		{
 			loginError = error; // the log-in / register button: an account that the log-in does not know is made, as LogInGUI does
 			MessageCreator._Register(RegisterReply, account, password);

@@ -264,6 +264,7 @@ public class AccountMenu : MonoBehaviour
 				previousName = Username;
 				MainSupport.playerNick = Username;
 
+				if (Email != previousEmail && SaveManager.GetLoginRememberMe()) SaveManager.SetLoginInformation(Email, SaveManager.GetLoginPassword());
 				previousEmail = Email;
 				MainSupport.accountName = Email;
 
