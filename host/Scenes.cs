@@ -37,6 +37,7 @@ namespace Extraordinaries.Host
 				names[(int)s] = s.ToString();
 			UnityEngine.Host.RegisterScenes(names, Build);
 			LinkXPManager();
+			LinkAccountPrefabs();
 			Application.LoadLevel(0);
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application, Screen, Input and PlayerPrefs: a headless desktop player with nothing pressed.
+// Stand-in for Unity's Application, Screen, Input and PlayerPrefs: a headless Android player with nothing pressed.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,7 +14,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;	// settable by the host or a test
+		public static RuntimePlatform platform = RuntimePlatform.Android;	// settable by the host or a test
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static bool isEditor = false;
 		public static int targetFrameRate = -1;

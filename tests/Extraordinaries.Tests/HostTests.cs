@@ -276,4 +276,17 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		Assert.True(Scenes.Find("LoginMenu/TextFieldAccountName").gameObject.activeSelf);
 		Assert.Throws<GenericServer.MessageErrorException>(() => server.Send(new GenericServer.LoginMessage { email = "gone" + email, password = MessageCreator.HashString("secret") }));
 	}
+
+	[Fact]
+	public void TheFacebookLinkIsAnsweredAsNotAvailableAndItsPopupDismissed()
+	{
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/AccountButton");
+		HostTests.Tap("OptionsFacebookButton");
+		HostTests.Tap("OptionsFacebookPopup(Clone)/DismissButton");
+		Assert.Null(Scenes.Find("OptionsFacebookPopup(Clone)"));
+		HostTests.Tap("OptionsFacebookButton");
+		HostTests.Tap("OptionsFacebookPopup(Clone)/LoginButton", 1f);
+		Assert.Equal("Failed.", HostTests.Text("Loader(Clone)/FeedbackText"));
+	}
 }
