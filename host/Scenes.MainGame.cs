@@ -56,6 +56,8 @@ namespace Extraordinaries.Host
 		// Called by Build after each scene's lines.
 		static void AfterBuild(STATES scene)
 		{
+			if (scene == STATES.MainMenu)
+				SetField(Find("MainMenuMenu").gameObject, "gamesloadDialogPrefab", "Support/GamesloadCodeDialog");
 			if (scene != STATES.MainGame)
 				return;
 			foreach (string line in mainGamePrefabs)

@@ -289,4 +289,23 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		HostTests.Tap("OptionsFacebookPopup(Clone)/LoginButton", 1f);
 		Assert.Equal("Failed.", HostTests.Text("Loader(Clone)/FeedbackText"));
 	}
+
+	[Fact]
+	public void TheGamesloadCodeDialogRefusesAWrongCodeAndStopsAskingForGood()
+	{
+		LogIn("secret");
+		HostTests.Tap("GamesloadCodeDialog(Clone)/okButton");	// no code: nothing asked
+		Assert.Null(Scenes.Find("SimplePopupSmall(Clone)"));
+		Scenes.Find("GamesloadCodeDialog(Clone)/codeField").GetComponent<UITextField>().Type("wrong1");
+		HostTests.Tap("GamesloadCodeDialog(Clone)/okButton", 1f);
+		Assert.Equal("Invalid voucher code", HostTests.Text("SimplePopupSmall(Clone)/Message"));
+		HostTests.Tap("GamesloadCodeDialog(Clone)/StopAskingButton");
+		Assert.Null(Scenes.Find("GamesloadCodeDialog(Clone)"));
+
+		UnityEngine.Host.Quit();
+		HostTests.Start();
+		UnityEngine.Host.RunFor(3f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Null(Scenes.Find("GamesloadCodeDialog(Clone)"));
+	}
 }

@@ -116,6 +116,11 @@ public class MainMenuManager : MonoBehaviour {
 			{
 				Takeovers.ShowBuiltinUI = true;
 			}
+			
+			if (SaveManager.GetAskGamesloadCode())
+			{
+				Instantiate(gamesloadDialogPrefab);
+			}
 		}
 		
 		MainMenuManager.SetMenuItemState(loginButton, true);
