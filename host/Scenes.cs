@@ -39,6 +39,7 @@ namespace Extraordinaries.Host
 			UnityEngine.Host.RegisterScenes(names, Build);
 			LinkXPManager();
 			LinkAudioManager();
+			LinkAccountPrefabs();
 			Application.LoadLevel(0);
 		}
 

@@ -290,4 +290,63 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		HostTests.Tap("BackButton");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
+
+	[Fact]
+	public void ANewEmailAloneIsSavedAndTheNextRunLogsInWithIt()
+	{
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/AccountButton");
+		Scenes.Find("TextFieldEmail").GetComponent<UITextField>().Type("new" + email);
+		HostTests.Tap("ButtonSaveUserName", 1f);
+
+		UnityEngine.Host.Quit();
+		HostTests.Start();
+		UnityEngine.Host.RunFor(3f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal("new" + email, MainSupport.AccountName);
+	}
+
+	[Fact]
+	public void AFailedAutomaticLogInShowsTheRefusalAndTheFieldsAndRegistersNothing()
+	{
+		SaveManager.SetLoginInformation("gone" + email, "secret");
+		HostTests.Start();
+		UnityEngine.Host.RunFor(1f);
+		Assert.Equal("LoginScreen", Application.loadedLevelName);
+		Assert.Equal("Wrong user name or password.", HostTests.Text("Loader(Clone)/FeedbackText"));
+		Assert.True(Scenes.Find("LoginMenu/TextFieldAccountName").gameObject.activeSelf);
+		Assert.Throws<GenericServer.MessageErrorException>(() => server.Send(new GenericServer.LoginMessage { email = "gone" + email, password = MessageCreator.HashString("secret") }));
+	}
+
+	[Fact]
+	public void TheFacebookLinkIsAnsweredAsNotAvailableAndItsPopupDismissed()
+	{
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/AccountButton");
+		HostTests.Tap("OptionsFacebookButton");
+		HostTests.Tap("OptionsFacebookPopup(Clone)/DismissButton");
+		Assert.Null(Scenes.Find("OptionsFacebookPopup(Clone)"));
+		HostTests.Tap("OptionsFacebookButton");
+		HostTests.Tap("OptionsFacebookPopup(Clone)/LoginButton", 1f);
+		Assert.Equal("Failed.", HostTests.Text("Loader(Clone)/FeedbackText"));
+	}
+
+	[Fact]
+	public void TheGamesloadCodeDialogRefusesAWrongCodeAndStopsAskingForGood()
+	{
+		LogIn("secret");
+		HostTests.Tap("GamesloadCodeDialog(Clone)/okButton");	// no code: nothing asked
+		Assert.Null(Scenes.Find("SimplePopupSmall(Clone)"));
+		Scenes.Find("GamesloadCodeDialog(Clone)/codeField").GetComponent<UITextField>().Type("wrong1");
+		HostTests.Tap("GamesloadCodeDialog(Clone)/okButton", 1f);
+		Assert.Equal("Invalid voucher code", HostTests.Text("SimplePopupSmall(Clone)/Message"));
+		HostTests.Tap("GamesloadCodeDialog(Clone)/StopAskingButton");
+		Assert.Null(Scenes.Find("GamesloadCodeDialog(Clone)"));
+
+		UnityEngine.Host.Quit();
+		HostTests.Start();
+		UnityEngine.Host.RunFor(3f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Null(Scenes.Find("GamesloadCodeDialog(Clone)"));
+	}
 }
