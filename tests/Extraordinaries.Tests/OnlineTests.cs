@@ -118,13 +118,17 @@ public class OnlineTests : IClassFixture<GameServerProcess>, IDisposable
 		Assert.Same(deploy.n, ((Creature)game.Grid.GetCardWithID(deploy.c.id)).HostNode);
 		Assert.Equal(other, game.Grid.GetCardWithID(deploy.c.id).Owner);
 
-		// the client ends its turn and the seat forfeits: a win, with the experience of a win over a level 1 player (new accounts get 1.5 times)
+		// the client ends its turn, the seat its own, and the seat forfeits during the client's turn: a win, with the server's
+		// rating change and the experience of a win over a level 1 player (new accounts get 1.5 times)
 		UnityEngine.Host.RunFor(2f);
 		Tap("EndTurnButton");
 		Until(() => game.PlayerIDWithTurn == other);
+		server.Send(new EndTurnMessage(seat));
+		Until(() => game.PlayerIDWithTurn == me);
 		server.Send(new ForfeitMessage(seat));
 		Until(() => HostTests.Text("MenuHandler/Menu Header/LabelTitle") == "VICTORY");
 		UnityEngine.Host.RunFor(3f);
+		Assert.Equal("+16", HostTests.Text("MenuHandler/ResultScreen(Clone)/LocalPlayerStats/Rating/Change"));
 		Assert.Equal("+" + (int)(SPConfig.XpFromWinning(1) * 1.5f), HostTests.Text("MenuHandler/ResultScreen(Clone)/LocalPlayerStats/XP/Change"));
 
 		// back on the play menu: the experience bar at level 2 and the level-up view with its reward card

@@ -145,7 +145,6 @@ public static class MessageReplyHandler
 		}
 		if (e is EndTurnMessage)
 		{
-			ConnectionManager._StopPoll();
 			return controller.EndTurn(opponent);
 		}
 		if (e is ForfeitMessage)

@@ -262,10 +262,7 @@ public class GridTest : MonoBehaviour {
 			createGameObjects();
 			SetupNodeGOs(playerID);
 			game.InitGame ();
-				if (game.PlayerIDWithTurn != game.LocalPlayerID)
-				{
 					MessageCreator._StartPoll();
-				}
 		}
 		else
 		{
