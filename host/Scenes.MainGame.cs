@@ -38,7 +38,7 @@ namespace Extraordinaries.Host
 				"Background: UIButton, MainGameBackgroundClick > Background.click", "EndTurnButton: UIButton > MainGameUIController.EndTurn",
 				"Menu button: UIButton > MainGameUIController.ToggleMenu",
 				"MenuHandler/MatchIntroView: UIButton, MatchIntroView", "MenuHandler/MatchIntroView/LocalHero", "MenuHandler/MatchIntroView/OpponentHero",
-				"MenuHandler/TimeOutView: TimeOutView", "MenuHandler/TimeOutView/TimeLeft: SpriteText(text=5)", "MenuHandler/Menu Header",
+				"MenuHandler/TimeOutView: UIButton, TimeOutView > MenuHandler.TimeOutPrevented", "MenuHandler/TimeOutView/TimeLeft: SpriteText(text=5)", "MenuHandler/Menu Header",
 				"MenuHandler/Menu Header/LabelTitle: SpriteText", "MenuHandler/Menu Header/LabelSubTitle: SpriteText",
 				"MenuHandler/menuBackButton: UIButton > MainGameUIController.DismissMenu", "MenuHandler/menuForfeitButton: UIButton > MenuHandler.Forfeit",
 				"MenuHandler/FadeElement", "MenuHandler/BigBackground: MenuBackgroundAnimation", "MenuHandler/SmallBackground: MenuBackgroundAnimation",

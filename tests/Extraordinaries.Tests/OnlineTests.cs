@@ -118,9 +118,17 @@ public class OnlineTests : IClassFixture<GameServerProcess>, IDisposable
 		Assert.Same(deploy.n, ((Creature)game.Grid.GetCardWithID(deploy.c.id)).HostNode);
 		Assert.Equal(other, game.Grid.GetCardWithID(deploy.c.id).Owner);
 
+		// the client's idle time runs out: the time-out view, answered by a tap, back to the match
+		UnityEngine.Host.RunFor(2f);
+		MenuHandler menu = GameObject.Find("MenuHandler").GetComponent<MenuHandler>();
+		typeof(MainGameUIController).GetField("previousActionTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(MainGameUIController.Instance, DateTime.Now.AddSeconds(-85));
+		UnityEngine.Host.RunFor(2f);
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.TIMEOUT, menu.CurrentState);
+		Tap("MenuHandler/TimeOutView");
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.NONE, menu.CurrentState);
+
 		// the client ends its turn, the seat its own, and the seat forfeits during the client's turn: a win, with the server's
 		// rating change and the experience of a win over a level 1 player (new accounts get 1.5 times)
-		UnityEngine.Host.RunFor(2f);
 		Tap("EndTurnButton");
 		Until(() => game.PlayerIDWithTurn == other);
 		server.Send(new EndTurnMessage(seat));
