@@ -227,6 +227,16 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		UnityEngine.Host.RunFor(3f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.NotEqual(-1, ConnectionManager.SessionId);
+
+		// experience and a level's reward gained since (700, 1050 with a new account's multiplier): the next log-in shows them
+		server.Send(new SetPlayerExperience(ConnectionManager.SessionId, 0, 700));
+		UnityEngine.Host.Quit();
+		HostTests.Start();
+		UnityEngine.Host.RunFor(3f);
+		HostTests.Tap("MainMenuMenu/Main/PlayButton");
+		Assert.Equal("1050 / 3000 XP", HostTests.Text("XPBar/CurrentXPText"));
+		Assert.Equal(Translations.GetString(1381, 2), HostTests.Text("XPBar/XPBarPlayerLevel"));
+		Assert.NotNull(GameObject.Find("LevelUpView(Clone)"));
 	}
 
 	[Fact]

@@ -161,6 +161,8 @@ public class LoginHandler : MonoBehaviour
 		MainSupport.boosterChosen = isBoosterChosen;
 		SaveManager.SetPasswordSet(isPasswordSetByUser);
 		SaveManager.SetSPexperience(SPexperience);
+		XPManager.Instance.SetExperienceFromSave(SPexperience);
+		XPManager.Instance.AddRewardCards(rewardCards);
 		CardStorage.Instance.InitializeCards(listCardPool, deckList);
 		if (!isDefaultDeckChosen && (deckList == null || deckList.Count == 0))
 		{
