@@ -84,6 +84,7 @@ namespace Extraordinaries.Host
 					foreach (FontLoader text in Prefab("MainGame/" + info).GetComponentsInChildren<FontLoader>())
 					{
 						text.renderer.sharedMaterial = text.renderer.material;
+						text.renderer.sharedMaterial.name = "MenuFont";
 						text.AutoLoadTranslations = false;
 					}
 			}

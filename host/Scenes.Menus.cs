@@ -128,8 +128,8 @@ namespace Extraordinaries.Host
 					"giftCodeGameObject=VoucherScreen/GiftCode;textItems=VoucherScreen/Texts;stMyReferralCode=VoucherScreen/Texts/MyReferralCode)",
 				"VoucherScreen/GiftCode/RedeemButton: UIButton > VoucherScreen.RedeemVoucher", "VoucherScreen/GiftCode/TextFieldVoucher: UITextField",
 				"VoucherScreen/Referrer/SetReferrerButton: UIButton > VoucherScreen.SetReferrer", "VoucherScreen/Referrer/TextFieldReferrer: UITextField",
-				"VoucherScreen/Texts/MyReferralCode: SpriteText", "Menu Header/LabelTitle: SpriteText, MeshRenderer, SceneMaterial, FontLoader(AutoLoadTranslations=false)",
-				"Menu Header/LabelSubTitle: SpriteText, MeshRenderer, SceneMaterial, FontLoader(AutoLoadTranslations=false)" },
+				"VoucherScreen/Texts/MyReferralCode: SpriteText", "Menu Header/LabelTitle: SpriteText, MeshRenderer, SceneMaterial(material=MenuFont), FontLoader(AutoLoadTranslations=false)",
+				"Menu Header/LabelSubTitle: SpriteText, MeshRenderer, SceneMaterial(material=MenuFont), FontLoader(AutoLoadTranslations=false)" },
 				Item("Templates/Item", "ShopListItem", "Title", "Subtitle", "RightSide"), new[] { "Templates/Item/Image: PackedSprite" },
 				Item("Templates/BoosterItem", "ShopListItem", "Title", "Subtitle", "RightSide", "DescriptionTitle", "Description"),
 				new[] { "Templates/BoosterItem/Image: PackedSprite", "Templates/BoosterItem/ButtonBuyBooster: UIButton" },
@@ -176,7 +176,7 @@ namespace Extraordinaries.Host
 				{ STATES.LanguageMenu, new[] {
 				"LanguageMenu: LanguageMenuHandler(_sceneTitle=Menu Header/LabelTitle;_sceneSubTitle=Menu Header/LabelSubTitle;_buttonLocationHelper=LanguageMenu/ButtonLocation;buttonPrefab=Templates/LanguageButton)",
 				"LanguageMenu/ButtonLocation", "LanguageMenu/BackButton: UIButton > GlobalUIController.buttonBack",
-				"Menu Header/LabelTitle: SpriteText, MeshRenderer, SceneMaterial, FontLoader(TranslationKey=1810)", "Menu Header/LabelSubTitle: SpriteText",
+				"Menu Header/LabelTitle: SpriteText, MeshRenderer, SceneMaterial(material=MenuFont), FontLoader(TranslationKey=1810)", "Menu Header/LabelSubTitle: SpriteText",
 				"Templates/LanguageButton: UIButton, LanguageButton(_button=Templates/LanguageButton;_flag=Templates/LanguageButton/Flag;_text=Templates/LanguageButton/Text)",
 				"Templates/LanguageButton/Flag: PackedSprite", "Templates/LanguageButton/Text: SpriteText" } },
 				{ STATES.Tutorial, new[] { "TutorialUIController: TutorialUIController" } },
@@ -193,9 +193,12 @@ namespace Extraordinaries.Host
 	// The material that the scene's renderer had (a font or sprite material, its art missing here), given before the scripts after it read it.
 	public class SceneMaterial : UnityEngine.MonoBehaviour
 	{
+		public string material;	// its name, as the material store lists it
+
 		void Awake()
 		{
 			renderer.sharedMaterial = renderer.material;
+			renderer.sharedMaterial.name = material;
 		}
 	}
 }

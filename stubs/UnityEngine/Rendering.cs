@@ -14,6 +14,7 @@ namespace UnityEngine
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
 		public int anisoLevel { get; set; }
+		internal string file;	// the Resources path of the file it was read from
 	}
 
 	public class Texture2D : Texture
@@ -49,13 +50,15 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Shader shader { get; set; }
-		public Texture mainTexture { get; set; }
+		Texture texture;
+		// The host's log shows which texture each material gets: its file in Resources, or its name where the art is missing.
+		public Texture mainTexture { get { return texture; } set { texture = value; if (value != null) Debug.Log("Material " + name + ": texture " + (value.file ?? value.name)); } }
 		public Color color { get; set; } = Color.white;
 		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 		public Vector2 mainTextureOffset { get; set; }
 		Material() { }
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { name = source.name; shader = source.shader; mainTexture = source.mainTexture; color = source.color; }
+		public Material(Material source) { name = source.name; shader = source.shader; texture = source.texture; color = source.color; }
 		public void SetColor(string propertyName, Color color) { if (propertyName == "_Color") this.color = color; }
 		public Color GetColor(string propertyName) { return color; }
 		public void SetTexture(string propertyName, Texture texture) { if (propertyName == "_MainTex") mainTexture = texture; }

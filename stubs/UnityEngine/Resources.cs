@@ -1,6 +1,7 @@
 // Stand-in for Unity's Resources, TextAsset and ScriptableObject: assets read from a Resources folder on disk,
-// .prefab text files built into template objects, blank placeholders for missing art.
+// .prefab text files built into template objects, blank materials (.mat) and textures (.png), blank placeholders for missing art.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -56,20 +57,39 @@ namespace UnityEngine
 						return new TextAsset { name = name, data = File.ReadAllBytes(file + ext) };
 			if ((type == typeof(Object) || typeof(ScriptableObject).IsAssignableFrom(type)) && Exists(ref file, ".asset"))
 				return LoadAsset(file + ".asset", name);
+			if (type.IsAssignableFrom(typeof(Material)) && Exists(ref file, ".mat"))	// a blank material: its name only
+				return new Material((Shader)null) { name = name };
+			if (type.IsAssignableFrom(typeof(Texture2D)) && Exists(ref file, ".png"))	// a blank texture, which knows its file
+				return new Texture2D(2, 2) { name = name, file = path };
 			if (type == typeof(TextAsset) || type.IsAbstract || typeof(ScriptableObject).IsAssignableFrom(type)) return null;
 			// Missing art: a blank object of the kind asked for (a game object where no kind is named).
 			return Host.Placeholder(type == typeof(Object) ? typeof(GameObject) : type, name, true);
 		}
 
 		// Unity's asset paths ignore case: where the exact file is missing, look for one whose path differs in case only.
-		// A ScriptableObject asset in its plainest form: a file that names its type; its lists start empty, as Unity loads them.
+		// A ScriptableObject asset in its plainest form: a first line that names its type, then one line per entry of a list
+		// field, "<list>: <field>=<value>; <field>=<value>"; its lists start empty, as Unity loads them.
 		static ScriptableObject LoadAsset(string file, string name)
 		{
-			ScriptableObject asset = ScriptableObject.CreateInstance(Host.FindType(File.ReadAllText(file).Trim()));
+			string[] lines = File.ReadAllLines(file);
+			ScriptableObject asset = ScriptableObject.CreateInstance(Host.FindType(lines[0].Trim()));
 			asset.name = name;
 			foreach (System.Reflection.FieldInfo f in asset.GetType().GetFields())
 				if (f.GetValue(asset) == null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
 					f.SetValue(asset, Activator.CreateInstance(f.FieldType));
+			for (int i = 1; i < lines.Length; i++)
+			{
+				int colon = lines[i].IndexOf(':');
+				if (colon < 0) continue;
+				IList list = (IList)asset.GetType().GetField(lines[i].Substring(0, colon).Trim()).GetValue(asset);
+				object entry = Activator.CreateInstance(list.GetType().GetGenericArguments()[0]);
+				foreach (string pair in lines[i].Substring(colon + 1).Split(';'))
+				{
+					System.Reflection.FieldInfo f = entry.GetType().GetField(pair.Split('=')[0].Trim());
+					f.SetValue(entry, Convert.ChangeType(pair.Substring(pair.IndexOf('=') + 1).Trim(), f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+				}
+				list.Add(entry);
+			}
 			return asset;
 		}
 

@@ -116,6 +116,26 @@ public class HostTests
 	}
 
 	[Fact]
+	public void TheOptionsFlagGetsTheTextureOfTheScreensSet()
+	{
+		Screen.width = 320;
+		Screen.height = 480;
+		try
+		{
+			StartToMainMenu();
+			string flag = "Flags/" + Translations.CurrentLanguage;
+			((Material)Resources.Load(flag)).mainTexture = null;	// (loaded afresh, as a new process does)
+			Tap("MainMenuMenu/Main/OptionsButton");
+			Assert.Same(Resources.Load("Textures/320x480/" + flag, typeof(Texture2D)), Scenes.Find("AccountMenu/LanguageButton/Flag").renderer.sharedMaterial.mainTexture);
+		}
+		finally
+		{
+			Screen.width = 960;
+			Screen.height = 640;
+		}
+	}
+
+	[Fact]
 	public void EachLinkOpensItsPage()
 	{
 		StartToMainMenu();
