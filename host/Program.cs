@@ -18,6 +18,11 @@ namespace Extraordinaries.Host
 			int tool = Array.IndexOf(args, "--tool");	// a developer tool: its script is put in every scene
 			if (tool >= 0 && tool + 1 < args.Length)
 				Scenes.Tool = args[tool + 1];
+			int width = Array.IndexOf(args, "-screen-width"), height = Array.IndexOf(args, "-screen-height");	// the Unity player's screen size options
+			if (width >= 0 && width + 1 < args.Length)
+				Screen.width = int.Parse(args[width + 1]);
+			if (height >= 0 && height + 1 < args.Length)
+				Screen.height = int.Parse(args[height + 1]);
 			Scenes.Start();
 			Console.WriteLine("ready");
 			string line;
