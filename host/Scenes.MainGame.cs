@@ -77,8 +77,6 @@ namespace Extraordinaries.Host
 				Wire(result.transform.FindChild("ResultMenu/BackToMenuButton").GetComponent<UIButton>(), result.GetComponent<ResultScreen>(), "Dismiss");
 				foreach (GameObject mini in Resources.LoadAll("TableCards", typeof(GameObject)))
 					SetField(mini, "NumberDisplayPrefab", "CardStuff/NumberDisplay");
-				foreach (string indicator in new[] { "CardStatIndicatorHand", "CardStatIndicatorTable", "cardStatIndicatorSmallMenu" })
-					SetField(Prefab("CardStuff/" + indicator), "loyaltyPrefab", "CardStuff/LoyaltyIndicator");
 				// the hero info texts: their font material (FontLoader reads its name), set by the code rather than from a translation key
 				foreach (string info in new[] { "ResultScreenLocalHeroInfo", "ResultScreenOpponentHeroInfo" })
 					foreach (FontLoader text in Prefab("MainGame/" + info).GetComponentsInChildren<FontLoader>())

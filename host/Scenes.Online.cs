@@ -1,4 +1,5 @@
-// The experience and level-up prefabs as their Inspector linked them: the XP manager's level-up view, and that view's buttons.
+// The prefabs linked at the start as their Inspector linked them: the XP manager's level-up view and that view's buttons,
+// and the card stat indicators' loyalty symbol.
 using UnityEngine;
 
 namespace Extraordinaries.Host
@@ -21,6 +22,9 @@ namespace Extraordinaries.Host
 				Wire(view.transform.FindChild(parts[0].Trim()).GetComponent<UIButton>(), view.GetComponent<LevelUpView>(), parts[1].Trim());
 			}
 			SetField((GameObject)Resources.Load("Support/_XPManager"), "levelUpViewPrefab", "Support/LevelUpView");	// loaded as XPManager.Instance loads it
+			// the card stat indicators' loyalty symbol, which the deck editor's cards show as well as the match's
+			foreach (string indicator in new[] { "CardStatIndicatorHand", "CardStatIndicatorTable", "cardStatIndicatorSmallMenu" })
+				SetField(Prefab("CardStuff/" + indicator), "loyaltyPrefab", "CardStuff/LoyaltyIndicator");
 		}
 	}
 }

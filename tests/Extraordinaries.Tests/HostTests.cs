@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -168,7 +169,7 @@ public class HostTests
 	}
 }
 
-// The log-in screen and the online menus against the game server stand-in (jobs 2, 16, 20).
+// The log-in screen and the online menus against the game server stand-in (jobs 2, 14, 16, 20).
 [Collection("Unity host")]
 public class HostOnlineTests : IClassFixture<GameServerProcess>
 {
@@ -227,6 +228,35 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		UnityEngine.Host.RunFor(3f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.NotEqual(-1, ConnectionManager.SessionId);
+	}
+
+	// A new deck built in the editor (jobs 14, 22): its Back asks to save, the deck goes to the server, and it opens again from the
+	// list before any match (the indicators' loyalty symbol linked at the start, not by the first match).
+	[Fact]
+	public void ADeckBuiltInTheEditorIsSavedFromBackAndOpensAgain()
+	{
+		((GameObject)Resources.Load("CardStuff/CardStatIndicatorHand")).GetComponent<CardStatIndicatorCommon>().loyaltyPrefab = null;	// unlinked, as in a new process before any match
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/DeckManagerButton");
+		HostTests.Tap("DeckEditor/NewDeckButton");
+		HostTests.Tap("NewDeckCreator/DeckButton(Clone)[1]");
+		foreach (string card in new[] { "Card13", "Card6", "Card6", "Card12" })	// the hero, then three cards, each a double tap
+		{
+			Scenes.Find("CardPoolEdit/Mover/" + card + "(Clone)").GetComponent<UIButton>().Press();
+			HostTests.Tap("CardPoolEdit/Mover/" + card + "(Clone)");
+		}
+		HostTests.Tap("DeckEditor/DeckEditorBackButton");
+		HostTests.Tap("DeckEditor/MenuExit/SaveButton", 4f);
+		GetDecksAndCardPoolReply onServer = (GetDecksAndCardPoolReply)server.Send(new GetDecksAndCardPoolMessage(ConnectionManager.SessionId));
+		Assert.Contains(onServer.decks, d => d.saveSlot == 1 && d.heroId == 13 && d.cards.Sum(c => c.count) == 3);
+
+		int failures = UnityEngine.Host.Exceptions.Count;
+		HostTests.Tap("DeckScrollList/Mover/DeckListItem(Clone)[0]/DeckButton");	// the first deck, whose cards show loyalty symbols
+		Assert.Equal(failures, UnityEngine.Host.Exceptions.Count);
+		Assert.Equal("30/30+ CARDS", HostTests.Text("DeckEdit/labelDeckCardCount"));
+		HostTests.Tap("DeckEditor/DeckEditorBackButton");
+		HostTests.Tap("DeckEditor/BackButton");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 
 	[Fact]
