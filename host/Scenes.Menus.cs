@@ -117,8 +117,8 @@ namespace Extraordinaries.Host
 				"ShopScrollList: UIScrollList, ShopScrollList(shopListItemPrefabNormal=Templates/Item;shopListItemPrefabLight=Templates/Item;" +
 					"shopBoosterListItemPrefabNormal=Templates/BoosterItem;shopBoosterListItemPrefabLight=Templates/BoosterItem;" +
 					"shopStarterDeckListItemPrefabNormal=Templates/DeckItem;shopStarterDeckListItemPrefabLight=Templates/DeckItem)",
-				"BoosterView/BoosterPile", "BoosterView/BottomBlocker", "BoosterView/BoosterPack", "BoosterView/BoosterViewListButton: UIButton", "BoosterView: ShopBoosterView",
-				"ZoomedCardView/Card Picture", "ZoomedCardView/Background darkener: SimpleSprite", "ZoomedCardView: ZoomedCardView",
+				"BoosterView/BoosterPile", "BoosterView/BottomBlocker", "BoosterView/BoosterPack", "BoosterView/BoosterViewListButton: UIButton > Shop.ShowBoosterListView", "BoosterView: ShopBoosterView",
+				"ZoomedCardView/Card Picture", "ZoomedCardView/Background darkener: SimpleSprite, UIButton > ZoomedCardView.Dismiss", "ZoomedCardView: ZoomedCardView",
 				"ZoomedCardView/BuyCardButton: UIButton, PackedSprite, ShopBuyButtonState(type=BUY) > Shop.CardShopPurchaseCard",
 				"ZoomedCardView/SellCardButton: UIButton, PackedSprite, ShopBuyButtonState(type=SELL) > Shop.CardShopSellCard",
 				"ZoomedCardView/ConvertCardButton: UIButton, PackedSprite, ShopBuyButtonState(type=CONVERT) > Shop.CardShopConvertCardToElite",

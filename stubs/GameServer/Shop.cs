@@ -18,11 +18,12 @@ namespace GameServer
 		readonly VendorPrices vendorPrices = new VendorPrices { prices = new[] { 1, 10, 5, 50, 20, 200 } }; // by rarity, normal then elite
 		readonly Dictionary<string, int> vouchers = new Dictionary<string, int>(); // code -> influence, until redeemed
 
+		// each booster's factions, as the game's shop names them in its description (Shop.MoveToBoosterSubstate)
 		static readonly Dictionary<string, GameConstants.Faction[]> alliances = new Dictionary<string, GameConstants.Faction[]>
 		{
-			{ "primal", new[] { GameConstants.Faction.ALCHEMISTS, GameConstants.Faction.UBERMEN, GameConstants.Faction.PRIMAL } },
-			{ "dominion", new[] { GameConstants.Faction.MYSTICS, GameConstants.Faction.COVENANT, GameConstants.Faction.DOMINION } },
-			{ "nether", new[] { GameConstants.Faction.OSIRIS, GameConstants.Faction.DRAGON, GameConstants.Faction.NETHER } },
+			{ "primal", new[] { GameConstants.Faction.MYSTICS, GameConstants.Faction.COVENANT } },	// Servants of the Bear & Danann Faeriefolk
+			{ "dominion", new[] { GameConstants.Faction.ALCHEMISTS, GameConstants.Faction.UBERMEN } },	// Zahir Apprentices & Vril Mob
+			{ "nether", new[] { GameConstants.Faction.DRAGON, GameConstants.Faction.OSIRIS } },	// Dragon Enclave & Sons of Osiris
 		};
 
 		// Products from the cards file: a booster per alliance, a starter deck and a hero card per hero, a playset per faction.

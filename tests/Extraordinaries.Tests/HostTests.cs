@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -169,7 +170,7 @@ public class HostTests
 	}
 }
 
-// The log-in screen and the online menus against the game server stand-in (jobs 2, 14, 16, 20).
+// The log-in screen and the online menus against the game server stand-in (jobs 2, 14, 15, 16, 20).
 [Collection("Unity host")]
 public class HostOnlineTests : IClassFixture<GameServerProcess>
 {
@@ -257,6 +258,36 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		HostTests.Tap("DeckEditor/DeckEditorBackButton");
 		HostTests.Tap("DeckEditor/BackButton");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
+	// The shop (job 15): a zoomed hero dismissed by tapping the background, then a booster bought at its own price,
+	// its cards named on the opened cards and in the list view, all of the factions that the booster's text names.
+	[Fact]
+	public void AZoomedHeroIsDismissedAndABoosterOpensWithItsCardsNamed()
+	{
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/ShopButton", 2f);
+		HostTests.Tap("ShopScrollList/Mover/Item(Clone)[3]/Button", 2f);
+		HostTests.Tap("ShopScrollList/Mover/Item(Clone)[0]/Button", 2f);
+		HostTests.Tap("ZoomedCardView/Background darkener", 2f);
+		HostTests.Tap("ShopBackButton", 2f);
+		HostTests.Tap("ShopScrollList/Mover/Item(Clone)[1]/Button", 2f);
+		HostTests.Tap("ShopScrollList/Mover/BoosterItem(Clone)[0]/ButtonBuyBooster", 1f);	// the popup takes taps after 0.8 s
+		Assert.Equal(150, Shop.Instance.ActiveProductPrice);
+		HostTests.Tap("SimplePopupSmall(Clone)/ButtonYes");
+		NetworkTests.Frames(() => Shop.Instance.SubState == Shop.SUB_STATE.BOOSTER_OPEN ? "" : null);
+		UnityEngine.Host.RunFor(5f);
+
+		IfZoomedCardBooster shown = UnityEngine.Object.FindObjectsOfType(typeof(IfZoomedCardBooster)).Cast<IfZoomedCardBooster>().Single(c => !c.Hidden);
+		Assert.Equal(shown.Card.Name, shown.transform.FindChild("txtName").GetComponent<SpriteText>().Text);
+		HostTests.Tap("BoosterView/BoosterViewListButton", 2f);
+		List<ShopListItem> items = Shop.Instance.GetScrollList().ItemsInUse;
+		Assert.Equal(11, items.Count);
+		foreach (ShopListItem item in items)
+		{
+			Assert.Equal(item.Card.Name, item.transform.FindChild("Title").GetComponent<SpriteText>().Text);
+			Assert.Contains(item.Card.Faction, new[] { GarbeRio.GameEngine.GameConstants.Faction.MYSTICS, GarbeRio.GameEngine.GameConstants.Faction.COVENANT });	// Servants of the Bear & Danann Faeriefolk
+		}
 	}
 
 	[Fact]
