@@ -1,5 +1,5 @@
-// The experience and level-up prefabs as their Inspector linked them: the XP manager's level-up view, and that view's buttons;
-// and the audio manager's clips.
+// The prefabs linked at the start as their Inspector linked them: the XP manager's level-up view and that view's buttons,
+// the card stat indicators' loyalty symbol, and the audio manager's clips.
 using System;
 using UnityEngine;
 
@@ -23,6 +23,9 @@ namespace Extraordinaries.Host
 				Wire(view.transform.FindChild(parts[0].Trim()).GetComponent<UIButton>(), view.GetComponent<LevelUpView>(), parts[1].Trim());
 			}
 			SetField((GameObject)Resources.Load("Support/_XPManager"), "levelUpViewPrefab", "Support/LevelUpView");	// loaded as XPManager.Instance loads it
+			// the card stat indicators' loyalty symbol, which the deck editor's cards show as well as the match's
+			foreach (string indicator in new[] { "CardStatIndicatorHand", "CardStatIndicatorTable", "cardStatIndicatorSmallMenu" })
+				SetField(Prefab("CardStuff/" + indicator), "loyaltyPrefab", "CardStuff/LoyaltyIndicator");
 		}
 
 		// Each Music and SFX value that the game plays, paired with a blank clip named after it (its audio source prefab is the stand-in's blank one).

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -219,7 +221,7 @@ public class HostTests
 	}
 }
 
-// The log-in screen and the online menus against the game server stand-in (jobs 2, 16, 20).
+// The log-in screen and the online menus against the game server stand-in (jobs 2, 14, 15, 16, 20).
 [Collection("Unity host")]
 public class HostOnlineTests : IClassFixture<GameServerProcess>
 {
@@ -298,6 +300,65 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		GetRankReply rank = (GetRankReply)server.Send(new GetRankMessage(ConnectionManager.SessionId));
 		Assert.Equal("Rank: " + rank.rank, HostTests.Text("PlayMenu/OnlineMatchButton/SubtitleLeft"));
 		Assert.Equal("Rating: " + rank.rating, HostTests.Text("PlayMenu/OnlineMatchButton/SubtitleRight"));
+	}
+
+	// A new deck built in the editor (jobs 14, 22): its Back asks to save, the deck goes to the server, and it opens again from the
+	// list before any match (the indicators' loyalty symbol linked at the start, not by the first match).
+	[Fact]
+	public void ADeckBuiltInTheEditorIsSavedFromBackAndOpensAgain()
+	{
+		((GameObject)Resources.Load("CardStuff/CardStatIndicatorHand")).GetComponent<CardStatIndicatorCommon>().loyaltyPrefab = null;	// unlinked, as in a new process before any match
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/DeckManagerButton");
+		HostTests.Tap("DeckEditor/NewDeckButton");
+		HostTests.Tap("NewDeckCreator/DeckButton(Clone)[1]");
+		foreach (string card in new[] { "Card13", "Card6", "Card6", "Card12" })	// the hero, then three cards, each a double tap
+		{
+			Scenes.Find("CardPoolEdit/Mover/" + card + "(Clone)").GetComponent<UIButton>().Press();
+			HostTests.Tap("CardPoolEdit/Mover/" + card + "(Clone)");
+		}
+		HostTests.Tap("DeckEditor/DeckEditorBackButton");
+		HostTests.Tap("DeckEditor/MenuExit/SaveButton", 4f);
+		GetDecksAndCardPoolReply onServer = (GetDecksAndCardPoolReply)server.Send(new GetDecksAndCardPoolMessage(ConnectionManager.SessionId));
+		Assert.Contains(onServer.decks, d => d.saveSlot == 1 && d.heroId == 13 && d.cards.Sum(c => c.count) == 3);
+
+		int failures = UnityEngine.Host.Exceptions.Count;
+		HostTests.Tap("DeckScrollList/Mover/DeckListItem(Clone)[0]/DeckButton");	// the first deck, whose cards show loyalty symbols
+		Assert.Equal(failures, UnityEngine.Host.Exceptions.Count);
+		Assert.Equal("30/30+ CARDS", HostTests.Text("DeckEdit/labelDeckCardCount"));
+		HostTests.Tap("DeckEditor/DeckEditorBackButton");
+		HostTests.Tap("DeckEditor/BackButton");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
+	// The shop (job 15): a zoomed hero dismissed by tapping the background, then a booster bought at its own price,
+	// its cards named on the opened cards and in the list view, all of the factions that the booster's text names.
+	[Fact]
+	public void AZoomedHeroIsDismissedAndABoosterOpensWithItsCardsNamed()
+	{
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/ShopButton", 2f);
+		HostTests.Tap("ShopScrollList/Mover/Item(Clone)[3]/Button", 2f);
+		HostTests.Tap("ShopScrollList/Mover/Item(Clone)[0]/Button", 2f);
+		HostTests.Tap("ZoomedCardView/Background darkener", 2f);
+		HostTests.Tap("ShopBackButton", 2f);
+		HostTests.Tap("ShopScrollList/Mover/Item(Clone)[1]/Button", 2f);
+		HostTests.Tap("ShopScrollList/Mover/BoosterItem(Clone)[0]/ButtonBuyBooster", 1f);	// the popup takes taps after 0.8 s
+		Assert.Equal(150, Shop.Instance.ActiveProductPrice);
+		HostTests.Tap("SimplePopupSmall(Clone)/ButtonYes");
+		NetworkTests.Frames(() => Shop.Instance.SubState == Shop.SUB_STATE.BOOSTER_OPEN ? "" : null);
+		UnityEngine.Host.RunFor(5f);
+
+		IfZoomedCardBooster shown = UnityEngine.Object.FindObjectsOfType(typeof(IfZoomedCardBooster)).Cast<IfZoomedCardBooster>().Single(c => !c.Hidden);
+		Assert.Equal(shown.Card.Name, shown.transform.FindChild("txtName").GetComponent<SpriteText>().Text);
+		HostTests.Tap("BoosterView/BoosterViewListButton", 2f);
+		List<ShopListItem> items = Shop.Instance.GetScrollList().ItemsInUse;
+		Assert.Equal(11, items.Count);
+		foreach (ShopListItem item in items)
+		{
+			Assert.Equal(item.Card.Name, item.transform.FindChild("Title").GetComponent<SpriteText>().Text);
+			Assert.Contains(item.Card.Faction, new[] { GarbeRio.GameEngine.GameConstants.Faction.MYSTICS, GarbeRio.GameEngine.GameConstants.Faction.COVENANT });	// Servants of the Bear & Danann Faeriefolk
+		}
 	}
 
 	[Fact]
