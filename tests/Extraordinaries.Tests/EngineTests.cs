@@ -210,6 +210,20 @@ public class EngineTests
 	}
 
 	[Fact]
+	public void StrengthFromItsOwnLocationKeepsADamagedUnitAlive()
+	{
+		Game game = StartHotseatGame();
+		game.PlayerWithID(P.P1).ApplyPlayerEffect(Customization.CreateResourceChange(10, 0), null, false);
+		Creature titan = Put(game, 41, P.P2, 1, 1);	// Titan: strength 2, +2 from its own location
+
+		Assert.True(game.PlayController.ActivateAbilityWithTargetCreature(P.P1, GiveCard(game, 49, P.P1), titan));	// Firebolt: 2 damage
+		Assert.False(titan.IsDestroyed);
+		Assert.True(game.PlayController.ActivateAbilityWithTargetCreature(P.P1, GiveCard(game, 53, P.P1), titan));	// Trephination: 1 damage, +2 strength
+		Assert.False(titan.IsDestroyed);
+		Assert.Equal(6, Stats(titan).strength);
+	}
+
+	[Fact]
 	public void EnteringTheEnemyStrongholdWinsByConquest()
 	{
 		Game game = StartHotseatGame();

@@ -161,7 +161,7 @@ namespace GarbeRio.GameEngine
 			foreach (CreatureEffect e in timeLimitedEffects)
 			{
 				if (e.type == CreatureEffect.TYPE.ADDITIVE)
-					activeStats.ApplyAdditive(e.effect, false);
+					ApplyAdditive(activeStats, e.effect, false);
 				else
 					activeStats.ApplyReplacing(e.effect, false);
 			}
@@ -171,7 +171,7 @@ namespace GarbeRio.GameEngine
 
 		public void ApplyAbilityEffectAdditive(CreatureVariables effect)
 		{
-			persistentStats.ApplyAdditive(effect, true);
+			ApplyAdditive(persistentStats, effect, true);
 			RefreshActiveStats();
 		}
 
@@ -184,7 +184,19 @@ namespace GarbeRio.GameEngine
 		// Temporary layer: the effects of the host node, applied at each refresh.
 		public void ApplyEffectAdditive(CreatureVariables effect)
 		{
-			activeStats.ApplyAdditive(effect, false);
+			ApplyAdditive(activeStats, effect, false);
+		}
+
+		// CreatureStats.ApplyAdditive adds strength only while the damage stays below the stats it is applied to. A layer
+		// holds only part of the unit's stats (the persistent damage comes before the host node's strength), and whether
+		// the unit survives its damage is CheckData's to judge: until it is destroyed, strength is judged without the damage.
+		private void ApplyAdditive(CreatureVariables layer, CreatureVariables effect, bool realEffect)
+		{
+			CreatureStats s = layer as CreatureStats;
+			int damage = destroyed || (effect as CreatureStats).strength == null ? 0 : s.damageTaken ?? 0;
+			s.damageTaken -= damage;
+			layer.ApplyAdditive(effect, realEffect);
+			s.damageTaken += damage;
 		}
 
 		public void ApplyEffectReplacing(CreatureVariables effect)
