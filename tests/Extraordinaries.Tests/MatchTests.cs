@@ -161,5 +161,8 @@ public class MatchTests
 		UnityEngine.Host.RunFor(3f);
 		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
 		Assert.Equal(TutorialManager.TutorialProgress.RULES_2, TutorialManager.Instance.CurrentTutorial);
+		// the match's controller left with its scene: none of its handlers is left to get the next tutorial's fights
+		Delegate fight = (Delegate)typeof(Customization).GetField("FightEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Assert.DoesNotContain(fight.GetInvocationList(), d => d.Target is MainGameUIController);
 	}
 }

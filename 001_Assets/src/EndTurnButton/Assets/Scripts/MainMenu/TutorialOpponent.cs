@@ -21,6 +21,16 @@ public class TutorialOpponent : Player
 	public void BeginTurn()
 	{
 		showTutorialText = false;
+		UnregisterEventHandlers();
+	}
+
+	// As AIOpponent.StartAIthread: the poller registers MainGameUIController's handlers again before each move.
+	private static void UnregisterEventHandlers()
+	{
+		if (MainGameUIController.Instance != null)
+		{
+			MainGameUIController.Instance.UnregisterEventHandlers(true);
+		}
 	}
 
 	/// Makes the next scripted move; true when the opponent has no more moves this turn.
@@ -30,6 +40,7 @@ public class TutorialOpponent : Player
 		string[] step = tutorial.CurrentStep;
 		if (step != null && step[0] == "say")
 		{
+			UnregisterEventHandlers();
 			return false;	// the player reads the tutorial's text first
 		}
 		if (step == null || (step[0] != "foe-deploy" && step[0] != "foe-move"))
@@ -61,6 +72,7 @@ public class TutorialOpponent : Player
 		tutorial.StepDone();
 		step = tutorial.CurrentStep;
 		showTutorialText = step != null && step[0] == "say";
+		UnregisterEventHandlers();
 		return false;
 	}
 
