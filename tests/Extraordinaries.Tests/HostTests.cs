@@ -148,6 +148,17 @@ public class HostTests
 		}
 	}
 
+	// Offline, after the third tutorial, the chain stops before the shop's: the game's "needs an account", then the main menu.
+	[Fact]
+	public void OfflineTheTutorialChainStopsBeforeTheStepsThatNeedTheServer()
+	{
+		SaveManager.SetTutorialsDone(14);	// tutorials 1 to 3
+		Start();
+		Assert.Equal("Online play needs an account.", Text("bird(Clone)/tweet"));
+		Tap("bird(Clone)/continue", 2f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
 	[Fact]
 	public void AHelpTopicStartsItsTutorialAndLockedOnesDoNot()
 	{

@@ -103,12 +103,12 @@ namespace GarbeRio.GameEngine
 			return (SaveManager.GetTutorialsDone() & (1 << (int)tutorial)) != 0;
 		}
 
-		/// The current tutorial was played to its end: kept, told to the server, and the next one of the chain chosen
+		/// The current tutorial was played to its end: kept, told to the server (offline, kept only here), and the next one of the chain chosen
 		/// (a tutorial started from the Help menu returns there instead).
 		public void Completed()
 		{
 			SaveManager.SetTutorialsDone(SaveManager.GetTutorialsDone() | (1 << (int)currentTutorial));
-			if (MainSupport.IsLoggedIn())
+			if (ConnectionManager.SessionId != -1)
 			{
 				MessageCreator._UserCompletedTutorial(ServerReply, (int)currentTutorial);
 			}
@@ -126,7 +126,7 @@ namespace GarbeRio.GameEngine
 				return;
 			}
 			SaveManager.SetTutorialSkipped(true);
-			if (MainSupport.IsLoggedIn())
+			if (ConnectionManager.SessionId != -1)
 			{
 				MessageCreator._UserSkippedTutorial(ServerReply);
 			}

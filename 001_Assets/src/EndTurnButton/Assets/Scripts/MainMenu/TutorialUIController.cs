@@ -658,7 +658,7 @@ public class TutorialUIController : MonoBehaviour
 			bool canSkip = !TutorialManager.startedFromMenu && t != TutorialManager.TutorialProgress.DONE
 				&& t != TutorialManager.TutorialProgress.UNDONE;
 			WaitForUserInput = true;
-			ShowText(Translations.GetString(needsLogin ? 3080 : 3070 + (int)t), canSkip);
+			ShowText(Translations.GetString(!needsLogin ? 3070 + (int)t : SinglePlayerGame.offlineGame ? 1791 : 3080), canSkip);
 			return;
 		}
 		if (!tapped)
@@ -669,6 +669,12 @@ public class TutorialUIController : MonoBehaviour
 		introShown = false;
 		if (needsLogin)
 		{
+			// offline, the chain stops here
+			if (SinglePlayerGame.offlineGame)
+			{
+				Exit();
+				return;
+			}
 			StateMachine.ChangeState(STATES.LoginScreen);
 			return;
 		}
@@ -707,14 +713,14 @@ public class TutorialUIController : MonoBehaviour
 		}
 	}
 
-	// The shop's tutorials and the match with the player's own deck need an account.
+	// The shop's tutorials and the match with the player's own deck need an account, a session with the server.
 	private static bool NeedsLogin(TutorialManager.TutorialProgress t)
 	{
 		if (t == TutorialManager.TutorialProgress.AI_STARTER)
 		{
-			return !MainSupport.IsLoggedIn() || CardStorage.Instance.GetDeckList().Count == 0;
+			return ConnectionManager.SessionId == -1 || CardStorage.Instance.GetDeckList().Count == 0;
 		}
-		return !MainSupport.IsLoggedIn() && (t == TutorialManager.TutorialProgress.SHOP_STARTER
+		return ConnectionManager.SessionId == -1 && (t == TutorialManager.TutorialProgress.SHOP_STARTER
 			|| t == TutorialManager.TutorialProgress.SHOP_BOOSTER || t == TutorialManager.TutorialProgress.MY_COLLECTION);
 	}
 
