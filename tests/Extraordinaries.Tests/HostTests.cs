@@ -260,4 +260,17 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		HostTests.Tap("BackButton");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
+
+	// The Help menu's "Against the AI", logged in: the player's own deck on the custom tutorial's board against its AI decks.
+	[Fact]
+	public void AgainstTheAIFromTheHelpMenuPlaysTheCustomDeckTutorial()
+	{
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/PlayButton");
+		HostTests.Tap("PlayMenu/HowToPlayButton");
+		HostTests.Tap("HelpMenu/ScrollList/Mover/HelpItem(Clone)[4]/Button");
+		HostTests.Tap("bird(Clone)/continue", 3f);
+		Assert.Equal("MainGame", Application.loadedLevelName);
+		Assert.Equal(TutorialScenario.TutorialScenarioType.AI_CUSTOM, GarbeRio.GameEngine.TutorialManager.Instance.chosenEnemy.scenarioType);
+	}
 }

@@ -726,8 +726,9 @@ public class TutorialUIController : MonoBehaviour
 
 	private static void StartMatch(TutorialManager.TutorialProgress t)
 	{
-		TutorialScenario.TutorialScenarioType type = t == TutorialManager.TutorialProgress.AI_STARTER
-			? TutorialScenario.TutorialScenarioType.AI_STARTER : (TutorialScenario.TutorialScenarioType)((int)t - 1);
+		// "Against the AI" again from the Help menu: the deck of the player's own collection (AI_CUSTOM)
+		TutorialScenario.TutorialScenarioType type = t != TutorialManager.TutorialProgress.AI_STARTER ? (TutorialScenario.TutorialScenarioType)((int)t - 1)
+			: TutorialManager.startedFromMenu ? TutorialScenario.TutorialScenarioType.AI_CUSTOM : TutorialScenario.TutorialScenarioType.AI_STARTER;
 		TutorialManager.Instance.chosenEnemy = new TutorialScenario(type, CardManager.GetCopyOfCard(79) as Hero);
 		TutorialManager.GameStarted = true;
 		// decks 1..3 are the scripted tutorial decks (their heroes by slot); a higher slot is the player's own deck
