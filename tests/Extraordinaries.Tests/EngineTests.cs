@@ -16,10 +16,10 @@ public class EngineTests
 		CardManager.Initialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "cards.xml")));
 		// MainGameUIController listens to these in the game; a targeting ability fires them.
 		Ability.TargetingRequiredEvent += c => targetingRequested = c;
-		Ability.SacrificeRequiredEvent += c => { };
+		Ability.SacrificeRequiredEvent += c => sacrificeRequested = c;
 	}
 
-	static Card targetingRequested;
+	static Card targetingRequested, sacrificeRequested;
 
 	// As GridTest.StartOfflineGame, GridTest.Awake and GridTest.InitLocalGame join the engine.
 	static Game StartOfflineGame(int heroClass, List<Deck.CardInfo> deck, int enemyHero, int stars, out Player player, out AIOpponent opponent)
@@ -315,7 +315,8 @@ public class EngineTests
 		return s.ToString();
 	}
 
-	// Each card's own ability, used as the UI uses it (a unit or node from the board where it asks for a target), changes the game.
+	// Each card's own ability, used as the UI uses it (a unit from the board where it asks for a sacrifice, a unit or node where
+	// it asks for a target), changes the game; the hard-coded abilities' cards do what their descriptions say.
 	[Fact]
 	public void EveryCardAbilityResolvesAndChangesTheGame()
 	{
@@ -333,20 +334,28 @@ public class EngineTests
 			Put(game, 10, P.P1, 1, 2);	// a second friendly unit (Raiding Party)
 			Creature enemy = Put(game, 36, P.P2, 2, 1), friend = Put(game, 36, P.P1, 3, 2);	// strength 2, with an ability (Affliction)
 			foreach (Creature c in new[] { enemy, friend })
-				c.ApplyAbilityEffectAdditive(new CreatureStats { damageTaken = 1 });	// damaged, alive (heals, Execution)
+				c.ApplyAbilityEffectAdditive(new CreatureStats { damageTaken = 1, exhausted = true });	// damaged, alive (heals, Execution), exhausted (Baba Yaga)
 			if (reference is Hero)
 				p1.SetHeroCardWithClass(reference.CardClass);
 			Card card = reference is Hero ? p1.HeroCard : reference is Creature ? Put(game, reference.CardClass, P.P1, 2, 2) : GiveCard(game, reference.CardClass, P.P1);	// next to the enemy, on a resource node (Herald)
 			string before = Snapshot(game);
+			int Resources(P id) => (game.PlayerWithID(id).GetPlayerStats() as PlayerStats).resources ?? 0;
+			int resources1 = Resources(P.P1), resources2 = Resources(P.P2);
 			bool done;
 			try
 			{
-				if (card.Ability.RequiresTargeting2() == Ability.TargetingType.Creature)
-					done = pc.ActivateAbilityWithTargetCreature(P.P1, card, enemy) || pc.ActivateAbilityWithTargetCreature(P.P1, card, friend);
-				else if (card.Ability.RequiresTargeting2() == Ability.TargetingType.Node)
-					done = game.Grid.GetAllNodes().Exists(n => Customization.IsNodeInGame(n) && pc.ActivateAbilityWithTargetNode(P.P1, card, n));
-				else
+				targetingRequested = sacrificeRequested = null;
+				done = pc.ActivateAbility(P.P1, card);
+				if (sacrificeRequested != null)
+				{
+					card.Ability.chosenSacrifice = friend;	// the unit tapped (MainGameUIController.SelectCard)
 					done = pc.ActivateAbility(P.P1, card);
+				}
+				Ability.TARGET t = card.Ability.targetType;	// MainGameUIController.AbilityTargetingHandler asks for a location or a unit
+				if (targetingRequested != null && (card.Ability.RequiresTargeting2() == Ability.TargetingType.Node || t == Ability.TARGET.FRIENDLY_NODE || t == Ability.TARGET.SINGLE_SACRIFICE_ADJACENT_NODE))
+					done = game.Grid.GetAllNodes().Exists(n => Customization.IsNodeInGame(n) && pc.ActivateAbilityWithTargetNode(P.P1, card, n));
+				else if (targetingRequested != null)
+					done = pc.ActivateAbilityWithTargetCreature(P.P1, card, enemy) || pc.ActivateAbilityWithTargetCreature(P.P1, card, friend);
 			}
 			catch (Exception e)
 			{
@@ -355,8 +364,26 @@ public class EngineTests
 			}
 			if (card.Ability is Ability_ReturnToOwnersHand)
 				Assert.Contains(game.PlayerWithID(P.P2).HandCards.cards, c => c.CardID == enemy.CardID);
-			if (!done || Snapshot(game) == before)
-				failed.Add(reference.CardClass + " " + reference.Name + (done ? ": no change" : ": not activated"));
+			Node cardNode = game.Grid.GetNode(2, 2), friendNode = game.Grid.GetNode(3, 2);
+			bool enemyToHand = enemy.HostNode == null && game.PlayerWithID(P.P2).HandCards.cards.Exists(c => c.CardID == enemy.CardID);
+			bool described = reference.CardClass switch
+			{
+				139 => friend.IsDestroyed && Resources(P.P1) == resources1 + 2 * friend.ResourceCost,	// Blood Tithe
+				140 or 150 => enemy.Ability == null,	// Purge, Silence
+				143 => friend.HostNode != null && game.Grid.GetDistanceBetweenNodes(friend.HostNode, friendNode) == 1,	// Baba Yaga
+				144 => game.Grid.GetCreaturesForPlayer(P.P1).Exists(u => u.CardClass == 10 && Stats(u).destroyedEndOfTurn > 0),	// Unbury Undead
+				145 => Resources(P.P1) == resources1 + 1,	// Quartermaster on a resource 1 location
+				153 => enemy.IsDestroyed && Resources(P.P2) == resources2 + 1,	// Weregild
+				154 => ((Creature)card).HostNode == null && cardNode.Card?.CardClass == 10 && Stats(cardNode.Card).strength == 3,	// Animated Portal
+				155 => ((Creature)card).HostNode != cardNode && Customization.NodeOwner(((Creature)card).HostNode) == Node.NodeOwner.P1,	// Wayfarer
+				156 => friend.HostNode != friendNode && game.Grid.GetDistanceBetweenNodes(friend.HostNode, cardNode) == 1,	// Shepherd
+				157 => enemyToHand && Resources(P.P1) == resources1 + 3 - card.Ability.TotalResourceCost(),	// Illusionary Dragon
+				158 => friend.HostNode == null && friendNode.Card?.CardClass == 10,	// Exhumation
+				159 => enemyToHand,	// Master Yu Ming
+				_ => true
+			};
+			if (!done || Snapshot(game) == before || !described)
+				failed.Add(reference.CardClass + " " + reference.Name + (!done ? ": not activated" : described ? ": no change" : ": not as described"));
 		}
 		Assert.Empty(failed);
 	}
