@@ -180,6 +180,17 @@ public class HostTests
 		}
 	}
 
+	// Offline, after the third tutorial, the chain stops before the shop's: the game's "needs an account", then the main menu.
+	[Fact]
+	public void OfflineTheTutorialChainStopsBeforeTheStepsThatNeedTheServer()
+	{
+		SaveManager.SetTutorialsDone(14);	// tutorials 1 to 3
+		Start();
+		Assert.Equal("Online play needs an account.", Text("bird(Clone)/tweet"));
+		Tap("bird(Clone)/continue", 2f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
 	[Fact]
 	public void AHelpTopicStartsItsTutorialAndLockedOnesDoNot()
 	{
@@ -439,5 +450,18 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		UnityEngine.Host.RunFor(3f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Null(Scenes.Find("GamesloadCodeDialog(Clone)"));
+	}
+
+	// The Help menu's "Against the AI", logged in: the player's own deck on the custom tutorial's board against its AI decks.
+	[Fact]
+	public void AgainstTheAIFromTheHelpMenuPlaysTheCustomDeckTutorial()
+	{
+		LogIn("secret");
+		HostTests.Tap("MainMenuMenu/Main/PlayButton");
+		HostTests.Tap("PlayMenu/HowToPlayButton");
+		HostTests.Tap("HelpMenu/ScrollList/Mover/HelpItem(Clone)[4]/Button");
+		HostTests.Tap("bird(Clone)/continue", 3f);
+		Assert.Equal("MainGame", Application.loadedLevelName);
+		Assert.Equal(TutorialScenario.TutorialScenarioType.AI_CUSTOM, GarbeRio.GameEngine.TutorialManager.Instance.chosenEnemy.scenarioType);
 	}
 }
