@@ -65,6 +65,7 @@ public class MatchTests
 		{
 			Tap("EndTurnButton");
 			Assert.Equal(Player.PLAYER_ID.P2, game.PlayerIDWithTurn);
+			Assert.DoesNotContain(Translations.GetString(1175), new[] { HostTests.Text("MessageBar/text"), HostTests.Text("MessageBar/text2") });	// each seat sees its own turn
 			Tap("EndTurnButton");
 			Tap(NodeOf(creature) + "/miniCard" + unit.CardClass + "(Clone)");
 			Assert.Equal(MainGameUIController.UI_MODE.CARD_INSPECT, MainGameUIController.Instance.UIMode);

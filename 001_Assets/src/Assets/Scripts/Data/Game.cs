@@ -236,6 +236,8 @@ namespace GarbeRio.GameEngine {
 			
 			turnNumber++;
 			playerWithTurn = Game.OpponentOfPlayerID(playerWithTurn);
+			if (type == GameType.LOCAL_HOTSEAT)
+				LocalPlayerID = playerWithTurn;
 
 			// The start and end of a turn determine many important events, such as resetting cards
 			// we relay this through through all cards on the grid and activate 
@@ -261,9 +263,6 @@ namespace GarbeRio.GameEngine {
 	
 	        if (AIExtensions.OkToFireEvents())
                 this.TurnChangedEvent(playerWithTurn);
-
-			if (type == GameType.LOCAL_HOTSEAT)
-				LocalPlayerID = playerWithTurn;
 		}
 
 		public NodeGrid Grid
