@@ -101,7 +101,7 @@ namespace Extraordinaries.Host
 				{ STATES.SinglePlayerLobby, new[] { "SinglePlayerManager: SinglePlayerManager", "SinglePlayerManager/Heroes/SP-Hero-Card-2", "SinglePlayerManager/Heroes/SP-Hero-Card-13",
 				"SinglePlayerManager/Heroes/SP-Hero-Card-47", "SinglePlayerManager/Heroes/SP-Hero-Card-50", "SinglePlayerManager/Heroes/SP-Hero-Card-62", "SinglePlayerManager/Heroes/SP-Hero-Card-65",
 				"SinglePlayerManager/Heroes/SP-Hero-Card-79", "SinglePlayerManager/Heroes/SP-Hero-Card-141", "SinglePlayerManager/Heroes/SP-Hero-Card-142",
-				"SinglePlayerManager/Heroes/SP-Hero-Card-151", "SinglePlayerManager/Heroes/SP-Hero-Card-152",
+				"SinglePlayerManager/Heroes/SP-Hero-Card-151", "SinglePlayerManager/Heroes/SP-Hero-Card-152", "SinglePlayerManager/BackButton: UIButton > GlobalUIController.buttonBack",
 				"XPBar#XPBarParent: XPBarUpdateHelper", "XPBar/Bar: UIProgressBar", "XPBar/CurrentXPText: SpriteText", "XPBar/XPBarPlayerLevel: SpriteText" } },
 				{ STATES.Leaderboard, Join(new[] {
 				"Leaderboard: LeaderboardScrollList(listItemPrefabNormalCollapsed=Row;listItemPrefabLightCollapsed=Row;" +

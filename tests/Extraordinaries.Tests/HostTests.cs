@@ -81,6 +81,10 @@ public class HostTests
 		Assert.Equal("HelpMenu", Application.loadedLevelName);
 		Tap("HelpMenu/BackButton");
 		Assert.Equal("PlayMenu", Application.loadedLevelName);
+		Tap("PlayMenu/SinglePlayerButton", 1f);
+		Assert.Equal("SinglePlayerLobby", Application.loadedLevelName);
+		Tap("SinglePlayerManager/BackButton", 1f);
+		Assert.Equal("PlayMenu", Application.loadedLevelName);
 		Tap("PlayMenu/BackButton");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		// and from the main menu offline, Back is the way to log in
