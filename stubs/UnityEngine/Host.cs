@@ -62,6 +62,8 @@ namespace UnityEngine
 				foreach (MonoBehaviour b in scripts) if (b.started && Runs(b)) Call(b, "Update", null);
 				RunTimers();
 				Coroutine.Resume(Coroutine.UpdatePhase);
+				foreach (MonoBehaviour b in ActiveScripts())	// made during this frame: started before its end-of-frame coroutines, as in Unity
+					if (!b.started && Runs(b)) { b.started = true; Call(b, "Start", null); }
 				foreach (MonoBehaviour b in scripts) if (b.started && Runs(b)) Call(b, "LateUpdate", null);
 				Coroutine.Resume(Coroutine.EndOfFramePhase);
 				DestroyDue();

@@ -61,6 +61,25 @@ public class MatchTests
 		Creature creature = (Creature)unit;
 		Assert.Equal("Board/Node 2,4", NodeOf(creature));
 
+		// two Reinforces back in P1's hand, played on the unit 1.5 s apart: the second "+2" waits for the first one's flash, no script failing
+		int failures = UnityEngine.Host.Exceptions.Count;
+		foreach (int id in new[] { 9000, 9001 })
+		{
+			Card reinforce = CardManager.GetCopyOfCard(game, 22, id, Player.PLAYER_ID.P1);
+			game.LocalPlayer.Graveyard.Add(reinforce);
+			game.LocalPlayer.MoveCardFromGraveyardToHand(reinforce);
+		}
+		for (int i = 0; i < 4; i++)
+			Tap("EndTurnButton");
+		string mini = NodeOf(creature) + "/miniCard" + unit.CardClass + "(Clone)";
+		foreach (float wait in new[] { 1f, 1.5f })
+		{
+			HostTests.Tap("HandTouchManager/Card22(Clone)", 0.5f);
+			HostTests.Tap(mini, wait);
+		}
+		Assert.Equal("+2", HostTests.Text(mini + "/NumberDisplay(Clone)"));
+		Assert.Equal(failures, UnityEngine.Host.Exceptions.Count);
+
 		for (int row = 3; row >= 0 && !game.IsGameOver(); row--)
 		{
 			Tap("EndTurnButton");
