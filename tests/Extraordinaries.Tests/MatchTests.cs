@@ -25,6 +25,8 @@ public class MatchTests
 		TutorialManager.Release();
 		TutorialUIController.Release();
 		MainGameUIController.Release();
+		// the AI's turns register the match screen's handlers again and again; a new process starts with none
+		typeof(Ability).GetField("TargetingRequiredEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Scenes.Start();
 		UnityEngine.Host.RunFor(1f);
 	}
@@ -72,10 +74,12 @@ public class MatchTests
 		for (int i = 0; i < 4; i++)
 			Tap("EndTurnButton");
 		string mini = NodeOf(creature) + "/miniCard" + unit.CardClass + "(Clone)";
-		foreach (float wait in new[] { 1f, 1.5f })
+		foreach (int id in new[] { 9000, 9001 })
 		{
-			HostTests.Tap("HandTouchManager/Card22(Clone)", 0.5f);
-			HostTests.Tap(mini, wait);
+			IfMainGameCard inHand = Array.Find(UnityEngine.Object.FindObjectsOfType<IfMainGameCard>(), c => c.Card.CardID == id);	// the deck may hold Reinforces too
+			Assert.True(inHand.GetComponent<AutoSpriteControlBase>().Press());
+			UnityEngine.Host.RunFor(0.5f);
+			HostTests.Tap(mini, id == 9000 ? 1f : 1.5f);
 		}
 		Assert.Equal("+2", HostTests.Text(mini + "/NumberDisplay(Clone)"));
 		Assert.Equal(failures, UnityEngine.Host.Exceptions.Count);
