@@ -65,6 +65,8 @@ namespace UnityEngine
 				if (wait is IEnumerator) { stack.Push((IEnumerator)wait); continue; }
 				frame = Time.frameCount;
 				if (wait is WaitForSeconds) until = Time.time + ((WaitForSeconds)wait).seconds;
+				all.Remove(this);	// resumed in the order they yielded, as Unity does: one started by another and yielding first goes on first
+				all.Add(this);
 				return;
 			}
 		}

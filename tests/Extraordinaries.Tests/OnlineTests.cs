@@ -124,8 +124,9 @@ public class OnlineTests : IClassFixture<GameServerProcess>, IDisposable
 		Until(() => game.PlayerIDWithTurn == other);
 		server.Send(new ForfeitMessage(seat));
 		Until(() => HostTests.Text("MenuHandler/Menu Header/LabelTitle") == "VICTORY");
-		UnityEngine.Host.RunFor(3f);
+		UnityEngine.Host.RunFor(4f);
 		Assert.Equal("+" + (int)(SPConfig.XpFromWinning(1) * 1.5f), HostTests.Text("MenuHandler/ResultScreen(Clone)/LocalPlayerStats/XP/Change"));
+		Assert.Equal(Translations.GetString(1377) + " 2", HostTests.Text("MenuHandler/ResultScreen(Clone)/LocalPlayerStats/LocalHero/ResultScreenLocalHeroInfo(Clone)/Player level"));
 
 		// back on the play menu: the experience bar at level 2 and the level-up view with its reward card
 		Tap("MenuHandler/ResultScreen(Clone)/ResultMenu/BackToMenuButton");
