@@ -25,6 +25,8 @@ public class MatchTests
 		TutorialManager.Release();
 		TutorialUIController.Release();
 		MainGameUIController.Release();
+		// the AI's turns register the match screen's handlers again and again; a new process starts with none
+		typeof(Ability).GetField("TargetingRequiredEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Scenes.Start();
 		UnityEngine.Host.RunFor(1f);
 	}
@@ -61,10 +63,32 @@ public class MatchTests
 		Creature creature = (Creature)unit;
 		Assert.Equal("Board/Node 2,4", NodeOf(creature));
 
+		// two Reinforces back in P1's hand, played on the unit 1.5 s apart: the second "+2" waits for the first one's flash, no script failing
+		int failures = UnityEngine.Host.Exceptions.Count;
+		foreach (int id in new[] { 9000, 9001 })
+		{
+			Card reinforce = CardManager.GetCopyOfCard(game, 22, id, Player.PLAYER_ID.P1);
+			game.LocalPlayer.Graveyard.Add(reinforce);
+			game.LocalPlayer.MoveCardFromGraveyardToHand(reinforce);
+		}
+		for (int i = 0; i < 4; i++)
+			Tap("EndTurnButton");
+		string mini = NodeOf(creature) + "/miniCard" + unit.CardClass + "(Clone)";
+		foreach (int id in new[] { 9000, 9001 })
+		{
+			IfMainGameCard inHand = Array.Find(UnityEngine.Object.FindObjectsOfType<IfMainGameCard>(), c => c.Card.CardID == id);	// the deck may hold Reinforces too
+			Assert.True(inHand.GetComponent<AutoSpriteControlBase>().Press());
+			UnityEngine.Host.RunFor(0.5f);
+			HostTests.Tap(mini, id == 9000 ? 1f : 1.5f);
+		}
+		Assert.Equal("+2", HostTests.Text(mini + "/NumberDisplay(Clone)"));
+		Assert.Equal(failures, UnityEngine.Host.Exceptions.Count);
+
 		for (int row = 3; row >= 0 && !game.IsGameOver(); row--)
 		{
 			Tap("EndTurnButton");
 			Assert.Equal(Player.PLAYER_ID.P2, game.PlayerIDWithTurn);
+			Assert.DoesNotContain(Translations.GetString(1175), new[] { HostTests.Text("MessageBar/text"), HostTests.Text("MessageBar/text2") });	// each seat sees its own turn
 			Tap("EndTurnButton");
 			Tap(NodeOf(creature) + "/miniCard" + unit.CardClass + "(Clone)");
 			Assert.Equal(MainGameUIController.UI_MODE.CARD_INSPECT, MainGameUIController.Instance.UIMode);
