@@ -55,8 +55,15 @@ public class MatchTests
 		Assert.Equal(Game.GameType.LOCAL_HOTSEAT, game.Type);
 		Tap("MenuHandler/MatchIntroView");
 
-		Card unit = game.LocalPlayer.HandCards.cards.Find(c => c is Creature && Customization.CanHandCardBePlayed(game, c, Player.PLAYER_ID.P1)
-			&& (((Creature)c).GetPersistentStats() as CreatureStats).canConquer != false);
+		Predicate<Card> playable = c => c is Creature && Customization.CanHandCardBePlayed(game, c, Player.PLAYER_ID.P1)
+			&& (((Creature)c).GetPersistentStats() as CreatureStats).canConquer != false;
+		while (game.LocalPlayer.HandCards.cards.Find(playable) == null)	// a hand dealt with no unit to play: discards and draws until there is one
+		{
+			game.LocalPlayer.MoveCardFromHandToGraveyard(game.LocalPlayer.HandCards.cards[0]);
+			game.LocalPlayer.MoveCardFromDeckToHand();
+		}
+		UnityEngine.Host.RunFor(1f);
+		Card unit = game.LocalPlayer.HandCards.cards.Find(playable);
 		Tap("HandTouchManager/Card" + unit.CardClass + "(Clone)");
 		Assert.Equal(MainGameUIController.UI_MODE.UNIT_DEPLOY, MainGameUIController.Instance.UIMode);
 		Tap("Board/Node 2,4");
@@ -134,15 +141,18 @@ public class MatchTests
 		Assert.Equal(SinglePlayerGame.Instance.chosenEnemy.hero.CardClass, game.OpposingPlayer.HeroCard.CardClass);
 		Tap("MenuHandler/MatchIntroView");
 
-		// the AI's turn: it deploys and hands the turn back
-		Tap("EndTurnButton");
-		for (int i = 0; i < 300 && game.TurnNumber < 3; i++)
+		// the AI's turns: it deploys and hands the turn back (again, where its hand let it deploy nothing)
+		for (int turn = 3; turn == 3 || game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P2).Count == 0 && turn < 11; turn += 2)
 		{
-			UnityEngine.Host.RunFor(1f);
-			if (MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.ZOOMED_CARD_VIEW)
-				Tap("ZoomedCardView/Background darkener");	// the card the AI played, shown until the player dismisses it
+			Tap("EndTurnButton");
+			for (int i = 0; i < 300 && game.TurnNumber < turn; i++)
+			{
+				UnityEngine.Host.RunFor(1f);
+				if (MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.ZOOMED_CARD_VIEW)
+					Tap("ZoomedCardView/Background darkener");	// the card the AI played, shown until the player dismisses it
+			}
+			Assert.Equal(turn, game.TurnNumber);
 		}
-		Assert.Equal(3, game.TurnNumber);
 		Creature enemy = game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P2)[0];
 
 		// Loki's ability: 1 damage to the enemy unit tapped
