@@ -72,6 +72,8 @@ public class MatchTests
 
 		// two Reinforces back in P1's hand, played on the unit 1.5 s apart: the second "+2" waits for the first one's flash, no script failing
 		int failures = UnityEngine.Host.Exceptions.Count;
+		while (game.LocalPlayer.HandCards.cards.Count > 6)	// room for both in the hand, which takes 8 at most
+			game.LocalPlayer.MoveCardFromHandToGraveyard(game.LocalPlayer.HandCards.cards[0]);
 		foreach (int id in new[] { 9000, 9001 })
 		{
 			Card reinforce = CardManager.GetCopyOfCard(game, 22, id, Player.PLAYER_ID.P1);
