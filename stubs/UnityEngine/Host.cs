@@ -62,8 +62,8 @@ namespace UnityEngine
 				foreach (MonoBehaviour b in scripts) if (b.started && Runs(b)) Call(b, "Update", null);
 				RunTimers();
 				Coroutine.Resume(Coroutine.UpdatePhase);
-				foreach (MonoBehaviour b in ActiveScripts())	// made during this frame: started before its end-of-frame coroutines, as in Unity
-					if (!b.started && Runs(b)) { b.started = true; Call(b, "Start", null); }
+				foreach (MonoBehaviour b in ActiveScripts())	// made during this frame: started before its end-of-frame coroutines, as in Unity (not if destroyed this frame)
+					if (!b.started && Runs(b) && !toDestroy.Exists(d => (d.Key == b || d.Key == b.gameObject) && d.Value <= Time.time + 1e-4f)) { b.started = true; Call(b, "Start", null); }
 				foreach (MonoBehaviour b in scripts) if (b.started && Runs(b)) Call(b, "LateUpdate", null);
 				GUI.Pass(scripts, b => b.started && Runs(b));
 				Coroutine.Resume(Coroutine.EndOfFramePhase);
