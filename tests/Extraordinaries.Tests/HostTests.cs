@@ -34,14 +34,26 @@ public class HostTests
 	// The player starts the game (again): the program's statics as a new process has them, scene 0.
 	internal static void Start()
 	{
-		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		GarbeRio.GameEngine.TutorialManager.Release();
-		TutorialUIController.Release();
-		SinglePlayerGame.offlineGame = true;
-		MainSupport.offlinePopupShown = false;
+		NewProcessStatics();
 		Scenes.Start();
 		UnityEngine.Host.RunFor(1f);
+	}
+
+	// The game's statics as a new process has them: no state, game, match screen or tutorial yet, offline.
+	internal static void NewProcessStatics()
+	{
+		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		GarbeRio.GameEngine.Game.Release();
+		GarbeRio.GameEngine.PlayController.Release();
+		SinglePlayerGame.ResetState();
+		SinglePlayerGame.offlineGame = true;
+		MainSupport.offlinePopupShown = false;
+		GarbeRio.GameEngine.TutorialManager.Release();
+		TutorialUIController.Release();
+		MainGameUIController.Release();
+		// the AI's turns register the match screen's handlers again and again; a new process starts with none
+		typeof(GarbeRio.GameEngine.Ability).GetField("TargetingRequiredEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	// A fresh install's tutorial screen skipped: the main menu offline.

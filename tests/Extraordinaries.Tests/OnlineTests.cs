@@ -22,16 +22,7 @@ public class OnlineTests : IClassFixture<GameServerProcess>, IDisposable
 		UnityEngine.Host.Quit();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ExtraordinariesOnlineTests");
 		PlayerPrefs.DeleteAll();
-		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Game.Release();
-		PlayController.Release();
-		SinglePlayerGame.ResetState();
-		SinglePlayerGame.offlineGame = true;
-		MainSupport.offlinePopupShown = false;
-		TutorialManager.Release();
-		TutorialUIController.Release();
-		MainGameUIController.Release();
+		HostTests.NewProcessStatics();
 		NetworkTests.PointAt(server.Port);
 		ConnectionManager.Instance.disableConnections = false;
 	}
