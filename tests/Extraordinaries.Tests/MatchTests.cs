@@ -17,18 +17,7 @@ public class MatchTests
 		UnityEngine.Host.Quit();
 		PlayerPrefs.DeleteAll();
 		// a new player: the state machine starts again with the first scene (fresh install: the tutorial screen)
-		typeof(StateMachine).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(StateMachine).GetField("changingState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Game.Release();
-		PlayController.Release();
-		SinglePlayerGame.ResetState();
-		TutorialManager.Release();
-		TutorialUIController.Release();
-		MainGameUIController.Release();
-		// the AI's turns register the match screen's handlers again and again; a new process starts with none
-		typeof(Ability).GetField("TargetingRequiredEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		Scenes.Start();
-		UnityEngine.Host.RunFor(1f);
+		HostTests.Start();
 	}
 
 	static void Tap(string path)
@@ -157,13 +146,13 @@ public class MatchTests
 		}
 		Creature enemy = game.Grid.GetCreaturesForPlayer(Player.PLAYER_ID.P2)[0];
 
-		// Loki's ability: 1 damage to the enemy unit tapped
-		int damage = enemy.DamageTaken;
+		// Loki's ability: 1 damage to the enemy unit tapped, less its toughness
+		int damage = enemy.DamageTaken, toughness = (enemy.GetActiveStats() as CreatureStats).toughness ?? 0;
 		Tap("PlayerBar/HeroButton");
 		Tap("PlayerBar/AbilityButton");
 		Assert.Equal(MainGameUIController.UI_MODE.ENEMY_CREATURE_SELECTION, MainGameUIController.Instance.UIMode);
 		Tap(NodeOf(enemy) + "/miniCard" + enemy.CardClass + "(Clone)");
-		Assert.True(enemy.DamageTaken == damage + 1 || enemy.HostNode == null);
+		Assert.True(enemy.DamageTaken == damage + Math.Max(0, 1 - toughness) || enemy.HostNode == null);
 
 		Tap("Menu button");
 		Tap("MenuHandler/menuForfeitButton");
