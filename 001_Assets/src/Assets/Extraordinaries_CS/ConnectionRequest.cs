@@ -259,7 +259,7 @@ public class ConnectionRequest {
     }
 
     public void CallDelegateResult(string result) {
-        DelegateResult del = (DelegateResult) GetDelegateOfType(typeof(DelegateResult));
+        DelegateResult del = (DelegateResult) delegates.Cast<Delegate>().FirstOrDefault(d => IsDelegateOfType(d, typeof(DelegateResult)));
 
         if (del == null) {
             UnityEngine.Debug.Log("Result delegate not found!");
