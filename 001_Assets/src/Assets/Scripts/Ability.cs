@@ -124,7 +124,7 @@ namespace GarbeRio.GameEngine
             {
                 ActivateCreatureTargetedAbility();
             }
-            else if (targetType == TARGET.ADJACENT_ENEMY_NODES || targetType == TARGET.FRIENDLY_NODE
+            else if (targetType == TARGET.ADJACENT_NODES || targetType == TARGET.ADJACENT_ENEMY_NODES || targetType == TARGET.FRIENDLY_NODE
                 || targetType == TARGET.ANY_ADJACENT_NODE || targetType == TARGET.ALL_FRIENDLY_NODES_INCLUDING_STRONGHOLD)
             {
                 ActivateNodeTargetedAbility();
