@@ -139,6 +139,7 @@ public class EditorCardPoolEdit : EditorScrollList
         //rebuilds the whole card pool to get cards in order
         cardCounts.Clear();
         cardCounts = cardStorage.GetCardPool();
+        SeparateElites(cardCounts, out eliteCounts);
         ChangeCardTypeFilter(CardStorage.CardType.Hero);
         MoveListToPage(0, true);
     }
