@@ -236,6 +236,7 @@ public class MessageBar : MonoBehaviour {
 	}
 	
 	private void updateBarShowing(bool value) {
+		lastMessageTime = Time.fixedTime;
 		dontAutohide = false;
 		barShowing = value;
 	}
