@@ -467,6 +467,7 @@ public abstract class EditorScrollList : MonoBehaviour
 	{
 		if(activeButtonIndex < 0)
 		{
+			activePtr = -1;
 			return;
 		}
 		
