@@ -94,7 +94,7 @@ public class PlayController
 
         if (card is Spell)
         {
-            ActivateAbility(playerID, card);
+            return ActivateAbility(playerID, card);
         }
 
         return true;
