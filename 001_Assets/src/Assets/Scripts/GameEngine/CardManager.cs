@@ -310,7 +310,7 @@ public class CardManager
 						if (ignoreCards != null) {
 							ignore = ignoreCards.Exists(
 								delegate (int cardId) { 
-								return cardId == card.CardID; 
+								return cardId == card.CardClass; 
 								}
 							);
 						}
