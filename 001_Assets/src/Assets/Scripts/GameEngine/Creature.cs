@@ -259,6 +259,8 @@ namespace GarbeRio.GameEngine
 			{
 				foreach (NodeEffect ne in c.origNodeEffects)
 					AddOrigNodeEffect(ne);
+				RemoveAuras();
+				ApplyAuras();
 			}
 		}
 
