@@ -224,7 +224,7 @@ public class CreatureStats : CreatureVariables {
 				int prevDT = strength ?? 0;
 				strength = strength + nd.strength;
 				int diff = (strength??0) - prevDT;
-				if (diff > 0 && creature != null) {
+				if (diff > 0 && creature != null && realEffect) {
 					creature.GotStrength(diff);
 				}
 			}
@@ -244,7 +244,11 @@ public class CreatureStats : CreatureVariables {
 				
 				// display the damage
 				creature.HaveEffectsAbsorbDamage(damageTaken, out absorb);
-				creature.TookDamage(damageTaken);
+				absorb = Mathf.Clamp(absorb, 0, damageTaken);
+				this.damageTaken = this.damageTaken - absorb;
+				damageTaken -= absorb;
+				if (damageTaken > 0)
+					creature.TookDamage(damageTaken);
 			}
 		}
 
@@ -252,7 +256,7 @@ public class CreatureStats : CreatureVariables {
 			int prevStam = stamina ?? 0;
 			stamina = stamina + nd.stamina;
 			int diff = (stamina ?? 0) - prevStam;
-			if (diff > 0 && creature != null) {
+			if (diff > 0 && creature != null && realEffect) {
 				creature.WasHealed(diff);
 			}
 		}
