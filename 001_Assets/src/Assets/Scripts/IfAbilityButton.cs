@@ -54,7 +54,7 @@ public class IfAbilityButton : MonoBehaviour
                 return;
             case MainGameUIController.UI_MODE.HERO_SELECTION:
                 ChangeButtonActive(2, true, true, false, true);
-                break;
+                return;
 			case MainGameUIController.UI_MODE.ANY_CREATURE_SELECTION:
                 ChangeButtonActive(1, true, true, false, true);
                 return;
