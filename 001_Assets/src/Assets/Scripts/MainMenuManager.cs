@@ -155,7 +155,7 @@ public class MainMenuManager : MonoBehaviour {
 		if (!result)
 		{
 			EventReporter.ReportEvent("EMAIL_REMINDER_SCREEN_DONT_REMIND", true, false, new string[0]);
-			SaveManager.SetEmailReminder(false);
+			SaveManager.SetRegisterReminder(false);
 		}
 		else
 		{
