@@ -502,6 +502,7 @@ public class Shop : MonoBehaviour {
     }
 
     private void CancelledOpeningWebStore() {
+        waitingForURL = false;
         changeSubState(SUB_STATE.MAIN);
     }
 
@@ -1487,6 +1488,7 @@ public class Shop : MonoBehaviour {
             Card card = zoomView.DisplayedCard;
             EnableLoader(Translations.GetString(1050));
             MessageCreator._ConvertToElite(ConvertCardFinished, card.CardClass);
+            zoomView.SetDismissAllowed(false);
         }
 	}
 
@@ -1495,6 +1497,7 @@ public class Shop : MonoBehaviour {
             EnableLoader(Translations.GetString(1378));
             Card card = zoomView.DisplayedCard;
             MessageCreator._ChooseTutorialElite(FreeTutorialEliteFinished, card.CardClass);
+            zoomView.SetDismissAllowed(false);
 
             // save what card we made elite for later use in getting the xp and setting back the card
             TutorialUIController.Instance.SetFreeEliteCard(card);
@@ -1534,6 +1537,7 @@ public class Shop : MonoBehaviour {
     }
 
     private void FreeTutorialEliteFinished(string error) {
+        zoomView.SetDismissAllowed(true);
 
         if (error != null) {
             LoadingStatusChanged(error);
