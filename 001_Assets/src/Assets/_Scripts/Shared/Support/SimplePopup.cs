@@ -161,7 +161,7 @@ public class SimplePopup : MonoBehaviour
 	
 	private void BackgroundPressed()
 	{
-		if (!inputEnabled) return;
+		if (!inputEnabled || !bgEnabled) return;
 
 		if (bgEnabled && del != null)
 		{
