@@ -130,7 +130,7 @@ public class StateMachine
 		
 		int nextStateHasBeenCreated = previousStates.FindIndex( X => X.Key == nextState);
 		
-		if( nextStateHasBeenCreated > 0 )
+		if( nextStateHasBeenCreated >= 0 )
 		{
 			Debug.Log("Current state exists in history, changing to " + previousStates[nextStateHasBeenCreated].Value);
 			currentStateObject = previousStates[nextStateHasBeenCreated].Value;
