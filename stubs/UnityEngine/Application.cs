@@ -41,7 +41,13 @@ namespace UnityEngine
 		}
 		public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL: " + url); }
 		public static void Quit() { quitRequested = true; }
-		public static void CaptureScreenshot(string filename) { Debug.Log("CaptureScreenshot: " + filename); }
+		// As on the phone, a relative file name is written to persistentDataPath; with no renderer, the picture is blank.
+		public static void CaptureScreenshot(string filename)
+		{
+			Debug.Log("CaptureScreenshot: " + filename);
+			Directory.CreateDirectory(persistentDataPath);
+			File.WriteAllBytes(Path.Combine(persistentDataPath, filename), new byte[0]);
+		}
 	}
 
 	public static class Screen

@@ -386,14 +386,7 @@ public class MunerisUnityDemo : MonoBehaviour, MyCallback.IColorizedOutput
 		}
 		GUILayout.Space (20);
 		if (GUILayout.Button ("Snapshot and\nUpload Photo", GUILayout.MinHeight(buttonHeight))) {
-			Application.CaptureScreenshot ("Screenshot.png");
-
-			Hashtable hashtable = new Hashtable();
-			hashtable.Add("message", "Muneris Demo Upload Photo Message");
-
-			Muneris.Facebook.Facebook.ExecuteUploadPhotoApi (Application.persistentDataPath + "/Screenshot.png", 
-			                                                 hashtable, 
-			                                                 new Hashtable ());
+			StartCoroutine (CaptureAndUploadScreenshot ());
 		}
 
 		GUILayout.EndHorizontal ();
@@ -615,6 +608,23 @@ public class MunerisUnityDemo : MonoBehaviour, MyCallback.IColorizedOutput
 		GUILayout.EndHorizontal ();
 		GUILayout.EndScrollView ();
 		GUILayout.EndVertical ();
+	}
+
+	private IEnumerator CaptureAndUploadScreenshot ()
+	{
+		string path = Application.persistentDataPath + "/Screenshot.png";
+		File.Delete (path);
+		Application.CaptureScreenshot ("Screenshot.png");
+		yield return new WaitForEndOfFrame ();
+		while (!File.Exists (path))
+			yield return null;
+
+		Hashtable hashtable = new Hashtable();
+		hashtable.Add("message", "Muneris Demo Upload Photo Message");
+
+		Muneris.Facebook.Facebook.ExecuteUploadPhotoApi (path, 
+		                                                 hashtable, 
+		                                                 new Hashtable ());
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
