@@ -45,7 +45,6 @@ public class LoadingScreen : State
                     Debug.Log("loading " + StateMachine.levelToLoadAsynchronously);
                     Application.LoadLevelAsync(StateMachine.levelToLoadAsynchronously.ToString());
                     StateMachine.levelToLoadAsynchronously = STATES.Null;
-                    System.Threading.Thread.Sleep(3000);
                 }
                 else
                 {
