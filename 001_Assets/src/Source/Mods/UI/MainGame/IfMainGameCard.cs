@@ -468,7 +468,7 @@ public class IfMainGameCard : IfCard
         // iterate through each loyalty
         foreach (Transform loyalty in holder.transform)
         {
-            if (condition != null && condition(loyalty.gameObject))
+            if (condition == null || condition(loyalty.gameObject))
             {
                 GameObject obj = (GameObject)Instantiate(Resources.Load("Support/TutorialParticles"));
                 TutorialParticles.SetupParticles(obj.GetComponentInChildren<ParticleSystem>(), particle);
@@ -477,6 +477,19 @@ public class IfMainGameCard : IfCard
             }
         }
         
+    }
+
+    private void HideLoyaltyParticles(Transform cardStatIndicator)
+    {
+        foreach (Transform loyalty in cardStatIndicator.FindChild("LoyaltyHolder"))
+        {
+            Transform loyaltyParticles = loyalty.FindChild("TutorialParticles(Clone)");
+            if (loyaltyParticles != null)
+            {
+                loyaltyParticles.GetComponentInChildren<ParticleSystem>().Stop();
+                Destroy(loyaltyParticles.gameObject);
+            }
+        }
     }
 
     public virtual void HideTutorialParticlesHandler(TutorialParticles.PARTICLE particle)
@@ -550,7 +563,7 @@ public class IfMainGameCard : IfCard
         {            
             if (transform.FindChild("CardStatIndicatorHand(Clone)") != null)
             {
-                Transform tp = transform.FindChild("CardStatIndicatorHand(Clone)").FindChild("TutorialParticles(Clone)");
+                Transform tp = transform.FindChild("TutorialParticles(Clone)");
                 if (tp == null)
                 {
                     return;
@@ -605,6 +618,7 @@ public class IfMainGameCard : IfCard
             Transform tp = cardStatIndicator.transform.FindChild("TutorialParticles(Clone)");
             if (tp == null)
             {
+                HideLoyaltyParticles(cardStatIndicator.transform);
                 return;
             }
 
@@ -631,6 +645,7 @@ public class IfMainGameCard : IfCard
                 Transform tp = transform.FindChild("CardStatIndicatorHand(Clone)").FindChild("TutorialParticles(Clone)");
                 if (tp == null)
                 {
+                    HideLoyaltyParticles(transform.FindChild("CardStatIndicatorHand(Clone)"));
                     return;
                 }                
                 
@@ -658,6 +673,7 @@ public class IfMainGameCard : IfCard
                 Transform tp = transform.FindChild("CardStatIndicatorHand(Clone)").FindChild("TutorialParticles(Clone)");
                 if (tp == null)
                 {
+                    HideLoyaltyParticles(transform.FindChild("CardStatIndicatorHand(Clone)"));
                     return;
                 }
 
