@@ -35,6 +35,9 @@ public class News
   public string Title {
     get {
       string title;
+      if (_titleDictionary == null) {
+        return _title;
+      }
       if (_titleDictionary.ContainsKey(Translations.CurrentLanguage)) {
         _titleDictionary.TryGetValue(Translations.CurrentLanguage, out title);
       }
@@ -51,6 +54,9 @@ public class News
   public string Content {
     get {
       string content;
+      if (_contentDictionary == null) {
+        return _content;
+      }
       if (_contentDictionary.ContainsKey(Translations.CurrentLanguage)) {
         _contentDictionary.TryGetValue(Translations.CurrentLanguage, out content);
       }
