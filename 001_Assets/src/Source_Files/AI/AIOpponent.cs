@@ -1013,7 +1013,7 @@ public class AIOpponent : Player
         List<Node> adjacents = game.Grid.AdjacentNodesTo(card.HostNode);
         foreach (Node node in adjacents)
         {
-            if (node.Card != null)
+            if (node.Card == null)
             {
                 targets.Add(node);
             }
