@@ -51,6 +51,8 @@ public static class Translations
                 return Languages.fi_FI;
             case SystemLanguage.French:
                 return Languages.fr_FR;
+            case SystemLanguage.Italian:
+                return Languages.it_IT;
             case SystemLanguage.Russian:
                 return Languages.ru_RU;
             case SystemLanguage.Swedish:
