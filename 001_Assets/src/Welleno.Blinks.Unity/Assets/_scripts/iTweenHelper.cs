@@ -33,7 +33,7 @@ public partial class iTweenHelper : MonoBehaviour
 	public static void TweenToColor(GameObject go, Color fromColor, Color toColor, float time, float delay, bool includeChildren)
 	{
 		//Create a temporary helper that we can use to tween the alpha value
-		iTweenHelper helper = GetHelper(go, time);
+		iTweenHelper helper = GetHelper(go, time + delay);
 		
 		helper.fadeTime = time;
 		helper.delay = delay;
@@ -102,7 +102,7 @@ public partial class iTweenHelper : MonoBehaviour
 	public void TweenColor()
 	{
 		iTween.Stop (gameObject);
-		iTween.ValueTo(gameObject, iTween.Hash("onupdate", "UpdateColor", "from", fromColor, "to", toColor, "time", fadeTime, "easetype", iTween.EaseType.linear));
+		iTween.ValueTo(gameObject, iTween.Hash("onupdate", "UpdateColor", "from", fromColor, "to", toColor, "time", fadeTime, "delay", delay, "easetype", iTween.EaseType.linear));
 	}
 
 	
