@@ -253,6 +253,10 @@ public class XPManager : MonoBehaviour
 		int newXPTotal = currentXP + (int)(XPGained.Value * multiplier);
 		SaveState( currentXP, currentXP + XPGained.Value);
 		UpdateCurrentExperience(newXPTotal);
+		if (ConnectionManager.SessionId == -1)
+		{
+			currentLevel = SPConfig.GetLevelWithXP(currentXP);
+		}
 	}
 	
 	
