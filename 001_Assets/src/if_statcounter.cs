@@ -80,6 +80,15 @@ public class IfStatCounter : MonoBehaviour
         }
     }
 
+    void OnDestroy() {
+        if (Game.Instance != null && (statType == STATS.DECK || statType == STATS.GRAVEYARD || statType == STATS.HAND)) {
+            Player player = Game.Instance.PlayerWithID(fixedWhoseStat);
+            if (player != null) {
+                player.CardCountChanged -= HandleCardCountChanged;
+            }
+        }
+    }
+
     void FinishInit() {
 	    if (playerType == SelectionType.LOCAL) {
             fixedWhoseStat = Game.Instance.LocalPlayerID;
