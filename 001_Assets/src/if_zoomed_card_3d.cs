@@ -27,6 +27,8 @@ public class IfZoomedCard : IfZoomedObject
     GameObject cardPicture;
 
     public Vector3 heroFactionIconPosition;
+    private Vector3 heroFactionIconScale;
+    private Vector3 heroFactionIcon2Scale;
 
     private Color costColorNonElite = Color.white;
     private Color costColorElite = new Color(0.09411765f, 0.20f, 0.21960784f);
@@ -43,6 +45,8 @@ public class IfZoomedCard : IfZoomedObject
         loyaltyCosts[0] = spriteLoyaltyCost1;
         loyaltyCosts[1] = spriteLoyaltyCost2;
         loyaltyCosts[2] = spriteLoyaltyCost3;
+        heroFactionIconScale = heroFactionIcon.transform.localScale;
+        heroFactionIcon2Scale = heroFactionIcon2.transform.localScale;
     }
 
     protected override void Start () 
@@ -66,6 +70,7 @@ public class IfZoomedCard : IfZoomedObject
 
         //Strength
         Vector3 origTextDescriptionLocPos = txtDescription.transform.localPosition;
+        txtAbilityDescription.Text = string.Empty;
         if (card is Creature) {
             Creature creature = card as Creature;
         
@@ -90,7 +95,6 @@ public class IfZoomedCard : IfZoomedObject
             spriteCostBgElite.Hide(!card.IsElite);
         }
 
-        txtAbilityDescription.Text = string.Empty;
         if(card.Ability != null && !(card is Spell)){
             bool firstTime = false;
             if(card.Ability.resourceCost > 0){
@@ -154,8 +158,8 @@ public class IfZoomedCard : IfZoomedObject
                 heroFactionIcon2.PauseAnim();
                 heroFactionIcon.Hide(false);
                 heroFactionIcon2.Hide(false);                
-                heroFactionIcon.transform.localScale *= 0.8f;
-                heroFactionIcon2.transform.localScale *= 0.8f;
+                heroFactionIcon.transform.localScale = heroFactionIconScale * 0.8f;
+                heroFactionIcon2.transform.localScale = heroFactionIcon2Scale * 0.8f;
                 txtCost.Text = string.Empty;
 
                 foreach (Hero hero in CardManager.GetAllHeroes()) {
@@ -168,6 +172,7 @@ public class IfZoomedCard : IfZoomedObject
             }
             else{
                 heroFactionIcon.transform.localPosition = heroFactionIconPosition;
+                heroFactionIcon.transform.localScale = heroFactionIconScale;
                 heroFactionIcon.PlayAnim(0, GetFactionAnimationFrame(card.Faction));
                 heroFactionIcon.PauseAnim();
                 heroFactionIcon.Hide(false);
