@@ -533,10 +533,6 @@ namespace GarbeRio.GameEngine
 			CreatureStats critterStats = critter.GetActiveStats() as CreatureStats;
 			Node.NodeOwner owner = NodeOwner(node);
 
-			if(AIExtensions.OkToFireEvents()) {
-			    UnitMovedToNode(critter, node, owner);
-			}
-
 			if(node as Stronghold != null)
 			{
 				Node.NodeOwner? nodeOwner = (node.GetPersistentStats() as NodeStats).controlledBy;
