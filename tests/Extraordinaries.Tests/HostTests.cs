@@ -288,6 +288,19 @@ public class HostOnlineTests : IClassFixture<GameServerProcess>
 		UnityEngine.Host.RunFor(4f);
 	}
 
+	// Experience gained with no log-in (job 13), as a match adds it: the play menu shows the level it reaches.
+	[Fact]
+	public void ExperienceGainedWithNoLogInShowsTheLevelItReaches()
+	{
+		HostTests.StartToMainMenu();
+		XPManager.Instance.GainedXP(SPConfig.XPRequirement(1));
+		HostTests.Tap("MainMenuMenu/Main/PlayButton");
+		NetworkTests.Frames(() => XPManager.Instance.waitingForRewardResults ? null : "");
+		UnityEngine.Host.RunFor(3f);
+		Assert.Equal(Translations.GetString(1381, 2), HostTests.Text("XPBar/XPBarPlayerLevel"));
+		Assert.Equal("1000 / 3000 XP", HostTests.Text("XPBar/CurrentXPText"));
+	}
+
 	[Fact]
 	public void AWrongPasswordIsRefusedTheRightOneLogsInAndTheNextRunLogsInByItself()
 	{

@@ -52,6 +52,17 @@ public class SupportTests
 		Assert.Contains("Enemy stronghold", stronghold.tipText.Text);
 	}
 
+	// A unit's zoomed card (job 6) writes its special feature before its ability.
+	[Fact]
+	public void TheZoomedCardShowsTheUnitsSpecialFeature()
+	{
+		new StaticInitializer();
+		Translations.ChangeLanguage("en_US");
+		IfZoomedCard zoomed = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("CardStuff/zoomedCardPrefab"))).GetComponent<IfZoomedCard>();
+		zoomed.Card = GarbeRio.GameEngine.CardManager.GetCopyOfCard(4);
+		Assert.StartsWith("Adjacent enemy units cannot move.", zoomed.txtAbilityDescription.Text);
+	}
+
 	[Fact]
 	public void RegisteringRefusesABadEmailAndUserName()
 	{
