@@ -7,7 +7,7 @@ using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
 using UnityEngine;
 
-// The card pool and decks (issue 10): CardStorage, and the deck editor's own code on its scene.
+// The card pool and decks: CardStorage, and the deck editor's own code on its scene.
 [Collection("Unity host")]
 public class DeckTests : IClassFixture<GameServerProcess>, IDisposable
 {

@@ -9,7 +9,7 @@ using Extraordinaries.Host;
 using GarbeRio.Extraordinaries.Server;
 using UnityEngine;
 
-// The start (issue 13) and the menus as the host builds them: taps on their buttons, from scene 0 on (jobs 3, 17, 19, 21, 23).
+// The start and the menus as the host builds them: taps on their buttons, from scene 0 on (jobs 3, 17, 19, 21, 23).
 [Collection("Unity host")]
 public class HostTests
 {

@@ -4,7 +4,7 @@ using System.IO;
 using GarbeRio.Extraordinaries.Server;
 using UnityEngine;
 
-// The Muneris stand-in and its billing bridge (issue 6), through the shop's own influence purchase.
+// The Muneris stand-in and its billing bridge, through the shop's own influence purchase.
 [Collection("Unity host")]
 public class MunerisTests : IClassFixture<GameServerProcess>
 {

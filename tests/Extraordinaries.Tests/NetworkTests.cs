@@ -18,7 +18,7 @@ using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
 using GenericServer;
 
-// The client's messages, their serializer and reply handling (issue 7), and the game server stand-in through them (issue 8).
+// The client's messages, their serializer and reply handling, and the game server stand-in through them.
 [Collection("Unity host")]
 public class NetworkTests
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// EZ GUI presses (issue 5) through the game's own popup: a button's value-changed delegate, the background's methodToInvoke.
+// EZ GUI presses through the game's own popup: a button's value-changed delegate, the background's methodToInvoke.
 [Collection("Unity host")]
 public class PluginsTests
 {

@@ -6,7 +6,7 @@ using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
 using UnityEngine;
 
-// The shop's products and purchases (issue 12), through Shop's own code against the game server stand-in.
+// The shop's products and purchases, through Shop's own code against the game server stand-in.
 [Collection("Unity host")]
 public class ShopTests : IClassFixture<GameServerProcess>, IDisposable
 {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 
-// The game's support classes (issue 9): the language switch and the input checks of the register screen.
+// The game's support classes: the language switch and the input checks of the register screen.
 [Collection("Unity host")]
 public class SupportTests
 {

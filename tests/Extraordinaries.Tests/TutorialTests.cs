@@ -5,7 +5,7 @@ using UnityEngine;
 using P = GarbeRio.GameEngine.Player.PLAYER_ID;
 using Progress = GarbeRio.GameEngine.TutorialManager.TutorialProgress;
 
-// The tutorial (issue 11): the first tutorial played through GridTest.StartTutorialGame to its end, and its checks.
+// The tutorial: the first tutorial played through GridTest.StartTutorialGame to its end, and its checks.
 [Collection("Unity host")]
 public class TutorialTests
 {
