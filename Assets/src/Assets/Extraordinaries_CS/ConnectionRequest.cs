@@ -196,7 +196,7 @@ public class ConnectionRequest {
             }
         }
 
-        throw new Exception("Searched type of delegate is not added to ConnectionRequest");
+        return null;
     }
 
     // METHODS
@@ -259,7 +259,7 @@ public class ConnectionRequest {
     }
 
     public void CallDelegateResult(string result) {
-        DelegateResult del = (DelegateResult) delegates.Cast<Delegate>().FirstOrDefault(d => IsDelegateOfType(d, typeof(DelegateResult)));
+        DelegateResult del = (DelegateResult) GetDelegateOfType(typeof(DelegateResult));
 
         if (del == null) {
             UnityEngine.Debug.Log("Result delegate not found!");
