@@ -80,6 +80,19 @@ public class HostTests
 		return Scenes.Find(path).GetComponent<SpriteText>().Text;
 	}
 
+	// The play menu's state, counting the times it is told that its scene is left.
+	class PlayMenuCountingExits : PlayMenuState
+	{
+		internal int exits;
+
+		public override void Trigger(SM_EVENTS eventType)
+		{
+			if (eventType == SM_EVENTS.OnExit)
+				exits++;
+			base.Trigger(eventType);
+		}
+	}
+
 	[Fact]
 	public void TheGameStartsToTheMainMenuOfflineAndBackLeadsToTheMenuBefore()
 	{
@@ -95,8 +108,12 @@ public class HostTests
 		Assert.Equal("HelpMenu", Application.loadedLevelName);
 		Tap("HelpMenu/BackButton");
 		Assert.Equal("PlayMenu", Application.loadedLevelName);
+		// the menu left is told so once, though the change passes the loading screen
+		PlayMenuCountingExits playMenu = new PlayMenuCountingExits();
+		StateMachine.currentStateObject = playMenu;
 		Tap("PlayMenu/SinglePlayerButton", 1f);
 		Assert.Equal("SinglePlayerLobby", Application.loadedLevelName);
+		Assert.Equal(1, playMenu.exits);
 		Tap("SinglePlayerManager/BackButton", 1f);
 		Assert.Equal("PlayMenu", Application.loadedLevelName);
 		Tap("PlayMenu/BackButton");

@@ -109,10 +109,21 @@ public class OnlineTests : IClassFixture<GameServerProcess>, IDisposable
 		Assert.Same(deploy.n, ((Creature)game.Grid.GetCardWithID(deploy.c.id)).HostNode);
 		Assert.Equal(other, game.Grid.GetCardWithID(deploy.c.id).Owner);
 
-		// the client's idle time runs out: the time-out view, answered by a tap, back to the match
+		// the client's idle time runs out with the pause menu open: the time-out view, answered by a tap, back to the menu
 		UnityEngine.Host.RunFor(2f);
 		MenuHandler menu = GameObject.Find("MenuHandler").GetComponent<MenuHandler>();
-		typeof(MainGameUIController).GetField("previousActionTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(MainGameUIController.Instance, DateTime.Now.AddSeconds(-85));
+		FieldInfo idleSince = typeof(MainGameUIController).GetField("previousActionTime", BindingFlags.NonPublic | BindingFlags.Instance);
+		Tap("Menu button");
+		idleSince.SetValue(MainGameUIController.Instance, DateTime.Now.AddSeconds(-85));
+		UnityEngine.Host.RunFor(2f);
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.TIMEOUT, menu.CurrentState);
+		Tap("MenuHandler/TimeOutView");
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.PAUSEMENU, menu.CurrentState);
+		HostTests.Tap("MenuHandler/menuBackButton", 2f);
+		Assert.Equal(MenuHandler.GAMEMENU_STATES.NONE, menu.CurrentState);
+
+		// with no menu open it runs out again: the time-out view, answered by a tap, back to the match
+		idleSince.SetValue(MainGameUIController.Instance, DateTime.Now.AddSeconds(-85));
 		UnityEngine.Host.RunFor(2f);
 		Assert.Equal(MenuHandler.GAMEMENU_STATES.TIMEOUT, menu.CurrentState);
 		Tap("MenuHandler/TimeOutView");

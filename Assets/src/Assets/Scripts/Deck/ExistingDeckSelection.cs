@@ -19,11 +19,11 @@ public class ExistingDeckSelection : MonoBehaviour
 	public void Initialize(Deck[] deck)
 	{
 		GameObject symbolPrefab = Resources.Load("Support/DeckSymbol", typeof(GameObject)) as GameObject;
-		GameObject itemContainer = Instantiate(symbolPrefab) as GameObject;
-		itemContainer.AddComponent<UIListItemContainer>();
 		
 		for(int i = 0; i < 15; i++)
 		{
+			GameObject itemContainer = Instantiate(symbolPrefab) as GameObject;
+			itemContainer.AddComponent<UIListItemContainer>();
 			deckList.AddItem(itemContainer);			
 		}
 	}

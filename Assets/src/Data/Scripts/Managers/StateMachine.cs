@@ -109,6 +109,7 @@ public class StateMachine
 	{
 		if(stateForOnExit != null)
 			stateForOnExit.Trigger( SM_EVENTS.OnExit );
+		stateForOnExit = null;
 	}
 
     public static void Trigger( SM_EVENTS eventType )

@@ -184,8 +184,8 @@ public class MenuHandler : MonoBehaviour {
         // do nothing if timeout is already initialized
         if (CurrentState == GAMEMENU_STATES.TIMEOUT) return;
         // reset previous state if has one
+        stateBeforeTimeout = CurrentState;
         if (CurrentState != GAMEMENU_STATES.NONE) {
-            stateBeforeTimeout = CurrentState;
             Uninitialize(false);
         }
         
